@@ -1,0 +1,8 @@
+namespace SiMon_Classes;
+
+public enum EditorItemStatus
+{
+	Idle,
+	Hovered,
+	Selected
+}

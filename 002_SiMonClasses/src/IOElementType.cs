@@ -1,0 +1,3 @@
+namespace SiMon_Classes;
+
+public enum IOElementType { Undefined, Input, Output }

@@ -1,0 +1,6 @@
+namespace SiMon_Classes;
+
+public interface ISavable
+{
+    bool HasUnsavedChanges { get; set; }
+}

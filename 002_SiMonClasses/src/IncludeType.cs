@@ -1,0 +1,8 @@
+namespace SiMon_Classes
+{
+    public enum IncludeType
+    {
+        RegularInclude,
+        ButtonInclude
+    }
+}

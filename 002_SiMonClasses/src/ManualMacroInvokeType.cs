@@ -1,0 +1,8 @@
+namespace SiMon_Classes
+{
+	public enum ManualMacroInvokeType
+	{
+		macro,
+		macrovorlage
+	}
+}

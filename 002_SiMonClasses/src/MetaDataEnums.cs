@@ -1,0 +1,13 @@
+namespace SiMon_Classes;
+
+public enum MetaMacroType
+{
+	Templated,
+	CustomMacro
+}
+
+public enum MetaValueInputType
+{
+	DataKonfig,
+	FixValue
+}

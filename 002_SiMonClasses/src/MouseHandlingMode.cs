@@ -1,0 +1,9 @@
+namespace SiMon_Classes;
+
+public enum MouseHandlingMode
+{
+	None,
+	Panning,
+	Zooming,
+	DragZooming,
+}

@@ -1,0 +1,6 @@
+namespace SiMon_Classes;
+
+public class SameTypeError
+{
+    public static SameTypeError Default = new SameTypeError();
+}

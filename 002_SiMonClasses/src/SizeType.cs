@@ -1,0 +1,7 @@
+namespace SiMon_Classes;
+
+public enum SizeType
+{
+	Auto,
+	Fixed
+}

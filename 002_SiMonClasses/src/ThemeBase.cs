@@ -1,0 +1,7 @@
+namespace SiMon_Classes;
+
+public enum ThemeBase
+{
+	Dark,
+	Light
+}

@@ -1,0 +1,9 @@
+namespace SiMon_Classes;
+
+public enum ZoomControlFixedValue
+{
+	HalfZoom,
+	NoZoom,
+	TwoTimes,
+	FourTimes
+}

@@ -1,0 +1,14 @@
+namespace SiMon_Classes
+{
+	/// <summary>
+	/// Defines the database type.
+	/// </summary>
+	public enum enumDBType
+	{
+		unknown,
+		firebird,
+		sqlserver,
+		file, // (Access, CSV, ...)
+		memory
+	}
+}

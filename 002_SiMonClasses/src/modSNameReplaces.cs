@@ -1,0 +1,6 @@
+namespace SiMon_Classes;
+
+public static class modSNameReplaces
+{
+    public static string ReplaceDotWithUnderscore(string input) => input.Replace(".", "_");
+}

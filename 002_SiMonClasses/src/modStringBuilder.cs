@@ -1,0 +1,31 @@
+namespace SiMon_Classes;
+
+using System.Reflection;
+using System.Text;
+
+internal static class modStringBuilder
+{
+    public static string GetFormattedParamValues(IParamName item, string paramNameFormat, int maxParamCount)
+    {
+        var resultBuilder = new StringBuilder();
+        var paramValueFormat = "{0, -20}: {1}";
+        var itemType = item.GetType();
+        if (itemType is null)
+            return "";
+        int loopTo = maxParamCount;
+        for (int i = 1; i <= loopTo; i++)
+        {
+            var paramName = string.Format(paramNameFormat, i);
+            var property = itemType.GetProperty(paramName);
+            if (property is not null)
+            {
+                object vR0 = property.GetValue(item);
+                string paramValue = vR0 is not null ? vR0.ToString() : "";
+                var formattedParamValue = string.IsNullOrWhiteSpace(paramValue) ? "<no value>" : paramValue;
+                resultBuilder.AppendFormat(paramValueFormat, paramName, formattedParamValue).AppendLine();
+            }
+        }
+
+        return resultBuilder.ToString();
+    }
+}

@@ -1,0 +1,21 @@
+/*
+ * Desktop view model for the spreadsheet import dialog that adds nothing of its own; its
+ * constructor passes the three services unchanged to ExcelImportControlViewModel, so every
+ * behaviour is inherited.
+ */
+using TorleLor.Client.Library.Interfaces.Services;
+using TorleLor.Contracts.Clients.Api;
+
+namespace TorleLor.Client.Library.ViewModels.Dialogs
+{
+    public class ExcelImportControlWpfViewModel : ExcelImportControlViewModel
+    {
+        public ExcelImportControlWpfViewModel(
+            ISimulationApiService apiService
+            , ISettingsService settingsService
+            , IClientCommunicationService comunicationService)
+            : base(apiService, settingsService, comunicationService)
+        {
+        }
+    }
+}

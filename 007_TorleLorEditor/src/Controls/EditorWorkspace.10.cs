@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection.Metadata;
+using System.Text.Json;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Extensions.DependencyInjection;
+using PrinoMex_Classes;
+using PrinoMex_Classes.Extensions;
+using PrinoMex_Client.DataContracts;
+using PrinoMex_Common;
+using PrinoMex_Instruments;
+using PrinoMex_MacroData.DataContracts;
+using PrinoMex_MacroData.DataContracts.Library;
+using TorleLor.Client.Shared.DataContracts;
+using TorleLor.Editor.Builder;
+using TorleLor.Editor.Comparer;
+using TorleLor.Editor.Controls.Base;
+using TorleLor.Editor.Controls.Interfaces;
+using TorleLor.Editor.Controls.Lines;
+using TorleLor.Editor.Designer;
+using TorleLor.Editor.Enums;
+using TorleLor.Editor.Help;
+using TorleLor.Editor.Interfaces;
+using TorleLor.Editor.Messages;
+using TorleLor.Editor.Models;
+using TorleLor.Editor.Models.Page;
+using TorleLor.Editor.Models.Templates;
+using TorleLor.Editor.Mouse;
+using TorleLor.Editor.Pathfinding;
+
+namespace TorleLor.Editor.Controls
+{
+    public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
+    {
+        [ObservableProperty] private double _ContentOffsetY = 0.0;
+        [ObservableProperty] private double _HoverItemXCoordinate = 0.0;
+        [ObservableProperty] private double _HoverItemYCoordinate = 0.0;
+        [ObservableProperty] private double _ContentViewportWidth = 0.0;
+        [ObservableProperty] private double _ContentViewportHeight = 0.0;
+        [ObservableProperty] private WorkspaceDimensionMode _DimensionMode = WorkspaceDimensionMode.MillimeterAbsolute;
+        [ObservableProperty] private WorkspaceDimensionMode _WorkspaceDimensionMode = WorkspaceDimensionMode.MillimeterAbsolute;
+        [ObservableProperty] private bool _AlwaysDisplayToolTipForLongDataKonfigSNames = false;
+        [ObservableProperty] private bool _EnableSnapping = true;
+        [ObservableProperty] private bool _UseSmartLines = true;
+
+        [ObservableProperty] private int _CurrentlySelectedItemCount;
+        [ObservableProperty] private int _DataKonfigsInCache;
+        [ObservableProperty] private int _MacrosInCache;
+        [ObservableProperty] private int _ConnectionsInCache;
+
+        [ObservableProperty][NotifyPropertyChangedFor(nameof(ShowWorkspaceSettingsFlyout))] private bool _ShowItemFlyout;
+        /// <summary>
+        /// Both ShowItemFlyout change hooks run on every change. This one only acts on close
+        /// (false), clearing the flyout content; an opened flyout is left to the two-argument hook
+        /// below.
+        /// </summary>
+        async partial void OnShowItemFlyoutChanged(bool value)
+        {
+            if (value is true)
+                return;
+
+            await ClearItemFlyout();
+        }
+
+        /// <summary>
+        /// In the structure builder the item flyout must stay shut. Setting it back to false
+        /// triggers the close path above, so ClearItemFlyout also runs.
+        /// </summary>
+        partial void OnShowItemFlyoutChanged(bool oldValue, bool newValue)
+        {
+            if (newValue is true && CurrentMode == CurrentEditorMode.StructureBuilderView)
+                ShowItemFlyout = false;
+        }
+
+        /// <summary>
+        /// Each flyout flag notifies a change of the other, so bindings on both panels refresh
+        /// together whenever either one toggles.
+        /// </summary>
+        [ObservableProperty][NotifyPropertyChangedFor(nameof(ShowItemFlyout))] private bool _ShowWorkspaceSettingsFlyout;
+        /// <summary>
+        /// Same rule as the item flyout: the workspace settings panel cannot stay open while
+        /// CurrentMode is StructureBuilderView.
+        /// </summary>
+        partial void OnShowWorkspaceSettingsFlyoutChanged(bool oldValue, bool newValue)
+        {
+            if (newValue is true && CurrentMode == CurrentEditorMode.StructureBuilderView)
+                ShowWorkspaceSettingsFlyout = false;
+        }
+
+        [ObservableProperty] private PathMode _PathMode = PathMode.None;
+        [ObservableProperty] private PathFindingFacade? _PathFindingFacade;
+        [ObservableProperty] private bool _ShowPathFindingRaster = false;
+        [ObservableProperty][NotifyPropertyChangedFor(nameof(IsCurrentWorkspaceTheStructureBuilder))] private CurrentEditorMode _CurrentMode;
+
+        [ObservableProperty][NotifyCanExecuteChangedFor(nameof(RemoveExistingLayerCommand))]
+        [NotifyCanExecuteChangedFor(nameof(AddNewLayerCommand))]
+        [NotifyCanExecuteChangedFor(nameof(MoveItemToDifferentLayerCommand))]
+        [NotifyCanExecuteChangedFor(nameof(RemoveItemFromLayerCommand))]
+        [NotifyCanExecuteChangedFor(nameof(HighlightElementsOnLayerCommand))]
+        [NotifyCanExecuteChangedFor(nameof(HighlightSingleElementOnLayerCommand))]
+        [NotifyPropertyChangedFor(nameof(IsLayerOverviewEnabled))][NotifyPropertyChangedFor(nameof(IsLayerEditingEnabled))]
+        private EditorPageLayer? _SelectedPageLayer;
+
+        /// <summary>
+        /// Every layer selection, including a change to null, refreshes the layer visuals.
+        /// </summary>
+        partial void OnSelectedPageLayerChanged(EditorPageLayer? oldValue, EditorPageLayer? newValue)
+        {
+            UpdateLayerVisuals(newValue);
+        }
+
+        [ObservableProperty] private SearchGrid? _CurrentSearchGrid;
+        [ObservableProperty] private bool _IsErasingModeSelectable;
+        [ObservableProperty] private double _CurrentEraserDiameter;
+        [ObservableProperty] private Brush _EraserFillBrush = new SolidColorBrush(Colors.WhiteSmoke);
+
+        [ObservableProperty] private bool _IsCurrentlyBusy;
+        [ObservableProperty] private string _CurrentlyBusyMessage = string.Empty;
+
+        [ObservableProperty] private bool _IsToastVisible;
+
+        [ObservableProperty] private string _ToastMessage = string.Empty;
+
+        // DataKonfig flow control helper
+        private List<(string? Key, string? Value)> KonfigNamesToImport = [];
+
+        /// <summary>
+        /// Tells listeners whether the new mode shows a second editor bar, so flyout margins can be
+        /// adjusted. Nothing is sent while no ControlMessenger is set.
+        /// </summary>
+        partial void OnCurrentModeChanged(CurrentEditorMode value)
+        {
+            var messenger = ControlMessenger;
+
+            if (messenger == null)
+                return;
+
+            var hasTowEditorBars = CurrentEditorModeExtensions.HasSecondEditorBar(value);
+
+            messenger.Send(new ChangeFlyoutMarginMessage(this, hasTowEditorBars));
+        }
+
+        /// <summary>
+        /// None removes the raster. Creating and Editing rebuild it from a fresh search grid. Any
+        /// other mode leaves the raster as it is. In every case the lines are redrawn afterwards,
+        /// so they follow the new mode.
+        /// </summary>
+        async partial void OnPathModeChanged(PathMode value)
+        {
+            switch (value)
+            {
+                case PathMode.None:
+                    {
+                        RemovePathFindingRaster();
+                    }
+                    break;
+                case PathMode.Creating:
+                case PathMode.Editing:
+                    var raster = GetSearchGrid(false, false);
+                    ReplacePathFindingRaster(raster);
+                    break;
+                default:
+                    break;
+            }
+
+            await ReplaceLines();
+        }
+
+        /// <summary>
+        /// Raised when a line is closed. The smart-lines binding is cleared before the line is
+        /// removed.
+        /// </summary>
+        private async void OnEditorLineClosed(object sender, RoutedEventArgs e)
+        {
+            if (sender is StraightSegmentedEditorLine segmentedLine)
+            {
+                BindingOperations.ClearBinding(segmentedLine, StraightSegmentedEditorLine.UseSmartLinesProperty);
+            }
+
+            if (sender is EditorLine line)
+            {
+                // Unsubscribing first means a repeated Close event on the same line cannot remove
+                // the connection twice.
+                line.Close -= OnEditorLineClosed;
+
+                RemoveConnection(line, true, true);
+
+                // After the line is gone, the action status, path mode, machine state and edit
+                // mode are all reset, so no half-finished edit refers to the removed connection.
+                await ResetActionStatus(true, resetPathMode: true, resetMachineState: true, disableEditMode: true);
+            }
+        }
+    }
+}

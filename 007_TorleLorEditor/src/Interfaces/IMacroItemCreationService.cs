@@ -1,0 +1,12 @@
+/*
+ * Contract for building a workspace MacroItem from a clsMacroVorlage template.
+ */
+using PrinoMex_Classes;
+using TorleLor.Editor.Controls.Workspace;
+
+namespace TorleLor.Editor.Interfaces;
+
+public interface IMacroItemCreationService
+{
+    MacroItem Create(clsMacroVorlage template);
+}

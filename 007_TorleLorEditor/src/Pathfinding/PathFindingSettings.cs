@@ -1,0 +1,16 @@
+namespace TorleLor.Editor.Pathfinding;
+
+public class PathFindingSettings
+{
+    /// <summary>
+    /// A new instance is built on each access, so changing the returned object never alters later
+    /// defaults.
+    /// </summary>
+    public static PathFindingSettings Default => new()
+    {
+        Algorithm = PathFindingAlgorithm.Default,
+        CompressPath = true,
+    };
+    public bool CompressPath { get; set; } = true;
+    public PathFindingAlgorithm Algorithm { get; set; } = PathFindingAlgorithm.Default;
+}

@@ -1,0 +1,14 @@
+/*
+ * Settings panel view whose code-behind only loads its markup.
+ */
+using System.Windows.Controls;
+
+namespace TorleLor.Editor.Views.Flyouts;
+
+public partial class EditorSettingsFlyoutView : UserControl
+{
+    public EditorSettingsFlyoutView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * Panel view whose code-behind does nothing beyond loading its markup.
+ */
+using System.Windows.Controls;
+
+namespace TorleLor.Editor.Views.Flyouts;
+
+public partial class ExecutionOrderFlyoutView : UserControl
+{
+    public ExecutionOrderFlyoutView()
+    {
+        InitializeComponent();
+    }
+}

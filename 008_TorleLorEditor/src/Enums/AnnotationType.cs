@@ -1,0 +1,8 @@
+namespace TorleLor.Editor.Enums;
+
+public enum AnnotationType
+{
+    Unknown,
+    Text,
+    Image
+}

@@ -1,0 +1,6 @@
+namespace TorleLor.Editor.Enums;
+
+public enum AvailableAnalysisSections
+{
+    Start, Summary, DataKonfigs, Macros, Connections, Issues
+}

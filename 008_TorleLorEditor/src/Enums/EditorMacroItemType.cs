@@ -1,0 +1,9 @@
+namespace TorleLor.Editor.Enums;
+
+public enum EditorMacroItemType
+{
+    Regular, 
+    Custom,
+    Image,
+    Missing
+}

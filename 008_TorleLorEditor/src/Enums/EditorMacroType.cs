@@ -1,0 +1,7 @@
+namespace TorleLor.Editor.Enums;
+
+public enum EditorMacroType
+{
+    Regular,
+    Trigger
+}

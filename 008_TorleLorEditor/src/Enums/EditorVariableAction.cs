@@ -1,0 +1,7 @@
+namespace TorleLor.Editor.Enums;
+
+public enum EditorVariableAction
+{
+    Undefined,
+    AddVariable
+}

@@ -1,0 +1,6 @@
+namespace TorleLor.Editor.Enums.Flyout;
+
+public enum AnnotationFlyoutAction
+{
+    SimpleText, Image
+}

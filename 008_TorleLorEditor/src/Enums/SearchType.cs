@@ -1,0 +1,6 @@
+namespace TorleLor.Editor.Enums;
+
+public enum SearchType
+{
+    Unset, Everywhere, Macros, DKs
+}

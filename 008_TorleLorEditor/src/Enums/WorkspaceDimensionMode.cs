@@ -1,0 +1,6 @@
+namespace TorleLor.Editor.Enums;
+
+public enum WorkspaceDimensionMode
+{
+    Dynamic, DynamicDinA4, Fixed
+}

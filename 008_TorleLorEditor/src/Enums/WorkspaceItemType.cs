@@ -1,0 +1,6 @@
+namespace TorleLor.Editor.Enums;
+
+public enum WorkspaceItemType
+{
+    Unknown, Model, Annotation, Datakonfig
+}

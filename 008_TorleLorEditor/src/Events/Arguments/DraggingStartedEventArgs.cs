@@ -1,0 +1,5 @@
+namespace TorleLor.Editor.Events.Arguments;
+
+public class DraggingStartedEventArgs
+{
+}

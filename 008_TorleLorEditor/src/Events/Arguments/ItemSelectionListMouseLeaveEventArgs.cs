@@ -1,0 +1,10 @@
+using System;
+
+namespace TorleLor.Editor.Events.Arguments;
+
+public class ItemSelectionListMouseLeaveEventArgs : EventArgs
+{
+    public ItemSelectionListMouseLeaveEventArgs()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace TorleLor.Editor.Events.Arguments;
+
+public class OpenCacheAnalysisWindowEventArgs : EventArgs
+{
+    public OpenCacheAnalysisWindowEventArgs()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace TorleLor.Editor.Events.Arguments;
+
+public class SaveCurrentEditorConfigurationEventArgs : EventArgs
+{
+    public SaveCurrentEditorConfigurationEventArgs()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+using TorleLor.Editor.Events.Arguments;
+
+namespace TorleLor.Editor.Events;
+
+public delegate void RemovePageHandler(object sender, PageEventArgs e);

@@ -1,0 +1,8 @@
+using TorleLor.Editor.Interfaces.ViewModels;
+
+namespace TorleLor.Editor.Interfaces;
+
+public interface IActivePagesView
+{
+    IActivePagesViewModel ViewModel { get; }
+}

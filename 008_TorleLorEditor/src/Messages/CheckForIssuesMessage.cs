@@ -1,0 +1,10 @@
+using CommunityToolkit.Mvvm.Messaging.Messages;
+using TorleLor.Editor.Models;
+using TorleLor.Editor.Services;
+
+namespace TorleLor.Editor.Messages;
+
+/// <summary>
+/// The message for running the validator service
+/// </summary>
+public class CheckForIssuesMessage {}

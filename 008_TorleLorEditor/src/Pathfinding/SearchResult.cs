@@ -1,0 +1,11 @@
+using OneOf;
+using OneOf.Types;
+using PrinoMex_Common.ReturnValues;
+
+namespace TorleLor.Editor.Pathfinding
+{
+    [GenerateOneOf]
+    public partial class SearchResult : OneOfBase<Success<List<Coordinate2D>>, Error<ErrorData>>
+    {
+    }
+}

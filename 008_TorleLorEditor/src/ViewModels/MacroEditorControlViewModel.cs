@@ -1,0 +1,23 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using PrinoMex_Common.Interfaces.Services;
+using TorleLor.Editor.Enums.Flyout;
+using TorleLor.Editor.Interfaces.Services;
+using TorleLor.Editor.Messages.Commands.ItemSelection;
+
+namespace TorleLor.Editor.ViewModels
+{
+    public partial class MacroEditorControlViewModel : ObservableObject
+    {
+        private readonly IBasicDialogService _DialogService;
+        /// <summary>
+        /// The dialog service is only held and exposed so that views bound to this view model can
+        /// show dialogs through it.
+        /// </summary>
+        public MacroEditorControlViewModel(IBasicDialogService dialogService)
+        {
+            _DialogService = dialogService;
+        }
+        public IBasicDialogService DialogService => _DialogService;
+    }
+}

@@ -1,0 +1,7 @@
+namespace TorleLor.Shared.DTO;
+using SiMon_Common.Rops;
+
+/// <summary>
+/// Record equality compares Bytes by array reference, not by content.
+/// </summary>
+public record ImageThumbnailDto(string DisplayName, string FileName, byte[] Bytes);

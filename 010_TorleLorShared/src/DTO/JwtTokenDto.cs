@@ -1,0 +1,13 @@
+using System;
+using SiMon_Common.Rops;
+
+namespace TorleLor.Shared.DTO;
+/// <summary>
+/// All members are mutable; Expiration carries no kind or time zone.
+/// </summary>
+public class JwtTokenDto
+{
+    public string AccessToken { get; set; }
+    public string RefreshToken { get; set; }
+    public DateTime Expiration { get; set; }
+}

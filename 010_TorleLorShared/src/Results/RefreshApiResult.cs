@@ -1,0 +1,9 @@
+using OneOf;
+using OneOf.Types;
+using SiMon_Common.ReturnValues;
+using TorleLor.Shared.DTO;
+
+namespace TorleLor.Shared.Results;
+
+[GenerateOneOf]
+public partial class RefreshApiResult : OneOfBase<Success<JwtTokenDto>, Error<ErrorData>>;

@@ -1,0 +1,8 @@
+using OneOf;
+using OneOf.Types;
+using SiMon_Common.ReturnValues;
+
+namespace TorleLor.Shared.Results;
+
+[GenerateOneOf]
+public partial class RequestWithNoContentApiResult : OneOfBase<Success, NoContent, Error<ErrorData>>;

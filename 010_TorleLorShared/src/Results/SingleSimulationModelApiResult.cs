@@ -1,0 +1,16 @@
+using OneOf;
+using OneOf.Types;
+
+using TorleLor.Shared.DTO;
+
+using SiMon_Common.ReturnValues; // ErrorData, NoContent
+
+namespace TorleLor.Shared.Results;
+
+/// <summary>
+/// Represents the result of an API call that can return a single simulation Model
+/// </summary>
+[GenerateOneOf]
+public partial class SingleSimulationModelApiResult : OneOfBase<Success<SimulationModelDto>, NoContent, Error<ErrorData>>
+{
+}

@@ -1,0 +1,16 @@
+using OneOf;
+using OneOf.Types;
+
+using TorleLor.Shared.DTO;
+
+using SiMon_Common.ReturnValues; // ErrorData, NoContent
+
+namespace TorleLor.Shared.Results;
+
+/// <summary>
+/// Represents the result of an API call that can return a single simulation model Configuration
+/// </summary>
+[GenerateOneOf]
+public partial class SingleSimulationModelConfigurationApiResult : OneOfBase<Success<ModelConfigurationPropertiesDto>, NoContent, Error<ErrorData>>
+{
+}

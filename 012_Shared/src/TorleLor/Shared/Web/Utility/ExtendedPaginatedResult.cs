@@ -1,0 +1,47 @@
+using Microsoft.EntityFrameworkCore;
+using TorleLor.Shared.Utility;
+
+namespace TorleLor.Shared.Web.Utility
+{
+    public class ExtendedPaginatedResult<T> : PaginatedResult<T>
+    {
+        public ExtendedPaginatedResult(int pageNumber, int pageSize = 20) : base(pageNumber, pageSize)
+        {
+        }
+
+        public new async Task<PaginatedResult<T>> Paginate(System.Linq.IQueryable<T> queryable)
+        {
+            var totalAmount = await queryable.CountAsync();
+
+            // With 45 rows and a page size of 20, MaxPages is 3.
+            this.MaxPages = (int)Math.Ceiling(((double)totalAmount / this.PageSize));
+
+            //return most recent
+            if (this.PageSize > totalAmount)
+            {
+                // When there are fewer rows than one page, the page shrinks to the row count and
+                // all rows come back as page 0. With zero rows, PageSize becomes 0 and the
+                // division below throws.
+                this.PageSize = totalAmount;
+                this.CurrentPage = 0;
+            }
+
+            var skip = this.CurrentPage * this.PageSize;
+            //return most recent when results is exceeded
+            if (skip + this.PageSize > totalAmount)
+            {
+                // A page past the end is moved back so it ends on the last row. With 45 rows, size
+                // 20 and page 5, skip becomes 25 and CurrentPage becomes 1.
+                skip = totalAmount - this.PageSize;
+                this.CurrentPage = (totalAmount / this.PageSize - 1);
+            }
+
+            var pagedItems = await queryable.Skip(skip).Take(this.PageSize).ToListAsync();
+
+            // Appends to Values, so calling this twice on one instance keeps rows from both calls.
+            this.Values.AddRange(pagedItems);
+
+            return this;
+        }
+    }
+}

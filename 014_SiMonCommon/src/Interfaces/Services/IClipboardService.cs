@@ -1,0 +1,9 @@
+/*
+ * Copies a given text to the system clipboard.
+ */
+namespace SiMon_Common.Interfaces.Services;
+
+public interface IClipboardService
+{
+	void CopyToClipboard(string text);
+}

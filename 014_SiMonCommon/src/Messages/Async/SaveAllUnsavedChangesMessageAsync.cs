@@ -1,0 +1,10 @@
+using CommunityToolkit.Mvvm.Messaging.Messages;
+using SiMon_Common.Interfaces;
+
+namespace SiMon_Common.Messages.Async;
+/// <summary>
+///  This is the async version of <see cref="SaveAllUnsavedChangesMessage"/>.
+/// </summary>
+public class SaveAllUnsavedChangesMessageAsync : AsyncRequestMessage<bool>, IMessage
+{
+}

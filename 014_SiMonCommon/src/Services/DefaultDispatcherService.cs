@@ -1,0 +1,26 @@
+using SiMon_Common.Interfaces.Services;
+using System;
+using System.Threading.Tasks;
+
+namespace SiMon_Common.Services
+{
+    public class DefaultDispatcherService : IDispatcherService
+    {
+        public IDispatcherTimer GetDispatcherTimer()
+        {
+            return new DefaultDispatcherTimerWrapper();
+        }
+
+        public void Invoke(Action callback)
+        {
+            // Runs the callback synchronously on the calling thread.
+            callback.Invoke();
+        }
+
+        public async Task InvokeAsync(Action callback)
+        {
+            // Runs the callback on a thread pool thread, not the caller's thread.
+            await Task.Run(callback);
+        }
+    }
+}

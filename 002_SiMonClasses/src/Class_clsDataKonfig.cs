@@ -390,7 +390,7 @@ namespace SiMon_Classes
 
         /// <summary>
         /// Members have no explicit numbers, so they count up in declaration order from _nix = 0 to
-        /// _DateTime = 6, and inserting a member in the middle shifts every later number. Because
+        /// EINGABE = 7, and inserting a member in the middle shifts every later number. Because
         /// _nix is 0, a new clsDataKonfig reports valuetyp _nix.
         /// </summary>
         public enum DataKonfigTyp
@@ -408,7 +408,9 @@ namespace SiMon_Classes
             [Description("XAML")]
             _XAML,
             [Description("DateTime")]
-            _DateTime
+            _DateTime,
+            [Description("EINGABE")]
+            EINGABE
         }
 
         /// <summary>

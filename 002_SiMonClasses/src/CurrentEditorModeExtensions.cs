@@ -5,7 +5,7 @@ namespace SiMon_Classes
     /// </summary>
     public static class CurrentEditorModeExtensions
     {
-        public static bool HasSecondEditorBar(CurrentEditorMode editorMode)
+        public static bool HasSecondEditorBar(this CurrentEditorMode editorMode)
         {
             switch (editorMode)
             {

@@ -4,5 +4,11 @@ public enum EditorItemStatus
 {
 	Idle,
 	Hovered,
-	Selected
+	Selected,
+	Good,
+	Changed,
+	Plain,
+	NextPlacement,
+	Origin,
+	Workspace
 }

@@ -104,7 +104,9 @@ public enum CurrentAppTheme
 {
     Light,
     Dark,
-    Unspecified
+    Unspecified,
+    SystemTheme,
+    Silver
 }
 
 public enum CurrentEditorAction
@@ -149,7 +151,22 @@ public enum CurrentEditorAction
     /// <summary>
     /// Erasing item by dragging
     /// </summary>
-    Erasing
+    Erasing,
+
+    /// <summary>
+    /// Nothing selected yet; the editor waits for the first selection
+    /// </summary>
+    Deselect,
+
+    /// <summary>
+    /// Waiting for a left click that places a new item
+    /// </summary>
+    PrepareForObjectPlacementOnLeftClick,
+
+    /// <summary>
+    /// Moving thru the scheme while the right mouse button is held
+    /// </summary>
+    WorkspaceIsTranslatingOnRightMouseClick
 }
 
 public enum CurrentEditorMode
@@ -158,7 +175,18 @@ public enum CurrentEditorMode
     Selecting,
     Erasing,
     OnlyRead,
-    StrictlyOnlyRead
+    StrictlyOnlyRead,
+    ReadOnlyResults,
+    Normal,
+    Operate,
+    Setup,
+    DataKonfigUsage,
+    DataKonfigValues,
+    StructureBuilderView,
+    RunAsMacro,
+    Debug,
+    ClockMode,
+    FlipFlopMode
 }
 
 public enum CurrentXamlSchemaDisplay

@@ -1,7 +1,5 @@
 namespace SiMon_Classes;
 
-using SiMon_Classes.Services;
-
 /// <summary>
 /// Used for DevOps mass upload/download based on all available and correctly saved local configs.
 /// </summary>
@@ -25,4 +23,12 @@ public interface IDevOpsChangeable
 	/// </summary>
 	/// <returns>The value from <see cref="DevOpsSaveType"/>.</returns>
 	public DevOpsSaveType GetDevOpsSaveType();
+}
+
+/// <summary>
+/// A DevOps changeable item that can also be compared with another item of its own type.
+/// </summary>
+/// <typeparam name="T">The implementing type.</typeparam>
+public interface IDevOpsChangeable<T> : IDevOpsChangeable, IShallowEquatable<T>
+{
 }

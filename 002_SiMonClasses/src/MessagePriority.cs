@@ -7,6 +7,15 @@ namespace SiMon_Classes
 		Success,
 		Warning,
 		Error,
-		Trace
+		Trace,
+		Normal,
+		Information,
+		Debug,
+		Exception,
+		Low,
+		Third,
+		User,
+		Detail,
+		Change
 	}
 }

@@ -7,6 +7,10 @@ namespace SiMon_Classes
         [Description("Lokal")]
         Lokal,
         [Description("Online")]
-        Online
+        Online,
+        [Description("Monitoring")]
+        Monitoring,
+        [Description("Administration")]
+        Administration
     }
 }

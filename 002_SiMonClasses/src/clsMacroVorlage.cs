@@ -319,7 +319,7 @@ namespace SiMon_Classes
             {
                 // The format string zero-pads the index, so 1 yields paramName01 and 10 yields
                 // paramName10; this matches the property names below for all ten slots.
-                return Selronex.modStringBuilder.GetFormattedParamValues(this, "paramName{0:00}", 10);
+                return modStringBuilder.GetFormattedParamValues(this, "paramName{0:00}", 10);
             }
         }
 

@@ -13,7 +13,6 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using System.ComponentModel;
-using Selronex;
 
 namespace SiMon_Classes
 {

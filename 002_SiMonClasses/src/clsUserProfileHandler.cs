@@ -59,7 +59,7 @@ public class clsUserProfileHandler : ObservableObject
             DisplayName = displayname,
             HostIdentifier = hostname,
             ProfileGroup = groupname,
-            ProfileType = (isRemote ? UserProfileType.Remote : UserProfileType.Local),
+            ProfileType = (isRemote ? UserProfileType.Online : UserProfileType.Lokal),
             LoginName = username
         };
     }

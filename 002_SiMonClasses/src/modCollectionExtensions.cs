@@ -5,7 +5,7 @@ namespace SiMon_Classes
 {
     public static class modCollectionExtensions
     {
-        public static bool IsNullOrEmpty<T>(IEnumerable<T> itemCollection)
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> itemCollection)
         {
             if (itemCollection == null)
                 return true;

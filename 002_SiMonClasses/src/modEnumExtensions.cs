@@ -6,7 +6,7 @@ namespace SiMon_Classes
 {
 	public static class modEnumExtensions
 	{
-		public static string GetEnumDescription(Enum EnumConstant)
+		public static string GetEnumDescription(this Enum EnumConstant)
 		{
 			// Falls back to the enum name when there is no Description attribute.
 			var attr = EnumConstant.GetType().GetField(EnumConstant.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false) as DescriptionAttribute[];

@@ -22,7 +22,7 @@ namespace SiMon_Classes
 			return s1.Equals(s2, StringComparison.InvariantCultureIgnoreCase);
 		}
 
-		public static bool ContainsInvariant(string s1, string s2)
+		public static bool ContainsInvariant(this string s1, string s2)
 		{
 			// Blank text on either side always gives false, even when both sides are blank.
 			if (string.IsNullOrWhiteSpace(s1))
@@ -62,12 +62,12 @@ namespace SiMon_Classes
 			}
 		}
 
-		public static bool IsNullOrEmpty(string valueString)
+		public static bool IsNullOrEmpty(this string valueString)
         {
             return string.IsNullOrEmpty(valueString);
         }
 
-        public static bool IsNullOrWhiteSpace(string valueString)
+        public static bool IsNullOrWhiteSpace(this string valueString)
         {
             return string.IsNullOrWhiteSpace(valueString);
         }
@@ -104,7 +104,7 @@ namespace SiMon_Classes
             return false;
         }
 
-        public static string Truncate(string valueString, int maxLength, string truncationSuffix = "")
+        public static string Truncate(this string valueString, int maxLength, string truncationSuffix = "")
         {
             // The suffix is added after the cut, so the result can be longer than maxLength. Null
             // input is returned as null.

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
 
+using SiMon_Common.Utility;
 using SQLite;
 
 namespace SiMon_Common

@@ -231,11 +231,8 @@ namespace Logic.VB.HeatPump
             switch (ProductID)
             {
                 case (1):
-                    // Rounds the requested percentage up to the next quarter step. For example, 37
-                    // gives ceiling(9.25) = 10, and 10 * 25 = 250. The result is therefore in
-                    // units of 25 per 4 input points, not clamped to 100. A value of 0 stays 0,
-                    // and negative input rounds toward zero.
-                    return Math.Ceiling(TargetPercentage / 4) * 25;
+                    // Rounds the requested percentage up to the next quarter step: 37 gives 50.
+                    return Math.Ceiling(TargetPercentage / 25) * 25;
                 default:
                     return TargetPercentage;
             }

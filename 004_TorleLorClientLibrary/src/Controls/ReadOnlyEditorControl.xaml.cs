@@ -427,7 +427,7 @@ namespace TorleLor.Client.Library.Controls
             var imageHandler = WorkspaceManager.ImageHandlerService;
             var loadedCache = page.LoadedCache;
 
-            EditorWorkspace workspace = new EditorWorkspace(CurrentEditorMode.ReadOnly)
+            EditorWorkspace workspace = new EditorWorkspace(CurrentEditorMode.OnlyRead)
             {
                 ControlMessenger = messenger,
                 DialogService = new EmptyDialogService(messenger),

@@ -395,7 +395,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         
         // While an io connection waits for its second end, clicks on the grid must not start a
         // selection.
-        if (CurrentAction == CurrentEditorAction.SettingIoConnection)
+        if (CurrentAction == CurrentEditorAction.WaitingForSecondInputSelection)
         {
             TraceMessage("Currently waiting for second io input");
             return;
@@ -427,7 +427,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         }
         
         // A second mouse down during an active drag must not create another selection rectangle.
-        if (CurrentAction == CurrentEditorAction.MultiSelection) return;
+        if (CurrentAction == CurrentEditorAction.OpenMultiSelectionGrid) return;
         
         HandleMouseDownStartingMultiSelection(currentPosition);
     }
@@ -465,7 +465,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         }
         
         // Prevent moving the viewport with the ZoomAndPanControl
-        if (CurrentAction == CurrentEditorAction.MovingItems)
+        if (CurrentAction == CurrentEditorAction.MovingItemsByDragging)
         {
             e.Handled = true;
             return;
@@ -474,7 +474,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // Process multi selection changes
         // Note: This grid is NOT in the default visual tree, it gets generated dynamically during the multi selection process.
         FrameworkElement? selectionElement = _CurrentSelectionSpanItem;
-        if (CurrentAction == CurrentEditorAction.MultiSelection && selectionElement != null)
+        if (CurrentAction == CurrentEditorAction.OpenMultiSelectionGrid && selectionElement != null)
         {
             HandleMouseMoveDuringMultiSelection(currentPosition, selectionElement);
             e.Handled = true;
@@ -560,20 +560,20 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             // If this is the selected line, don't change its highlighted status
             if (_SelectedLine == lineUnderMousePosition)
             {
-                _HoveredLine?.SetStatus(EditorItemStatus.Normal);
+                _HoveredLine?.SetStatus(EditorItemStatus.Idle);
                 _HoveredLine = null;
                 return;
             }
             
             // A new line is hovered, reset the old hovered line and set the new one
-            _HoveredLine?.SetStatus(EditorItemStatus.Normal);
-            lineUnderMousePosition?.SetStatus(EditorItemStatus.Highlighted);
+            _HoveredLine?.SetStatus(EditorItemStatus.Idle);
+            lineUnderMousePosition?.SetStatus(EditorItemStatus.Hovered);
             _HoveredLine = lineUnderMousePosition;
             return;
         }
         
         // No hover when out of range
-        _HoveredLine?.SetStatus(EditorItemStatus.Normal);
+        _HoveredLine?.SetStatus(EditorItemStatus.Idle);
         _HoveredLine = null;
     }
     
@@ -586,7 +586,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     {
         // The action is set before the reset and selection steps, which the following reset call
         // may rely on.
-        CurrentAction = CurrentEditorAction.MovingLine;
+        CurrentAction = CurrentEditorAction.WaitingForLineAction;
 
         // The hover reference is dropped so the hovered-line logic does not later reset the now
         // selected line to Normal.
@@ -597,7 +597,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             
         if (_SelectedLine != null)
         {
-            _SelectedLine.SetStatus(EditorItemStatus.Normal);
+            _SelectedLine.SetStatus(EditorItemStatus.Idle);
         }
 
         // Other state is reset first, then the line is selected, so the reset cannot undo the new
@@ -640,7 +640,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     /// <param name="mousePosition">Current mouse position</param>
     private void HandleMouseDownStartingMultiSelection(Point mousePosition)
     {
-        CurrentEditorAction newMode = CurrentEditorAction.MultiSelection;
+        CurrentEditorAction newMode = CurrentEditorAction.OpenMultiSelectionGrid;
         
         // The drag only starts if the current action allows switching to multi-selection.
         if (!IsActionChangePossible(newMode)) return;
@@ -773,7 +773,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         bool clearSelectedItems = true; 
         List<EditorWorkspaceItem> itemsToKeepSelected = [];
         
-        if (CurrentAction == CurrentEditorAction.MultiSelection)
+        if (CurrentAction == CurrentEditorAction.OpenMultiSelectionGrid)
         {
             // Only a drag that actually started a multi-selection is evaluated; a plain click
             // release falls through with an empty list and clears the selection.
@@ -857,7 +857,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // With nothing selected the action and border are left as they were.
         if (CurrentlySelectedItemCount > 0)
         {
-            CurrentAction = CurrentEditorAction.Selected;
+            CurrentAction = CurrentEditorAction.WaitingForSelectionAction;
             if (updateSelectionBorderDimensions) UpdateSelectionBorderDimensions();
             ShowSelectionBorder = true;
         }

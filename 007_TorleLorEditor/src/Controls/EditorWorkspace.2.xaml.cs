@@ -441,7 +441,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     #region Tooling
 
-    private void TraceMessage(string message, MessagePriority priority = MessagePriority.Medium)
+    private void TraceMessage(string message, MessagePriority priority = MessagePriority.Normal)
     {
         // Activity is always sent. The trace output is written only when debug menus are shown.
         SendActivity(message, priority, false);
@@ -534,13 +534,13 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private void SendConnectionAddedActivity(IIOConnection connection)
     {
         string itemsAsString = GetConnectionActivityText(connection, ConnectionAction.Added);
-        SendActivity(itemsAsString, MessagePriority.High, false, WorkspaceActivityType.ConnectionAdded);
+        SendActivity(itemsAsString, MessagePriority.Important, false, WorkspaceActivityType.ConnectionAdded);
     }
 
     private void SendMultipleItemsAddedActivity(AddedItemsAggregate itemsAggregate, AddMultipleItemsOriginAction originAction)
     {
         string originActionAsString = originAction.GetDescription();
-        SendActivity($"Added {itemsAggregate.TotalItems} items by: {originActionAsString}", MessagePriority.High, false, WorkspaceActivityType.MultipleItemsAdded);
+        SendActivity($"Added {itemsAggregate.TotalItems} items by: {originActionAsString}", MessagePriority.Important, false, WorkspaceActivityType.MultipleItemsAdded);
     }
 
     private void TrackRemovedItem(EditorWorkspaceItem workspaceItem, List<IIOConnection>? removedLines = null)
@@ -606,19 +606,19 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private void SendConnectionRemovedActivity(IIOConnection connection)
     {
         string itemsAsString = GetConnectionActivityText(connection, ConnectionAction.Removed);
-        SendActivity(itemsAsString, MessagePriority.High, false, WorkspaceActivityType.ConnectionRemoved);
+        SendActivity(itemsAsString, MessagePriority.Important, false, WorkspaceActivityType.ConnectionRemoved);
     }
 
     private void SendConnectionRemovedActivity(IEnumerable<IIOConnection> connections)
     {
         // The enumerable is counted here and once more by the history, so it should be a
         // materialized collection.
-        SendActivity($"Removed {connections.Count()} connections", MessagePriority.High, false, WorkspaceActivityType.ConnectionsRemoved);
+        SendActivity($"Removed {connections.Count()} connections", MessagePriority.Important, false, WorkspaceActivityType.ConnectionsRemoved);
     }
 
     private void SendMultipleItemsRemovedActivity(RemovedItemsAggregate itemsAggregate)
     {      
-        SendActivity($"Removed {itemsAggregate.TotalItems} items", MessagePriority.High, false, WorkspaceActivityType.MultipleItemsRemoved);
+        SendActivity($"Removed {itemsAggregate.TotalItems} items", MessagePriority.Important, false, WorkspaceActivityType.MultipleItemsRemoved);
     }
 
     private void SendMultipleItemsRemovedActivity(List<RemovedItemsAggregate> itemsAggregate, List<IIOConnection> connections)
@@ -626,13 +626,13 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         int itemsTotal = itemsAggregate.Sum(x => x.TotalItems);
         int numConnections = connections.Count;
         int total = itemsTotal + numConnections;
-        SendActivity($"Removed {total} items", MessagePriority.High, false, WorkspaceActivityType.MultipleItemsRemoved);
+        SendActivity($"Removed {total} items", MessagePriority.Important, false, WorkspaceActivityType.MultipleItemsRemoved);
     }
 
     private void TrackCopyAndPaste(AddedItemsAggregate pastedItems)
     {
         History?.TrackCopyAndPaste(pastedItems);
-        SendActivity($"Added {pastedItems.TotalItems} items by copy & pasting", MessagePriority.High, false, WorkspaceActivityType.CopyAndPaste);
+        SendActivity($"Added {pastedItems.TotalItems} items by copy & pasting", MessagePriority.Important, false, WorkspaceActivityType.CopyAndPaste);
     }
 
     #endregion

@@ -106,7 +106,7 @@ public partial class EditorWorkspace : EditorItemBase,
         SendActivity(
             messageText: $"Added {pastedItems.TotalItems}, removed {cutItems.TotalItems} " +
                 $"items by cut & pasting",
-            priority: MessagePriority.Info,
+            priority: MessagePriority.Information,
             activity: WorkspaceActivityType.CutPaste);
     }
 
@@ -120,7 +120,7 @@ public partial class EditorWorkspace : EditorItemBase,
     private void SendMovementActivity(IEnumerable<IEditorWorkspaceItem> items)
     {
         SendActivity($"Moved {items.Count()} item(s)", 
-            MessagePriority.Info,
+            MessagePriority.Information,
             activity: WorkspaceActivityType.Movement);
     }
 
@@ -170,7 +170,7 @@ public partial class EditorWorkspace : EditorItemBase,
     }
 
     private void SendSuccessActivity(string text, bool showAsToast = false) => SendActivity(text,
-        MessagePriority.Info,
+        MessagePriority.Information,
         showAsToast: showAsToast);
 
     private Error<ErrorData> SendErrorActivity(string messageText, bool showAsToast = false)
@@ -585,7 +585,7 @@ public partial class EditorWorkspace : EditorItemBase,
 
         // Inputs pinned to a fixed value cannot also be driven by a connection, so the connection
         // is refused instead of overriding the fixed value.
-        if (input.MetaValueInputType == MetaValueInputType.Fixed)
+        if (input.MetaValueInputType == MetaValueInputType.FixValue)
         {
             return SendErrorActivity("Input has been set to a fixed value, cannot add connection");
         }

@@ -116,7 +116,7 @@ namespace TorleLor.Editor.Controls
         {
             // Both read-only modes produce read-only items; every other mode produces editable
             // ones.
-            var isReadOnly = CurrentMode is CurrentEditorMode.ReadOnly or CurrentEditorMode.ReadOnlyResults;
+            var isReadOnly = CurrentMode is CurrentEditorMode.OnlyRead or CurrentEditorMode.ReadOnlyResults;
 
             var generatedWorkspaceItems = editorCacheManager.GenerateWorkspaceItems(simonCache, serviceManager, macroEditorCacheService, ControlMessenger, configuration, imageHandlerService, logger, progress, isReadOnly);
 

@@ -118,12 +118,12 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private void SetSelectionMode()
     {
         DisableEraserMouseFollower();
-        CurrentMode = CurrentEditorMode.Selection;
+        CurrentMode = CurrentEditorMode.Selecting;
     }
 
     private void SetErasingMode()
     {
-        CurrentMode = CurrentEditorMode.Eraser;
+        CurrentMode = CurrentEditorMode.Erasing;
         // The eraser starts inactive, so switching modes does not erase anything immediately.
         SetEraserInactive();
         EnableEraserMouseFollower();

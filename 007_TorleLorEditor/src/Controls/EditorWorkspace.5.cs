@@ -423,7 +423,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             // ignored.
             _CurrentlySelecting = true;
 
-            if (CurrentMode != CurrentEditorMode.PointerMode) return;
+            if (CurrentMode != CurrentEditorMode.Selecting) return;
             if (sender is not EditorWorkspaceItem workspaceItem) return;
 
             // Awaited before the selection changes so actions still running finish with the old
@@ -458,7 +458,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             {
                 _CurrentlySelectedItems.Remove(workspaceItem);
                 CurrentlySelectedItemCount = _CurrentlySelectedItems.Count;
-                workspaceItem.SetStatus(EditorItemStatus.Default);
+                workspaceItem.SetStatus(EditorItemStatus.Idle);
                 // The last deselected item also ends the current editor action.
                 if (CurrentlySelectedItemCount == 0) ResetEditorAction();
             }
@@ -552,9 +552,9 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     private void Draggable_DragStarted(object sender, DraggingStartedEventArgs e)
     {
-        if (CurrentMode != CurrentEditorMode.PointerMode) return;
+        if (CurrentMode != CurrentEditorMode.Selecting) return;
         if (sender is not EditorWorkspaceItem item) return;
-        CurrentAction = CurrentEditorAction.Dragging;
+        CurrentAction = CurrentEditorAction.MovingItemsByDragging;
         // Start points are stored so drag deltas can be measured against where the drag began.
         _DraggingStartPoint = Mouse.GetPosition(ContentGrid);
         _DraggingElementTopLeftCornerStartPoint = item.Margin.ToPoint();
@@ -570,7 +570,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         HandlePathFindingForDraggingDelta();
         _AtLeastOneDraggingMovement = true;
 
-        if (CurrentMode != CurrentEditorMode.PointerMode) return;
+        if (CurrentMode != CurrentEditorMode.Selecting) return;
         if (sender is not EditorWorkspaceItem item) return;
 
         // Holding Shift hides the snapping preview while dragging.

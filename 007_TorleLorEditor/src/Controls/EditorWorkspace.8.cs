@@ -112,7 +112,7 @@ namespace TorleLor.Editor.Controls
 			_CurrentSearchResults.Clear();
 			SendActivity(
 				"Search results cleared",
-				MessagePriority.None);
+				MessagePriority.Default);
 		}
 		#endregion
 
@@ -494,7 +494,7 @@ namespace TorleLor.Editor.Controls
 			_PanningContentStartingPosition = e.GetPosition(_ContentGridParent);
 			// Setting PanningContent here is what lets MouseMove shift the content until MouseUp
 			// resets the action.
-			CurrentAction = CurrentEditorAction.PanningContent;
+			CurrentAction = CurrentEditorAction.Panning;
 
 			Mouse.OverrideCursor = Cursors.ScrollAll;
 			// Capturing the mouse keeps move and up events coming to this control even when the
@@ -508,7 +508,7 @@ namespace TorleLor.Editor.Controls
 			if (sender is not ZoomAndPanControl zoomAndPanControl) return;
 
 			// A pending multi-selection is finished first and takes priority over ending a pan.
-			if (CurrentAction == CurrentEditorAction.MultiSelect)
+			if (CurrentAction == CurrentEditorAction.OpenMultiSelectionGrid)
 			{
 				// Beende Multiselektion ab
 				await FinishMultiSelection();
@@ -547,7 +547,7 @@ namespace TorleLor.Editor.Controls
 		private bool IsPanningValid(MouseButtonEventArgs args = null)
 		{
 			// Verbiete Schwenken bei aktiver Selektion
-			if (CurrentAction == CurrentEditorAction.MultiSelect) return false;
+			if (CurrentAction == CurrentEditorAction.OpenMultiSelectionGrid) return false;
 
 			// Ermittle Position am Bildschirm
 			var screenPosition = Mouse.GetPosition(ContentGrid);
@@ -563,7 +563,7 @@ namespace TorleLor.Editor.Controls
 			{
 				case CurrentEditorMode.Normal:
 					return true;
-				case CurrentEditorMode.Selection:
+				case CurrentEditorMode.Selecting:
 				{
 					if ((mouseButtons == MouseButton.Middle) ||
 						(mouseButtons == MouseButton.Right))
@@ -582,7 +582,7 @@ namespace TorleLor.Editor.Controls
 			var origContentMouseDownPoint = _PanningContentStartingPosition;
 			// Panning happens only while a pan is active and a starting point was stored by
 			// MouseDown.
-			if (CurrentAction == CurrentEditorAction.PanningContent &&
+			if (CurrentAction == CurrentEditorAction.Panning &&
 				origContentMouseDownPoint.HasValue)
 			{
 				// Berechne neue Position der Arbeitsfläche
@@ -606,7 +606,7 @@ namespace TorleLor.Editor.Controls
 				// Multiselektion-Update
 				var multiSelectionRectangle = _CurrentSelectionSpanItem;
 				// Without an active selection rectangle, a move outside panning changes nothing.
-				if (CurrentAction == CurrentEditorAction.MultiSelect && multiSelectionRectangle != null)
+				if (CurrentAction == CurrentEditorAction.OpenMultiSelectionGrid && multiSelectionRectangle != null)
 				{
 					HandleMouseMoveDuringMultiSelection(
 						screenPosition,

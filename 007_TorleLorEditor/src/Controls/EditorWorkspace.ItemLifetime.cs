@@ -31,11 +31,11 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     {
         switch (CurrentAction)
         {
-            case CurrentEditorAction.LineSelected:
+            case CurrentEditorAction.WaitingForLineAction:
                 RemoveLineInSelection();
                 await ResetActionStatus();
                 break;
-            case CurrentEditorAction.ItemSelected:
+            case CurrentEditorAction.WaitingForSelectionAction:
                 await RemoveWorkspaceItemsInSelection();
                 await ResetActionStatus();
                 break;
@@ -49,7 +49,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private async Task RemoveWorkspaceItemsInSelection()
     {
         var selectedItems = _CurrentlySelectedItems.Keys.ToList();
-        if (CurrentAction != CurrentEditorAction.ItemSelected || selectedItems.Count == 0) return;
+        if (CurrentAction != CurrentEditorAction.WaitingForSelectionAction || selectedItems.Count == 0) return;
         
         var result = await AskUserForItemDeletionConfirmation();
         // Anything but an explicit Yes, including Cancel, leaves the selection untouched.
@@ -82,7 +82,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private void RemoveLineInSelection()
     {
         var selectedLine = _SelectedLine;
-        if (CurrentAction == CurrentEditorAction.LineSelected && selectedLine is not null)
+        if (CurrentAction == CurrentEditorAction.WaitingForLineAction && selectedLine is not null)
         {
             RemoveConnection(selectedLine);
         }
@@ -151,7 +151,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     /// </summary>
     private async Task<RemovedItemData> RemoveWorkspaceItem(EditorWorkspaceItem item, bool resetActionStatus = true, bool trackActivity = true)
     {
-        item.SetStatus(EditorItemStatus.None);
+        item.SetStatus(EditorItemStatus.Idle);
         RemoveWorkspaceItemHandler(item);
 
         var removedConnections = new List<IIOConnection>();

@@ -35,7 +35,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // unchanged.
         if (string.IsNullOrWhiteSpace(SearchString)) return;
 
-        SendActivity($"Start search for \"{SearchString}\", of type: {SearchType}", SiMon_Classes.MessagePriority.None);
+        SendActivity($"Start search for \"{SearchString}\", of type: {SearchType}", SiMon_Classes.MessagePriority.Default);
 
         SearchForContentOnCurrentPage(SearchString, SearchType);
         IsSearchActive = true;
@@ -67,6 +67,6 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         IsSearchActive = false;
         SearchHasBeenUpdated?.Invoke(this, SearchHasBeenUpdatedEventArgs.Reset());
 
-        SendActivity("Search content resetted", SiMon_Classes.MessagePriority.Info);
+        SendActivity("Search content resetted", SiMon_Classes.MessagePriority.Information);
     }
 }

@@ -46,7 +46,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     void ClearSelectedItems(bool resetStatus = false)
     {
         foreach (var item in _CurrentlySelectedItems.Select(x => x.Key))
-            item.SetStatus(EditorItemStatus.Standard);
+            item.SetStatus(EditorItemStatus.Idle);
 
         _CurrentlySelectedItems.Clear();
         CurrentlySelectedItemCount = _CurrentlySelectedItems.Count;
@@ -157,7 +157,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         SendIOClickedTraceActivity(ioElement);
 
         //If we are currently connecting, try to make the connection
-        if (CurrentAction == CurrentEditorAction.SelectedIOConnector)
+        if (CurrentAction == CurrentEditorAction.WaitingForSecondInputSelection)
         {
             await HandleSecondIOElementSelected(ioElementParent, ioElement);
         }
@@ -169,7 +169,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             ioElement.CurrentlySelected = true;
             _CurrentSelectedIOElement = ioElement;
             _CurrentlySelectedIOElementContainer = ioElementParent;
-            CurrentAction = CurrentEditorAction.SelectedIOConnector;
+            CurrentAction = CurrentEditorAction.WaitingForSecondInputSelection;
             SendEditorMessage(true, EditorMessageType.CurrentlyMakingAConnection);
             // The mouse-up that belongs to this click must not reach the workspace handler, which
             // would otherwise treat it as a plain click and undo the selection just made.
@@ -191,7 +191,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             SendErrorActivity("Cannot connect inputs/outputs from the same function");
             // The action goes back to Standard, but the pending connector keeps its selected state
             // until the next reset.
-            CurrentAction = CurrentEditorAction.Standard;
+            CurrentAction = CurrentEditorAction.None;
             return;
         }
 
@@ -369,7 +369,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         if (e.SavedItem is IOElement ioElement)
         {
             // Switching an IO element to a constant value removes every connection attached to it.
-            if (e.SavedProperties.Contains(nameof(ioElement.MetaValueInputType)) && ioElement.MetaValueInputType == MetaValueInputType.Constant)
+            if (e.SavedProperties.Contains(nameof(ioElement.MetaValueInputType)) && ioElement.MetaValueInputType == MetaValueInputType.FixValue)
             {
                 var connections = GetConnectionsIfExist(ioElement);
 
@@ -422,16 +422,16 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // connecting or right-click translation. Unlisted actions allow no change.
         return currentAction switch
         {
-            CurrentEditorAction.Standard => true,
-            CurrentEditorAction.PrepareForObjectPlacementOnLeftClick => nextAction == CurrentEditorAction.Standard
-                                                                     || nextAction == CurrentEditorAction.WorkspaceIsTranslating,
-            CurrentEditorAction.SelectedIOConnector => nextAction == CurrentEditorAction.Standard,
-            CurrentEditorAction.WorkspaceItemsDrag => nextAction == CurrentEditorAction.Standard,
-            CurrentEditorAction.WorkspaceIsTranslatingOnRightMouseClick => nextAction == CurrentEditorAction.Standard
-                                                                        || nextAction == CurrentEditorAction.WorkspaceIsTranslating,
-            CurrentEditorAction.WorkspaceIsTranslating => nextAction == CurrentEditorAction.Standard
+            CurrentEditorAction.None => true,
+            CurrentEditorAction.PrepareForObjectPlacementOnLeftClick => nextAction == CurrentEditorAction.None
+                                                                     || nextAction == CurrentEditorAction.Panning,
+            CurrentEditorAction.WaitingForSecondInputSelection => nextAction == CurrentEditorAction.None,
+            CurrentEditorAction.MovingItemsByDragging => nextAction == CurrentEditorAction.None,
+            CurrentEditorAction.WorkspaceIsTranslatingOnRightMouseClick => nextAction == CurrentEditorAction.None
+                                                                        || nextAction == CurrentEditorAction.Panning,
+            CurrentEditorAction.Panning => nextAction == CurrentEditorAction.None
                                                        || nextAction == CurrentEditorAction.PrepareForObjectPlacementOnLeftClick
-                                                       || nextAction == CurrentEditorAction.SelectedIOConnector
+                                                       || nextAction == CurrentEditorAction.WaitingForSecondInputSelection
                                                        || nextAction == CurrentEditorAction.WorkspaceIsTranslatingOnRightMouseClick,
             _ => false,
         };
@@ -467,7 +467,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     void ResetEditorAction()
     {
-        CurrentAction = CurrentEditorAction.Standard;
+        CurrentAction = CurrentEditorAction.None;
     }
 
     void ClearIOSelection()
@@ -487,7 +487,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         //Also deselect the current selected Line
         if (_SelectedLine != null)
         {
-            _SelectedLine.SetStatus(EditorItemStatus.Standard);
+            _SelectedLine.SetStatus(EditorItemStatus.Idle);
             _SelectedLine = null;
         }
     }

@@ -163,7 +163,7 @@ namespace TorleLor.Editor.Controls
 
         private void Draggable_DragCompleted(object sender, DraggingCompletedEventArgs e)
         {
-            if(CurrentMode != CurrentEditorMode.Interaction) return;
+            if(CurrentMode != CurrentEditorMode.Selecting) return;
             if (sender is not EditorWorkspaceItem workspaceItem) return;
 
             // A click without any movement only resets the action, so no position is stored and no

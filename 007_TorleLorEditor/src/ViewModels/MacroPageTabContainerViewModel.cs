@@ -133,7 +133,7 @@ namespace TorleLor.Editor.ViewModels
             if (oldValue is not null)
             {
                 oldValue.IsCurrentlySelected = false;
-                SendActivity("New page on separate Window: " + oldValue.Header, MessagePriority.High);
+                SendActivity("New page on separate Window: " + oldValue.Header, MessagePriority.Important);
             }
             if (newValue is null)
                 return;
@@ -141,7 +141,7 @@ namespace TorleLor.Editor.ViewModels
             EditorPage? page = newValue.Page;
             IEditorWorkspace? workspace = await _EditorWorkspaceService.LoadWorkspace(page, false, true, null);
             await ActivateWorkspace(newValue, workspace);
-            SendActivity("New page on separate Window: " + newValue.Header, MessagePriority.High);
+            SendActivity("New page on separate Window: " + newValue.Header, MessagePriority.Important);
         }
 
         /// <summary>

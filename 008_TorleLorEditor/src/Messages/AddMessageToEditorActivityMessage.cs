@@ -39,7 +39,7 @@ public class AddMessageToEditorActivityMessage
     /// <param name="message">The message content to associate with the new instance. Cannot be null or empty.</param>
     /// <param name="priority">The priority level of the message. Determines the importance of the message relative to others.</param>
     /// <param name="timestamp">The time at which the message was created. If not specified, the current date and time is used.</param>
-    public AddMessageToEditorActivityMessage(string message, MessagePriority priority = MessagePriority.Info, DateTime? timestamp = null)
+    public AddMessageToEditorActivityMessage(string message, MessagePriority priority = MessagePriority.Information, DateTime? timestamp = null)
     {
         // Set Timestamp if null
         timestamp ??= DateTime.Now;

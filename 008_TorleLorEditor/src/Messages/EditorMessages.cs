@@ -232,7 +232,7 @@ namespace TorleLor.Editor.Messages
             RequestTrigger = requestTrigger;
             // A null trigger is stored as an empty string, so receivers never see a null Trigger.
             Trigger = trigger ?? "";
-            MacroType = ManualMacroInvokeType.Macro;
+            MacroType = ManualMacroInvokeType.macro;
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace TorleLor.Editor.Messages
             Template = macro;
             RequestTrigger = requestTrigger;
             Trigger = trigger ?? "";
-            MacroType = ManualMacroInvokeType.Vorlage;
+            MacroType = ManualMacroInvokeType.macrovorlage;
         }
 
         /// <summary>
@@ -262,11 +262,11 @@ namespace TorleLor.Editor.Messages
 
             switch (type)
             {
-                case ManualMacroInvokeType.Macro:
+                case ManualMacroInvokeType.macro:
                     MacroName = macroName;
                     break;
 
-                case ManualMacroInvokeType.Vorlage:
+                case ManualMacroInvokeType.macrovorlage:
                     TemplateName = macroName;
                     break;
             }
@@ -282,7 +282,7 @@ namespace TorleLor.Editor.Messages
         }
         public static TriggerMacroMessage ForMacro(string macroName, bool requestTrigger, string trigger = "")
         {
-            return new TriggerMacroMessage(macroName, ManualMacroInvokeType.Macro, requestTrigger, trigger);
+            return new TriggerMacroMessage(macroName, ManualMacroInvokeType.macro, requestTrigger, trigger);
         }
         public static TriggerMacroMessage ForTemplate(clsMacroVorlage macro, bool requestTrigger, string trigger = "")
         {
@@ -290,7 +290,7 @@ namespace TorleLor.Editor.Messages
         }
         public static TriggerMacroMessage ForTemplate(string macroName, bool requestTrigger, string trigger = "")
         {
-            return new TriggerMacroMessage(macroName, ManualMacroInvokeType.Vorlage, requestTrigger, trigger);
+            return new TriggerMacroMessage(macroName, ManualMacroInvokeType.macrovorlage, requestTrigger, trigger);
         }
     }
 

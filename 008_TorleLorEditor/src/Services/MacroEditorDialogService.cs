@@ -24,11 +24,11 @@ public class MacroEditorDialogService : IMacroEditorDialogService
     public async Task<YesNoCancelDialogResult> SendMacroInstanceLimitReachedMessage(int limit)
     {
         YesNoCancelMessageResults messageResult = await _DialogService.SendYesNoCancelRequest(
-            headline: "Limit reached",
+            title: "Limit reached",
             message: $"Cannot create macro instance, since the limit has been reached (limit: {limit} instance(s)). {Environment.NewLine}Do you want more details about the location of the instances?",
-            checkboxText: "macroeditor_show_more_details_about_macro_occurences",
-            dialogButtonFocus: YesNoCancelDialogButtonFocus.Yes,
-            defaultResult: YesNoCancelDialogResult.Yes,
+            messageIdentifier: "macroeditor_show_more_details_about_macro_occurences",
+            buttonFocus: YesNoCancelDialogButtonFocus.Yes,
+            defaultAnswer: YesNoCancelDialogResult.Yes,
             iconKind: DialogIconKind.Info);
 
         return messageResult.Result;
@@ -40,11 +40,11 @@ public class MacroEditorDialogService : IMacroEditorDialogService
     public async Task<YesNoCancelDialogResult> AskUserHowToProceedWithUnsavedEditorPageInformation()
     {
         YesNoCancelMessageResults result = await _DialogService.SendYesNoCancelRequest(
-            headline: "Unsaved property changes",
+            title: "Unsaved property changes",
             message: "Do you want to save your unsaved property changes?",
-            checkboxText: "macroeditor_save_unsaved_page_properties",
-            dialogButtonFocus: YesNoCancelDialogButtonFocus.Yes,
-            defaultResult: YesNoCancelDialogResult.Yes,
+            messageIdentifier: "macroeditor_save_unsaved_page_properties",
+            buttonFocus: YesNoCancelDialogButtonFocus.Yes,
+            defaultAnswer: YesNoCancelDialogResult.Yes,
             iconKind: DialogIconKind.Info);
 
         return result.Result;

@@ -218,7 +218,7 @@ namespace TorleLor.Editor.Services
             }
         }
 
-        private void SendActivity(string text, MessagePriority priority = MessagePriority.None)
+        private void SendActivity(string text, MessagePriority priority = MessagePriority.Default)
         {
             var message = new AddMessageToEditorActivityMessage(text, priority);
             _Messenger.Send(message);

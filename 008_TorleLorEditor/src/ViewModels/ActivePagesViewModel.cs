@@ -276,7 +276,7 @@ namespace TorleLor.Editor.ViewModels
 		/// </summary>
 		public void SendActivity(
 			   string text,
-			   MessagePriority priority = MessagePriority.None)
+			   MessagePriority priority = MessagePriority.Default)
 		{
 			AddMessageToEditorActivityMessage message = new(text, priority: priority);
 

@@ -163,11 +163,17 @@ namespace SiMon_Common.Enums
         FilesOutline,
         FileTextOutline,
         FileSpreadsheetOutline,
+        FileDocumentPlusOutline,
+        FileImportOutline,
+        FileExportOutline,
+        FileSearchOutline,
+        History,
+        Edit_Size1,
     }
 
     /// <summary>
     /// Lists the same members in the same order as DialogIconKind up to FilesOutline, so the
-    /// numbers match for those members; the last two dialog kinds have no counterpart here.
+    /// numbers match for those members; the dialog kinds after it have no counterpart here.
     /// </summary>
     public enum MenuIconKind
     {

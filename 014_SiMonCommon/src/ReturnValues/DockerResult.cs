@@ -1,7 +1,6 @@
 using Docker.DotNet;
 using OneOf;
 using OneOf.Types;
-using SiMon_Classes.VB;
 using SiMon_Common.Services.Docker;
 
 // ReSharper disable once CheckNamespace

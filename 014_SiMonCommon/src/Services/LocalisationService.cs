@@ -42,8 +42,8 @@ namespace SiMon_Common.Services
             // callers read the type from the value.
             return new Dictionary<LocalisationType, LocalisationHelper>()
             {
-                { LocalisationType.en_US, new LocalisationHelper("English", "en-US", LocalisationType.en_US, true) },
-                { LocalisationType.de_DE, new LocalisationHelper("Deutsch/German", "de-DE", LocalisationType.de_DE, false) }
+                { LocalisationType.English, new LocalisationHelper("English", "en-US", LocalisationType.English, true) },
+                { LocalisationType.German, new LocalisationHelper("Deutsch/German", "de-DE", LocalisationType.German, false) }
             };
         }
 
@@ -125,7 +125,7 @@ namespace SiMon_Common.Services
         /// <returns>The default <see cref="LocalisationType"/></returns>
         public LocalisationType GetDefaultLocalisation()
         {
-            return LocalisationType.en_US;
+            return LocalisationType.English;
         }
 
         /// <summary>

@@ -152,7 +152,7 @@ public class MemoryLocalStorageService : ILocalStorageService
 	/// <summary>
 	/// Ignores the file paths, so an import flow built on this store sees no profiles.
 	/// </summary>
-	public async Task<List<(clsUserProfile profile, string password)>> GetUserProfilesAndPasswordsFromLocalFileStorage(List<string> filepaths)
+	public async Task<List<(clsUserProfile Profile, string Password)>> GetUserProfilesAndPasswordsFromLocalFileStorage(List<string> filepaths)
 	{
 		await Task.CompletedTask;
 
@@ -174,7 +174,7 @@ public class MemoryLocalStorageService : ILocalStorageService
 	}
 
 
-	public async Task ImportProfilesAndPasswords(List<(clsUserProfile profile, string? password)> profilesAndPasswords)
+	public async Task ImportProfilesAndPasswords(List<(clsUserProfile Profile, string? Password)> profilesAndPasswords)
 	{
 		await Task.CompletedTask;
 	}

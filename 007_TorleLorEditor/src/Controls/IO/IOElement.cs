@@ -113,7 +113,7 @@ public partial class IOElement : EditorItemBase, IIOElement
     /// </summary>
     public bool HasMetaData => MetaProperties.Count > 0;
 
-    public bool IsDataKonfigConnectionType => MetaValueInputType == MetaValueInputType.DataKonfigValue;
+    public bool IsDataKonfigConnectionType => MetaValueInputType == MetaValueInputType.DataKonfig;
 
     #endregion IIOElement implementation
 
@@ -214,17 +214,17 @@ public partial class IOElement : EditorItemBase, IIOElement
     }
 
     /// <summary>
-    /// Every type is selectable when the status is None. DataBaseControl is also selectable under
-    /// MacroInput, and Output under MacroOutput. For example, an Output element returns false under
-    /// MacroInput and shows red on hover.
+    /// Every type is selectable when the status is All. Input is also selectable under
+    /// InputsOnly, and Output under OutputsOnly. For example, an Output element returns false under
+    /// InputsOnly and shows red on hover.
     /// </summary>
     protected bool IsSelectable(AvailableSelectionStatus currentStatus)
     {
         return IOElementType switch
         {
-            IOElementType.DataBaseControl => currentStatus is AvailableSelectionStatus.None or AvailableSelectionStatus.MacroInput,
-            IOElementType.Output => currentStatus is AvailableSelectionStatus.None or AvailableSelectionStatus.MacroOutput,
-            _ => currentStatus is AvailableSelectionStatus.None
+            IOElementType.Input => currentStatus is AvailableSelectionStatus.All or AvailableSelectionStatus.InputsOnly,
+            IOElementType.Output => currentStatus is AvailableSelectionStatus.All or AvailableSelectionStatus.OutputsOnly,
+            _ => currentStatus is AvailableSelectionStatus.All
         };
     }
 

@@ -253,7 +253,7 @@ namespace TorleLor.Editor.Controls.Lines
                     SetLineMenuVisibility(false);
                     break;
 
-                case EditorItemStatus.Hover:
+                case EditorItemStatus.Hovered:
                     LineStrokeColor = HoverStrokeBrush;
                     SetLineMenuVisibility(false);
                     SetSegmentVisibility(true);

@@ -83,8 +83,8 @@ namespace TorleLor.Editor.Controls.Workspace
             ModelId = modelID;
             UsedDataKonfig = dataKonfig;
             IsReadOnly = dkIsReadOnly;
-            // True only for the gbool value type; every other type leaves it false.
-            IsBoolDatakonfig = dataKonfig.valuetyp == clsDataKonfig.DataKonfigTyp.gbool;
+            // True only for the _Bool value type; every other type leaves it false.
+            IsBoolDatakonfig = dataKonfig.valuetyp == clsDataKonfig.DataKonfigTyp._Bool;
 
             // Runs before initialisation so the item's brushes already hold these colours when it
             // is first shown.
@@ -115,7 +115,7 @@ namespace TorleLor.Editor.Controls.Workspace
             // Read-only is inferred from the stored input connector being hidden, matching how
             // CreateIO hides the input of read-only items.
             IsReadOnly = inputData.IsHidden;
-            IsBoolDatakonfig = UsedDataKonfig.valuetyp == clsDataKonfig.DataKonfigTyp.gbool;
+            IsBoolDatakonfig = UsedDataKonfig.valuetyp == clsDataKonfig.DataKonfigTyp._Bool;
             // Set before InitialiseItem so SetBasicDKProperties keeps the stored name instead of
             // replacing it with sName.
             DisplayName = itemData.DisplayName;
@@ -382,7 +382,7 @@ namespace TorleLor.Editor.Controls.Workspace
         {
             base.Container_MouseEnter(sender, e);
             if (CurrentStatus == EditorItemStatus.Selected) return;
-            RaiseChangeDatakonfigStatus(EditorItemStatus.Hover);
+            RaiseChangeDatakonfigStatus(EditorItemStatus.Hovered);
         }
 
         protected override void Container_MouseDown(object sender, MouseButtonEventArgs e)

@@ -117,10 +117,10 @@ public class EditorWorkspaceItem : EditorItemBase, IEditorWorkspaceItem
             case EditorItemStatus.Idle:
                 CurrentBackgroundBrush = IdleBackgroundBrush;
                 break;
-            case EditorItemStatus.MouseIsOver:
+            case EditorItemStatus.Hovered:
                 CurrentBackgroundBrush = HoverBackgroundBrush;
                 break;
-            case EditorItemStatus.IsSelected:
+            case EditorItemStatus.Selected:
                 CurrentBackgroundBrush = SelectedBackgroundBrush;
                 break;
         }
@@ -168,8 +168,8 @@ public class EditorWorkspaceItem : EditorItemBase, IEditorWorkspaceItem
     protected virtual void Container_MouseEnter( object sender, System.Windows.Input.MouseEventArgs e )
     {
         ContainerMouseEnter?.Invoke( this, PointerEventArgs.Empty );
-        if ( CurrentStatus == EditorItemStatus.IsSelected ) return;
-        SetStatus( EditorItemStatus.MouseIsOver );
+        if ( CurrentStatus == EditorItemStatus.Selected ) return;
+        SetStatus( EditorItemStatus.Hovered );
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ public class EditorWorkspaceItem : EditorItemBase, IEditorWorkspaceItem
     protected virtual void Container_MouseLeave( object sender, System.Windows.Input.MouseEventArgs e )
     {
         ContainerMouseLeave?.Invoke( this, PointerEventArgs.Empty );
-        if ( CurrentStatus == EditorItemStatus.IsSelected ) return;
+        if ( CurrentStatus == EditorItemStatus.Selected ) return;
         SetStatus( EditorItemStatus.Idle );
     }
 

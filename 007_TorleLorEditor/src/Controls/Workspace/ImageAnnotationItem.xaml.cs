@@ -395,12 +395,12 @@ public partial class ImageAnnotationItem : EditorWorkspaceItem, IImageAnnotation
                 CurrentInnerForegroundBrush = IdleTextForegroundBrush;
                 CurrentInnerBackgroundBrush = IdleTextBackgroundBrush;
                 break;
-            case EditorItemStatus.MouseIsOver:
+            case EditorItemStatus.Hovered:
                 CurrentInnerBorderBrush     = HoverBackgroundBrush;
                 CurrentInnerForegroundBrush = Brushes.White;
                 CurrentInnerBackgroundBrush  = _DarkerGreyBrush;
                 break;
-            case EditorItemStatus.IsSelected:
+            case EditorItemStatus.Selected:
                 CurrentInnerBorderBrush     = Brushes.Transparent;
                 CurrentInnerForegroundBrush = Brushes.White;
                 CurrentInnerBackgroundBrush = Brushes.Transparent;

@@ -322,17 +322,17 @@ public partial class TextAnnotationItem : EditorWorkspaceItem, ITextAnnotationEd
 
         switch (status)
         {
-            case EditorItemStatus.idle:
+            case EditorItemStatus.Idle:
                 CurrentInnerBorderBrush = Brushes.Transparent; 
                 CurrentInnerForegroundBrush = IdleTextForegroundBrush;
                 CurrentInnerBackgroundBrush = IdleTextBackgroundBrush;
                 break;
-            case EditorItemStatus.hover:
+            case EditorItemStatus.Hovered:
                 CurrentInnerBorderBrush = HoverBackgroundBrush;
                 CurrentInnerForegroundBrush = Brushes.White;
                 CurrentInnerBackgroundBrush = _DarkerGreyBrush;
                 break;
-            case EditorItemStatus.selection:
+            case EditorItemStatus.Selected:
                 CurrentInnerBorderBrush = Brushes.Transparent; 
                 CurrentInnerForegroundBrush = Brushes.White;
                 CurrentInnerBackgroundBrush = Brushes.Transparent;

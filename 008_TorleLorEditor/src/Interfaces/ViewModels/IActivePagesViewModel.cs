@@ -21,5 +21,5 @@ public interface IActivePagesViewModel : IRecipient<HighlightPageMessage>,
     /// <summary>
     /// Defaults to Info priority when none is given.
     /// </summary>
-    void SendActivity(string text, MessagePriority priority = MessagePriority.Info);
+    void SendActivity(string text, MessagePriority priority = MessagePriority.Information);
 }

@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using SiMon_Classes;
-using SiMon_Classes.StartupData;
 using SiMon_Common.Services.Docker;
 using SiMon_Common.Models;
 

@@ -1,0 +1,6 @@
+namespace SiMon_Common.Utility.Csv;
+
+/// <summary>
+/// A comment line that holds no column names.
+/// </summary>
+public record HeaderWithoutColumns;

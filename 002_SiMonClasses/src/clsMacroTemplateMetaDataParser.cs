@@ -79,7 +79,7 @@ public class clsMacroTemplateMetaDataParser : clsMetaDataParserBase<clsMacroTemp
         var copyMacroCodeWithoutMeta = new StringBuilder();
         // foundMetaDataInLine is 1-based, so using it as a 0-based start skips exactly the meta
         // line and everything above it; e.g. meta on line 2 means copying from index 2.
-        var copyLinesStart = foundMetaDataInLine + 1;
+        var copyLinesStart = foundMetaDataInLine;
         var copyLinesTo = mcLines.Length - 1;
 
         for (int i = copyLinesStart; i <= copyLinesTo; i++)
@@ -144,7 +144,7 @@ public class clsMacroTemplateMetaDataParser : clsMetaDataParserBase<clsMacroTemp
         if (resultString is null) return false;
 
         var copyMacroCodeWithoutMeta = new StringBuilder();
-        var copyLinesStart = foundMetaDataInLine + 1;
+        var copyLinesStart = foundMetaDataInLine;
         var copyLinesTo = mcLines.Length - 1;
 
         for (int i = copyLinesStart; i <= copyLinesTo; i++)

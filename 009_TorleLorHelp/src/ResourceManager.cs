@@ -87,7 +87,7 @@ public partial class ResourceManager : IResourceManager
             };
 
             var relativeFilepath = RemovePrefix(filepath, prefix);
-            var pathSegments = relativeFilepath.Split('.', StringSplitOptions.TrimEntries);
+            var pathSegments = relativeFilepath.Split('.', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries);
             IntegratePathsIntoRootNode(rootNode, pathSegments, fileNode);
         }
 

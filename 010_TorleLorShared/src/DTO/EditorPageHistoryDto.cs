@@ -16,11 +16,11 @@ public record EditorPageHistoryDto
     /// Items are copied into a new list, so later changes to the passed sequence do not show here;
     /// a null sequence throws.
     /// </summary>
-    public EditorPageHistoryDto(Guid historyId, Guid editorPageId, IEnumerable<EditorPageHistoryItemDto> historyItems)
+    public EditorPageHistoryDto(Guid historyId, Guid editorPageId, List<EditorPageHistoryItemDto> historyElements)
     {
         HistoryId = historyId;
         EditorPageId = editorPageId;
-        HistoryElements.AddRange(historyItems);
+        HistoryElements.AddRange(historyElements);
     }
 }
 
@@ -35,9 +35,9 @@ public record EditorPageHistoryItemDto
     /// </summary>
     public string ActivityData { get; } = string.Empty;
 
-    public EditorPageHistoryItemDto(Guid itemId, HistoryEditorAction action, DateTime timestamp, string activityData)
+    public EditorPageHistoryItemDto(Guid historyItemId, HistoryEditorAction action, DateTime timestamp, string activityData)
     {
-        HistoryItemId = itemId;
+        HistoryItemId = historyItemId;
         Action = action;
         Timestamp = timestamp;
         ActivityData = activityData;

@@ -1,5 +1,4 @@
 namespace TorleLor.Shared.DTO;
-using SiMon_Common.Rops;
 
 /// <summary>
 /// Record equality compares Bytes by array reference, not by content.

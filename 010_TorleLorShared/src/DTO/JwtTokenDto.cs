@@ -1,5 +1,4 @@
 using System;
-using SiMon_Common.Rops;
 
 namespace TorleLor.Shared.DTO;
 /// <summary>

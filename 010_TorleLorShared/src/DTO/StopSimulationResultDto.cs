@@ -1,5 +1,4 @@
 using System;
-using SiMon_Common.Interfaces.WorkerManager;
 
 namespace TorleLor.Shared.DTO;
 

@@ -9,8 +9,14 @@ public class NotFoundException(string message) : Exception(message);
 /// Resembles a not found exception for a generic type
 /// </summary>
 /// <typeparam name="T"></typeparam>
-public class NotFoundException<T>() : NotFoundException($"Item of type {typeof(T).Name} was not found")
+public class NotFoundException<T> : NotFoundException
 {
+    /// <summary>
+    /// Generates a not found exception without an identifier
+    /// </summary>
+    public NotFoundException() : base($"Item of type {typeof(T).Name} was not found")
+    { }
+
     /// <summary>
     /// Generates a not found exception using an int as an identifier
     /// </summary>

@@ -130,7 +130,7 @@ public abstract class ValidationLogService : IValidationLogService
             {
                 builder.Append("Appended objects:").AppendLine().AppendLine();
 
-                failure.AppendFailureObjects(builder, true).AppendLine();
+                builder.AppendFailureObjects(failure, true).AppendLine();
             }
         }
 

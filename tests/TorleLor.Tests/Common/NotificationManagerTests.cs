@@ -1,0 +1,150 @@
+using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Extensions.DependencyInjection;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Services;
+using SiMon_Common.Services.Notifications;
+using SiMon_Common.ViewModels;
+
+namespace TorleLor.Tests.Common;
+
+public class NotificationManagerTests
+{
+    // Only the type argument of AddNotificationManager; never resolved here.
+    private sealed class DetailViewModel(ICommunicationService communication) : BaseNotificationDetailViewModel(communication);
+
+    private readonly IMessenger _Messenger = new StrongReferenceMessenger();
+    private readonly INotificationManagerService _Manager;
+
+    // Registered as 003's Bootstrapper does: default dispatcher, messenger, AddNotificationManager.
+    public NotificationManagerTests()
+    {
+        var services = new ServiceCollection();
+        services.AddSingleton(_Messenger);
+        services.AddSingleton<IDispatcherService, DefaultDispatcherService>();
+        services.AddNotificationManager<DetailViewModel>();
+        _Manager = services.BuildServiceProvider().GetRequiredService<INotificationManagerService>();
+        _Manager.FadeoutDuration = 0;
+    }
+
+    private static readonly TextNotificationArgs Sticky = new() { HideAutomatically = false };
+
+    private static async Task WaitUntil(Func<bool> condition)
+    {
+        var deadline = DateTime.UtcNow.AddSeconds(5);
+        while (!condition() && DateTime.UtcNow < deadline) await Task.Delay(10);
+        Assert.True(condition(), "condition not met within 5 s");
+    }
+
+    [Fact]
+    public async Task TextMessage_ShowsANotification_ThatLeavesWhenTheUserHidesIt()
+    {
+        _Messenger.Send(new TextNotificationMessage("Import", "3 lines skipped", NotificationType.Warning,
+            showIcon: true, showHeader: false, hideAutomatically: false, hideAfterMilliseconds: 0));
+
+        var notification = Assert.IsType<TextNotification>(Assert.Single(_Manager.Notifications));
+        Assert.Equal(("Import", "3 lines skipped", NotificationType.Warning),
+            (notification.Header, notification.Message, notification.NotificationType));
+        Assert.True(notification.ShowIcon);
+        Assert.False(notification.HasHeader);
+
+        notification.StartHidingNotificationCommand.Execute(null);
+
+        await WaitUntil(() => _Manager.Notifications.Count == 0);
+        Assert.True(notification.IsHidden);
+    }
+
+    [Fact]
+    public async Task TextNotification_HidesItselfOnlyWithTheFlagAndAPositiveDelay()
+    {
+        _Manager.ShowInformation("kept", "flag off", new TextNotificationArgs { HideAutomatically = false, HideAfterMilliseconds = 20 });
+        _Manager.ShowInformation("kept", "no delay", new TextNotificationArgs { HideAfterMilliseconds = 0 });
+        _Manager.ShowSuccess("gone", "auto", new TextNotificationArgs { HideAfterMilliseconds = 20 });
+
+        await WaitUntil(() => _Manager.Notifications.All(x => x.Header != "gone"));
+        await Task.Delay(200);
+        Assert.Equal(["flag off", "no delay"], _Manager.Notifications.Select(x => x.Message));
+    }
+
+    [Theory]
+    [InlineData(NotificationManagerInsertDirection.TopToBottom, "second")]
+    [InlineData(NotificationManagerInsertDirection.BottomToTop, "first")]
+    public void InsertDirection_DecidesWhereTheNewestGoes(NotificationManagerInsertDirection direction, string last)
+    {
+        _Manager.InsertDirection = direction;
+
+        _Manager.ShowError("first", "", Sticky);
+        _Manager.ShowError("second", "", Sticky);
+
+        Assert.Equal(last, _Manager.Notifications[^1].Header);
+    }
+
+    [Fact]
+    public async Task YesNoCancelMessage_RepliesWithAController_ThatReturnsTheAnswer()
+    {
+        var controller = _Messenger.Send(new YesNoCancelNotificationMessage("Save?", "Unsaved changes")).Response;
+        var question = controller.Notification;
+        Assert.Same(question, Assert.Single(_Manager.Notifications));
+        Assert.True(question.HasNegativeOption);
+
+        var answer = Task.Run(controller.WaitForSelection);
+        question.SetResultCommand.Execute(QuestionNotificationResult.Negative);
+
+        Assert.Same(answer, await Task.WhenAny(answer, Task.Delay(5000)));
+        Assert.Equal(QuestionNotificationResult.Negative, await answer);
+        await WaitUntil(() => _Manager.Notifications.Count == 0);
+    }
+
+    [Fact]
+    public void ConfirmCancel_ControllerHideRemovesTheNotificationAtOnce()
+    {
+        var controller = _Manager.ShowConfirmCancel("Delete?", "");
+
+        controller.HideNotification();
+
+        Assert.Empty(_Manager.Notifications);
+        Assert.True(controller.Notification.IsHidden);
+    }
+
+    [Fact]
+    public async Task Details_CustomActionRunsWhenRequested_ThenTheNotificationLeaves()
+    {
+        var ran = false;
+        _Manager.ShowError("Failed", "", new TextNotificationArgs
+        {
+            HideAutomatically = false,
+            Details = new CustomActionNotificationDetails(new Task(() => ran = true)),
+            DetailsDescription = "Retry"
+        });
+        var notification = Assert.Single(_Manager.Notifications);
+        Assert.Equal("Retry", notification.DetailDescription);
+
+        notification.ShowDetailsCommand.Execute(null);
+
+        await WaitUntil(() => _Manager.Notifications.Count == 0);
+        Assert.True(ran);
+    }
+
+    [Fact]
+    public void DeterminedProgress_ClampsThePercentage_AndAFailureFinishesAsError()
+    {
+        var controller = _Manager.ShowDeterminedProgress("Import", "running");
+        var notification = controller.Notification;
+
+        controller.UpdateStatus(3, 12);
+        Assert.Equal(25, notification.CurrentProgress, 9);
+        controller.UpdateStatus(13, 12);
+        Assert.Equal(100, notification.CurrentProgress);
+        controller.UpdateStatus(-5.0);
+        Assert.Equal(0, notification.CurrentProgress);
+        controller.UpdateStatus(4, 0);
+        Assert.Equal(0, notification.CurrentProgress);
+
+        controller.SetFinished(success: false, "Import failed");
+
+        Assert.True(notification.HasFinished);
+        Assert.False(notification.Success);
+        Assert.Equal(("Import failed", NotificationType.Error, false),
+            (notification.Message, notification.NotificationType, notification.HasHeader));
+        Assert.Single(_Manager.Notifications);
+    }
+}

@@ -184,7 +184,7 @@ namespace TorleLor.Client.Library.Models
             }
 
             // Only the first item of the result is used.
-            var result = await communicationService.Dialogs.SendGenericSelectionRequest<GenericDialogSelectable>(genericSelectionOptions, null, false, "Please select the data source you wish to use", "Data source selection");
+            var result = await communicationService.Dialogs.SendGenericSelectionRequest(genericSelectionOptions, null, false, "Please select the data source you wish to use", "Data source selection");
 
             if (result == null || result.Count <= 0)
             {

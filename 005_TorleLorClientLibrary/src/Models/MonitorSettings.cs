@@ -74,7 +74,7 @@ namespace TorleLor.Client.Library.Models
     private void SetDefaultTimeSpan()
     {
       this.TimeBasedInputValue = 5; // Minutes
-      this.TimeBasedResolution = TimeBasedTriggerType.Minutes;
+      this.TimeBasedResolution = TimeBasedTriggerType.Minute;
     }
     
     /// <summary>
@@ -91,9 +91,9 @@ namespace TorleLor.Client.Library.Models
         // Example: Minutes with an input of 5 gives 00:05:00; an unknown unit gives zero.
         this.MonitorInterval = this.TimeBasedResolution switch
         {
-          TimeBasedTriggerType.Hours => TimeSpan.FromHours(this.TimeBasedInputValue),
-          TimeBasedTriggerType.Minutes => TimeSpan.FromMinutes(this.TimeBasedInputValue),
-          TimeBasedTriggerType.Seconds => TimeSpan.FromSeconds(this.TimeBasedInputValue),
+          TimeBasedTriggerType.Hour => TimeSpan.FromHours(this.TimeBasedInputValue),
+          TimeBasedTriggerType.Minute => TimeSpan.FromMinutes(this.TimeBasedInputValue),
+          TimeBasedTriggerType.Second => TimeSpan.FromSeconds(this.TimeBasedInputValue),
           _ => TimeSpan.Zero,
         };
       }
@@ -106,9 +106,9 @@ namespace TorleLor.Client.Library.Models
     {
       this.TimeBasedInputValue = this.TimeBasedResolution switch
       {
-        TimeBasedTriggerType.Hours => MonitorInterval.TotalHours,
-        TimeBasedTriggerType.Minutes => MonitorInterval.TotalMinutes,
-        TimeBasedTriggerType.Seconds => MonitorInterval.TotalSeconds,
+        TimeBasedTriggerType.Hour => MonitorInterval.TotalHours,
+        TimeBasedTriggerType.Minute => MonitorInterval.TotalMinutes,
+        TimeBasedTriggerType.Second => MonitorInterval.TotalSeconds,
         _ => 0.0,
       };
     }

@@ -25,7 +25,7 @@ namespace TorleLor.Client.Library.Models
 
         public bool HasMetaData => MetaData.Count > 0;
         public bool IsInput => PropertyType == ModelConfigurationPropertyType.Input;
-        public bool IsConfig => PropertyType == ModelConfigurationPropertyType.Config;
+        public bool IsConfig => PropertyType == ModelConfigurationPropertyType.Configuration;
         public bool IsOutput => PropertyType == ModelConfigurationPropertyType.Output;
 
         /// <summary>

@@ -1,6 +1,6 @@
 #nullable disable
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Utility;
 using TorleLor.Shared.DTO;
 using System.Collections.ObjectModel;

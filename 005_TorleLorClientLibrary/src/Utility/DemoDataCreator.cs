@@ -1,5 +1,4 @@
 using TorleLor.Shared.DTO;
-using TorleLor.Shared.Data.Models;
 using System.Text.Json;
 
 namespace TorleLor.Client.Library.Utility

@@ -17,7 +17,7 @@ namespace TorleLor.Client.Library.Utility
             return RetrieveValueBasedOnType(fixedValueElement, expectedDataType);
         }
 
-        public static object? RetrieveValueBasedOnType(JsonElement fixedValueElement, Type expectedDataType)
+        public static object? RetrieveValueBasedOnType(this JsonElement fixedValueElement, Type expectedDataType)
         {
             if (expectedDataType == null)
             {

@@ -5,14 +5,8 @@ namespace TorleLor.Tests.Common;
 
 public sealed class TempCsvFile : IDisposable
 {
-    public TempCsvFile(params string[] lines)
-    {
-        Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"csvtest-{Guid.NewGuid():N}.csv");
-        File.WriteAllLines(Path, lines);
-    }
-
-    public string Path { get; }
-
+    public TempCsvFile(params string[] lines) => File.WriteAllLines(Path, lines);
+    public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"csvtest-{Guid.NewGuid():N}.csv");
     public void Dispose() => File.Delete(Path);
 }
 
@@ -24,7 +18,7 @@ public class CsvImportTests
         public void Report(int value) => Reports.Add(value);
     }
 
-    // As 003's CsvImportProvider.ImportDateTimeValueCollection: separator, progress and culture from the options.
+    // As 003's CsvImportProvider: separator, progress and culture from the options, columns chosen by the user.
     [Fact]
     public void ParseDateTimeDoubleLines_SortsEveryLineAndRecordsTheDateRange()
     {
@@ -37,16 +31,17 @@ public class CsvImportTests
         };
         string[] lines =
         [
-            "# time;value",
-            "2024-01-02 10:00;1.5",
+            "# id;value;time",
+            "a;1.5;2024-01-02 10:00",
             "",
-            "2024-01-01 08:00;-2",
-            "2024-01-03 00:00;abc",
+            "b;-2;2024-01-01 08:00",
+            "c;abc;2024-01-03 00:00",
             "   ",
-            "2024-01-04 00:00;7",
+            "d;5",
+            "e;7;2024-01-04 00:00",
         ];
 
-        var result = CsvParser.ParseDateTimeDoubleLines(lines, options.Separator.Character, 0, 1,
+        var result = CsvParser.ParseDateTimeDoubleLines(lines, options.Separator.Character, datetimeIndex: 2, valueIndex: 1,
             options.Progress, options.Culture.Culture);
 
         var values = result.ParsedValues.OfType<DateTimeDouble>().ToList();
@@ -54,24 +49,11 @@ public class CsvImportTests
         Assert.Equal(new DateTime(2024, 1, 2, 10, 0, 0), values[0].Value1);
         Assert.Equal([0], result.CommentLines);
         Assert.Equal([2, 5], result.EmptyLines);
-        var issue = Assert.Single(result.LinesWithParseIssues);
-        Assert.Equal(4, issue.LineIndex);
-        Assert.Equal("2024-01-03 00:00;abc", issue.Line);
+        Assert.Equal([4, 6], result.LinesWithParseIssues.Select(x => x.LineIndex));
+        Assert.Equal("d;5", result.LinesWithParseIssues[1].Line);
         Assert.Equal(new DateTime(2024, 1, 1, 8, 0, 0), result.EarliestDate);
         Assert.Equal(new DateTime(2024, 1, 4), result.LatestDate);
         Assert.Equal(Enumerable.Range(0, lines.Length), progress.Reports);
-    }
-
-    [Fact]
-    public void ParseDateTimeDoubleLines_ReadsTheChosenColumns_AndAMissingColumnIsAnIssue()
-    {
-        var result = CsvParser.ParseDateTimeDoubleLines(["x|4.25|2024-05-06 07:08", "x|1"], '|',
-            datetimeIndex: 2, valueIndex: 1);
-
-        var value = Assert.IsType<DateTimeDouble>(Assert.Single(result.ParsedValues));
-        Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 0), value.Timestamp);
-        Assert.Equal(4.25, value.Value);
-        Assert.Equal(1, Assert.Single(result.LinesWithParseIssues).LineIndex);
     }
 
     [Fact]
@@ -81,17 +63,11 @@ public class CsvImportTests
         try
         {
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var invariant = CsvParser.ParseDateTimeDoubleLine("2024-02-01 10:00;1.5", ';').AsT0;
+            var german = CsvParser.ParseDateTimeDoubleLine("01.02.2024 10:00;1,5", ';', formatProvider: CultureInfo.CurrentCulture).AsT0;
 
-            var invariant = CsvParser.ParseDateTimeDoubleLine("2024-02-01 10:00;1.5", ';');
-            var german = CsvParser.ParseDateTimeDoubleLine("01.02.2024 10:00;1,5", ';',
-                formatProvider: new CultureInfo("de-DE"));
-
-            foreach (var parsed in new[] { invariant, german })
-            {
-                Assert.True(parsed.TryPickT0(out var value, out _));
-                Assert.Equal(new DateTime(2024, 2, 1, 10, 0, 0), value.Timestamp);
-                Assert.Equal(1.5, value.Value);
-            }
+            Assert.Equal((new DateTime(2024, 2, 1, 10, 0, 0), 1.5), (invariant.Timestamp, invariant.Value));
+            Assert.Equal((invariant.Timestamp, invariant.Value), (german.Timestamp, german.Value));
         }
         finally
         {

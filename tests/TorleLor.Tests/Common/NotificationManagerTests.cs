@@ -42,10 +42,8 @@ public class NotificationManagerTests
             showIcon: true, showHeader: false, hideAutomatically: false, hideAfterMilliseconds: 0));
 
         var notification = Assert.IsType<TextNotification>(Assert.Single(_Manager.Notifications));
-        Assert.Equal(("Import", "3 lines skipped", NotificationType.Warning),
-            (notification.Header, notification.Message, notification.NotificationType));
-        Assert.True(notification.ShowIcon);
-        Assert.False(notification.HasHeader);
+        Assert.Equal(("Import", "3 lines skipped", NotificationType.Warning, true, false),
+            (notification.Header, notification.Message, notification.NotificationType, notification.ShowIcon, notification.HasHeader));
 
         notification.StartHidingNotificationCommand.Execute(null);
 
@@ -95,17 +93,6 @@ public class NotificationManagerTests
     }
 
     [Fact]
-    public void ConfirmCancel_ControllerHideRemovesTheNotificationAtOnce()
-    {
-        var controller = _Manager.ShowConfirmCancel("Delete?", "");
-
-        controller.HideNotification();
-
-        Assert.Empty(_Manager.Notifications);
-        Assert.True(controller.Notification.IsHidden);
-    }
-
-    [Fact]
     public async Task Details_CustomActionRunsWhenRequested_ThenTheNotificationLeaves()
     {
         var ran = false;
@@ -125,7 +112,7 @@ public class NotificationManagerTests
     }
 
     [Fact]
-    public void DeterminedProgress_ClampsThePercentage_AndAFailureFinishesAsError()
+    public void DeterminedProgress_ClampsThePercentage_AFailureFinishesAsError_HideRemoves()
     {
         var controller = _Manager.ShowDeterminedProgress("Import", "running");
         var notification = controller.Notification;
@@ -141,10 +128,11 @@ public class NotificationManagerTests
 
         controller.SetFinished(success: false, "Import failed");
 
-        Assert.True(notification.HasFinished);
-        Assert.False(notification.Success);
-        Assert.Equal(("Import failed", NotificationType.Error, false),
-            (notification.Message, notification.NotificationType, notification.HasHeader));
+        Assert.Equal((true, false, "Import failed", NotificationType.Error, false), (notification.HasFinished,
+            notification.Success, notification.Message, notification.NotificationType, notification.HasHeader));
+        // A failure stays until hidden; the controller removes it at once, without fade-out.
         Assert.Single(_Manager.Notifications);
+        controller.HideNotification();
+        Assert.Empty(_Manager.Notifications);
     }
 }

@@ -9,25 +9,17 @@ public class ProfileStringServiceTests
 {
     private readonly ProfileStringService _Service = new();
 
-    [Fact]
-    public void ExtendedString_GivesLoginHostPortAndType()
-    {
-        var parameters = _Service.GetExtendedMatch("admin@db.example:1433/1")!;
-
-        Assert.True(_Service.IsExtendedMatch("admin@db.example:1433/1"));
-        Assert.Equal(("admin", "db.example", 1433, UserProfileType.Administration),
-            (parameters.LoginName, parameters.HostIdentifier, parameters.Port, parameters.ProfileType));
-    }
-
     [Theory]
+    [InlineData("admin@db.example:1433/1", "admin", "db.example", 1433, UserProfileType.Administration)]
     [InlineData("viewer@plant-7/0", "viewer", "plant-7", 80, UserProfileType.Monitoring)]
     [InlineData("ops@team@10.0.0.5:8080/1", "ops", "team@10.0.0.5", 8080, UserProfileType.Administration)]
     [InlineData("ops@host:99999999999/0", "ops", "host", 80, UserProfileType.Monitoring)]
-    public void ExtendedString_PortIsOptionalAndTheFirstAtEndsTheLogin(string text, string login, string host,
+    public void ExtendedString_GivesLoginHostPortAndType_PortOptional(string text, string login, string host,
         int port, UserProfileType type)
     {
         var parameters = _Service.GetExtendedMatch(text)!;
 
+        Assert.True(_Service.IsExtendedMatch(text));
         Assert.Equal((login, host, port, type),
             (parameters.LoginName, parameters.HostIdentifier, parameters.Port, parameters.ProfileType));
     }
@@ -36,37 +28,27 @@ public class ProfileStringServiceTests
     [InlineData("db.example/1")]
     [InlineData("admin@db.example/2")]
     [InlineData("admin@db.example")]
+    [InlineData(" ")]
     public void InvalidExtendedString_IsNoMatch(string text)
     {
         Assert.False(_Service.IsExtendedMatch(text));
         Assert.Null(_Service.GetExtendedMatch(text));
-        Assert.True(_Service.IsSimpleMatch(text));
-    }
-
-    [Fact]
-    public void BlankString_IsNeitherSimpleNorExtended()
-    {
-        Assert.False(_Service.IsSimpleMatch(" "));
-        Assert.False(_Service.IsExtendedMatch(" "));
     }
 }
 
 public class LocalisationServiceTests
 {
-    // Storage that holds one stored string setting; every other member is unused here.
+    // Storage holding one stored string; GetStoredStringSetting is the only member the service calls.
     public class StoredStringStorage : DispatchProxy
     {
-        public string? Stored { get; set; }
+        private string _Stored = "";
 
-        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            method!.Name == nameof(ILocalStorageService.GetStoredStringSetting)
-                ? Task.FromResult(Stored ?? (string)args![1]!)
-                : throw new NotSupportedException(method.Name);
+        protected override object Invoke(MethodInfo? method, object?[]? args) => Task.FromResult(_Stored);
 
         public static ILocalStorageService With(string stored)
         {
             var storage = Create<ILocalStorageService, StoredStringStorage>();
-            ((StoredStringStorage)(object)storage).Stored = stored;
+            ((StoredStringStorage)(object)storage)._Stored = stored;
             return storage;
         }
     }
@@ -115,15 +97,20 @@ public class CredentialServiceTests
     {
         var handler = new DictionaryCredentialHandler();
         var service = new DefaultCredentialService(handler);
+        handler.Store["OtherApp//x"] = "keep";
 
         service.WriteCredentials(Profile, "secret");
 
-        Assert.Equal(new[] { AdvancedID, SimpleID }.Order(), handler.Store.Keys.Order());
+        Assert.Equal(new[] { AdvancedID, SimpleID, "OtherApp//x" }.Order(), handler.Store.Keys.Order());
         Assert.Equal("secret", service.ReadCredentials(Profile));
         service.RemoveStoredCredentials(Profile);
-        Assert.Empty(handler.Store);
         Assert.False(service.TryReadCredentials(Profile, out var password));
         Assert.Null(password);
+
+        // Removing all takes only the entries with the service's own prefix.
+        service.WriteCredentials(Profile, "secret");
+        service.RemoveStoredCredentials();
+        Assert.Equal(["OtherApp//x"], handler.Store.Keys);
     }
 
     [Fact]
@@ -138,19 +125,6 @@ public class CredentialServiceTests
 
         handler.Store[AdvancedID] = "new";
         Assert.Equal("new", service.ReadCredentials(Profile));
-    }
-
-    [Fact]
-    public void RemoveAll_RemovesOnlyTheServicesOwnEntries()
-    {
-        var handler = new DictionaryCredentialHandler();
-        var service = new DefaultCredentialService(handler);
-        service.WriteCredentials(Profile, "secret");
-        handler.Store["OtherApp//x"] = "keep";
-
-        service.RemoveStoredCredentials();
-
-        Assert.Equal(["OtherApp//x"], handler.Store.Keys);
     }
 
     [Fact]

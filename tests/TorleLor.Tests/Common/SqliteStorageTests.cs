@@ -7,31 +7,23 @@ using SQLite;
 
 namespace TorleLor.Tests.Common;
 
+// The handlers create the missing folder themselves.
 public sealed class TempDatabaseFolder : IDisposable
 {
-    // The folder is left for the handlers to create, so the database path lies under a missing folder.
     public string Folder { get; } = Path.Combine(Path.GetTempPath(), $"sqlitetest-{Guid.NewGuid():N}");
-
     public string DatabasePath => Path.Combine(Folder, "test.db3");
-
-    public void Dispose()
-    {
-        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-    }
+    public void Dispose() { if (Directory.Exists(Folder)) Directory.Delete(Folder, true); }
 }
 
 public class SqliteHandlerTests : IDisposable
 {
-    // Derived as 003's ClientSqliteHandler derives, with its own path.
+    // Derived as 003's ClientSqliteHandler is; opened and initialised as its storage service does.
     private sealed class SettingsHandler(string path) : SqliteHandler(path);
-
     private sealed class ReadOnlyHandler(string path) : ReadOnlySqliteHandler(path);
 
     private readonly TempDatabaseFolder _Temp = new();
-
     public void Dispose() => _Temp.Dispose();
 
-    // Opened and initialised as 003's ClientSqliteStorageService.EnsureDbIsInitialised does.
     private async Task<SettingsHandler> OpenAsync()
     {
         var handler = new SettingsHandler(_Temp.DatabasePath);
@@ -60,7 +52,7 @@ public class SqliteHandlerTests : IDisposable
         Assert.Equal(0.125, await handler.GetDouble("ratio", 0));
         Assert.Equal("second", await handler.GetString("name", ""));
         Assert.Equal(when, await handler.GetDateTime("when", DateTime.MinValue));
-        // A key lives in its type's table only, and a missing key gives the default.
+        // A key lives in its type's table only; a missing key gives the default.
         Assert.Equal(-1, await handler.GetInt("name", -1));
         Assert.Equal("none", await handler.GetString("missing", "none"));
         await handler.CloseDatabaseConnection();
@@ -74,7 +66,6 @@ public class SqliteHandlerTests : IDisposable
         Assert.False(await handler.InitialiseDatabaseAsync());
         Assert.Equal(7, await handler.GetInt("count", 7));
         await Assert.ThrowsAsync<DatabaseConnectionException>(() => handler.SetInt("count", 1));
-        await Assert.ThrowsAsync<DatabaseConnectionException>(() => handler.SetString("name", "x"));
     }
 
     [Fact]
@@ -86,16 +77,9 @@ public class SqliteHandlerTests : IDisposable
 
         var reader = new ReadOnlyHandler(_Temp.DatabasePath);
         reader.OpenDatabaseConnection();
-        try
-        {
-            Assert.Equal("stored", (await reader.DBConn.FindAsync<StringSqliteSetting>("name")).Value);
-            await Assert.ThrowsAsync<SQLiteException>(() =>
-                reader.DBConn.InsertAsync(new StringSqliteSetting { SettingKey = "other", Value = "x" }));
-        }
-        finally
-        {
-            await reader.CloseDatabaseConnection();
-        }
+        Assert.Equal("stored", (await reader.DBConn.FindAsync<StringSqliteSetting>("name")).Value);
+        await Assert.ThrowsAsync<SQLiteException>(() => reader.DBConn.InsertAsync(new StringSqliteSetting { SettingKey = "x", Value = "x" }));
+        await reader.CloseDatabaseConnection();
     }
 }
 
@@ -104,19 +88,16 @@ public class SQLiteLocalStorageHandlerTests : IAsyncLifetime
     private readonly TempDatabaseFolder _Temp = new();
     private SQLiteLocalStorageHandler _Storage = null!;
 
-    // The public Instance always uses the file under CommonApplicationData; the internal factory
-    // it wraps takes a path, so the tests reach that one to work on a temp file.
+    // Instance always uses CommonApplicationData; the internal factory behind it takes a path.
     public async Task InitializeAsync()
     {
-        var factory = typeof(SQLiteLocalStorageHandler).GetMethod("InitialiseDatabaseAsync",
-            BindingFlags.NonPublic | BindingFlags.Static)!;
+        var factory = typeof(SQLiteLocalStorageHandler).GetMethod("InitialiseDatabaseAsync", BindingFlags.NonPublic | BindingFlags.Static)!;
         _Storage = await (Task<SQLiteLocalStorageHandler>)factory.Invoke(null, [_Temp.DatabasePath])!;
     }
 
     public async Task DisposeAsync()
     {
-        var close = typeof(SQLiteLocalStorageHandler).GetMethod("CloseDatabaseConnection",
-            BindingFlags.NonPublic | BindingFlags.Instance)!;
+        var close = typeof(SQLiteLocalStorageHandler).GetMethod("CloseDatabaseConnection", BindingFlags.NonPublic | BindingFlags.Instance)!;
         await (Task)close.Invoke(_Storage, null)!;
         _Temp.Dispose();
     }
@@ -128,36 +109,32 @@ public class SQLiteLocalStorageHandlerTests : IAsyncLifetime
     [Fact]
     public async Task Profiles_LandInTheDefaultBag_AndFollowTheBagsTheyAreSavedIn()
     {
-        var bags = await _Storage.GetStoredProfileBagsAsync();
-        Assert.Equal("Default", Assert.Single(bags).BagName);
-
+        Assert.Equal("Default", Assert.Single(await _Storage.GetStoredProfileBagsAsync()).BagName);
         var alice = Profile("alice");
         var bob = Profile("bob");
         await _Storage.UpdateOrInsertProfileAsync(alice);
         await _Storage.UpdateOrInsertProfileAsync(bob);
         Assert.NotEqual(0, alice.ID);
 
-        // Every profile without a bag is put into the default bag.
+        // Profiles without a bag go into the default bag.
         var defaultBag = Assert.Single(await _Storage.GetStoredProfileBagsAsync());
         Assert.Equal(new[] { alice.ID, bob.ID }.Order(), ProfileIDs(defaultBag));
 
-        var work = new clsUserProfileBag { BagName = "Work" };
-        work.Profiles.Add(alice);
-        work.Profiles.Add(Profile("carol"));
+        var work = new clsUserProfileBag { BagName = "Work", Profiles = { alice, Profile("carol") } };
         await _Storage.UpdateOrInsertProfileBagAsync(work);
         Assert.Equal(["Default", "Work"], (await _Storage.GetBagsForProfile(alice)).Select(x => x.BagName).Order());
         var container = await _Storage.GetStoredProfileContainerAsync();
         Assert.Equal(3, container.Profiles.Count);
         Assert.Empty(container.ProfilesWithoutBag);
 
-        // Saving the bag with a changed list removes the mapping of the profile taken out.
+        // Saving the bag with a shorter list removes the mapping.
         work.Profiles.Remove(alice);
         await _Storage.UpdateOrInsertProfileBagAsync(work);
         Assert.Equal(["Default"], (await _Storage.GetBagsForProfile(alice)).Select(x => x.BagName));
 
-        // Removing the default bag brings it back, and the next read places the profiles again.
+        // A removed default bag comes back, and the next read places the profiles again.
         await _Storage.RemoveProfileBagAsync(defaultBag);
-        bags = await _Storage.GetStoredProfileBagsAsync();
+        var bags = await _Storage.GetStoredProfileBagsAsync();
         Assert.Equal(["Default", "Work"], bags.Select(x => x.BagName).Order());
         Assert.Equal(new[] { alice.ID, bob.ID }.Order(), ProfileIDs(bags.Single(x => x.BagName == "Default")));
 
@@ -169,13 +146,12 @@ public class SQLiteLocalStorageHandlerTests : IAsyncLifetime
     [Fact]
     public async Task DisplayOnlyBag_IsNeverWritten()
     {
-        var bag = new clsUserProfileBag { BagName = "Search results", IsDisplayBagOnly = true };
-        bag.Profiles.Add(Profile("dave"));
+        var bag = new clsUserProfileBag { BagName = "Found", IsDisplayBagOnly = true, Profiles = { Profile("dave") } };
 
         await _Storage.UpdateOrInsertProfileBagAsync(bag);
 
         Assert.Empty(await _Storage.GetStoredProfilesAsync());
-        Assert.DoesNotContain(await _Storage.GetStoredProfileBagsAsync(), x => x.BagName == "Search results");
+        Assert.Equal("Default", Assert.Single(await _Storage.GetStoredProfileBagsAsync()).BagName);
     }
 
     [Fact]

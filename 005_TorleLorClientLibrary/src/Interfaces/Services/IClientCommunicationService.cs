@@ -1,4 +1,4 @@
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 
 namespace TorleLor.Client.Library.Interfaces.Services
 {

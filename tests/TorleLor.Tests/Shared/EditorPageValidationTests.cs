@@ -52,12 +52,13 @@ public class EditorPageValidationTests
         Assert.Empty(validator.FailureReasons);
     }
 
-    public enum Fault { NoCache, DkWithTwoInputs, DkIoMissing, ConnectionToUnknownIo, ConnectionWithoutOutput, IoOfNoItem, IoWithEmptyParent, FunctionWithoutInputs, ModelNotExpected }
+    public enum Fault { NoCache, DkWithTwoInputs, DkIoMissing, DkIoOfOtherItem, ConnectionToUnknownIo, ConnectionWithoutOutput, IoOfNoItem, IoWithEmptyParent, FunctionWithoutInputs, ModelNotExpected }
 
     [Theory]
     [InlineData(Fault.NoCache, "Cache was null")]
     [InlineData(Fault.DkWithTwoInputs, "has 2 inputs (required: 1)")]
     [InlineData(Fault.DkIoMissing, "output has no entry in io collection")]
+    [InlineData(Fault.DkIoOfOtherItem, "Expected parent id of input to be dk")]
     [InlineData(Fault.ConnectionToUnknownIo, "input has no entry in io collection")]
     [InlineData(Fault.ConnectionWithoutOutput, "output id was default value")]
     [InlineData(Fault.IoOfNoItem, "Found io without parent")]
@@ -74,6 +75,7 @@ public class EditorPageValidationTests
             case Fault.NoCache: page = page with { EditorItemCache = null! }; break;
             case Fault.DkWithTwoInputs: b.Dk.Inputs!.Add(Guid.NewGuid(), "in2"); break;
             case Fault.DkIoMissing: b.Cache.IOData.RemoveAll(x => x.ID == b.DkOut); break;
+            case Fault.DkIoOfOtherItem: b.Cache.IOData[2] = PageBuilder.Io(b.DkIn, b.MacroId); break;
             case Fault.ConnectionToUnknownIo: b.Cache.ConnectionData[0] = b.Cache.ConnectionData[0] with { InputID = Guid.NewGuid() }; break;
             case Fault.ConnectionWithoutOutput: b.Cache.ConnectionData[0] = b.Cache.ConnectionData[0] with { OutputID = Guid.Empty }; break;
             case Fault.IoOfNoItem: b.Cache.IOData.Add(PageBuilder.Io(Guid.NewGuid(), Guid.NewGuid())); break;

@@ -238,12 +238,11 @@ namespace TorleLor.Shared.Services.Validation
             if (outputParentId == Guid.Empty)
                 return SetFailure(Readable(dk) + ": output.parent id was empty", dk, output);
 
-            // A parent mismatch records a failure and sets Success to false, but the method still
-            // returns true, so the caller keeps going.
+            // Both parent mismatches are recorded before the result is returned.
             if (inputParentId != dkId) SetFailure($"Expected parent id of input to be dk ({dkId}), but was: {inputParentId}", dk, input);
             if (outputParentId != dkId) SetFailure($"Expected parent id of output to be dk ({dkId}), but was: {outputParentId}", dk, output);
 
-            return true;
+            return inputParentId == dkId && outputParentId == dkId;
         }
 
         private bool EveryIOHasParent(

@@ -5,5 +5,7 @@ public enum EditorMacroItemType
     Regular, 
     Custom,
     Image,
-    Missing
+    Missing,
+    EditorComponent,
+    EditorFlipChip
 }

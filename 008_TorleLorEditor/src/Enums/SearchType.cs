@@ -2,5 +2,5 @@ namespace TorleLor.Editor.Enums;
 
 public enum SearchType
 {
-    Unset, Everywhere, Macros, DKs
+    Unset, Everywhere, Macros, DKs, Contains
 }

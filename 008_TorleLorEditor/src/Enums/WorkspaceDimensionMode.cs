@@ -2,5 +2,5 @@ namespace TorleLor.Editor.Enums;
 
 public enum WorkspaceDimensionMode
 {
-    Dynamic, DynamicDinA4, Fixed
+    Dynamic, DynamicDinA4, Fixed, MillimeterAbsolute, Min
 }

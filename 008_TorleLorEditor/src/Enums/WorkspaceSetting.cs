@@ -2,5 +2,5 @@ namespace TorleLor.Editor.Enums;
 
 public enum WorkspaceSetting
 {
-    None, Overview, Display, Behaviour, AnalyseCache
+    None, Overview, Display, Behaviour, AnalyseCache, Layers
 }

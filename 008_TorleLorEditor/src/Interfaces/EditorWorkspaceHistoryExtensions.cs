@@ -1,8 +1,6 @@
 using SiMon_Common.Models;
-using TorleLor.Editor.Interfaces.BaseItems;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Models.Arguments;
-using TorleLor.Editor.Models.CustomItems;
 using TorleLor.Editor.Models.History;
 using System.Collections.Generic;
 using System.Linq;

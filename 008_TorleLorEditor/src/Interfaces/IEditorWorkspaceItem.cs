@@ -12,7 +12,7 @@ public interface IEditorWorkspaceItem : IEditorItem
     IEditorWorkspaceItem? CreateClone();
     double ItemHeight { get; }
     double ItemWidth { get; }
-    (double x, double y) Position { get; }
+    (double X, double Y) Position { get; }
 
     /// <summary>
     /// Used by page search to filter items by text.

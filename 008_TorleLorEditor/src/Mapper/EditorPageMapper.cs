@@ -1,13 +1,6 @@
 using SiMon_Classes;
-using SiMon_Classes.VB;
 using TorleLor.Contracts;
-using TorleLor.Contracts.ProgramData.Actions;
-using TorleLor.Contracts.ProgramData.Conditions;
-using TorleLor.Contracts.ProgramData.MainData;
-using TorleLor.Contracts.ProgramData.Scenarios;
 using TorleLor.Editor.Models;
-using TorleLor.Editor.Models.EditorItems;
-using TorleLor.Editor.Models.EditorVisuals;
 using TorleLor.Shared.DTO;
 using System;
 using System.Collections.Generic;

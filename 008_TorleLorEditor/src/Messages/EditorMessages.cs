@@ -5,7 +5,6 @@ using SiMon_Classes;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Models;
 using TorleLor.Shared;
-using TorleLor.Shared.Events;
 
 namespace TorleLor.Editor.Messages
 {

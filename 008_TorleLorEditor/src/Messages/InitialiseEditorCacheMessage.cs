@@ -3,7 +3,6 @@ using SiMon_Classes;
 using SiMon_Common.Interfaces;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Services;
-using TorleLor.Editor.Services.Caching;
 
 namespace TorleLor.Editor.Messages;
 

@@ -1,7 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using TorleLor.Editor.Enums;
-using TorleLor.Editor.ViewModels.Tools;
-using TorleLor.Editor.Views.Tools;
 
 namespace TorleLor.Editor.Messages;
 

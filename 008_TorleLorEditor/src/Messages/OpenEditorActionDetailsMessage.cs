@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using TorleLor.Editor.Models.History;
-using TorleLor.Editor.Views.Tools;
 
 namespace TorleLor.Editor.Messages;
 

@@ -1,4 +1,4 @@
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.ReturnValues;
 using TorleLor.Editor.Interfaces;
 using OneOf;
 using OneOf.Types;

@@ -5,5 +5,5 @@ namespace TorleLor.Editor.Models
     /// Changing the text of some labels or the description of a resource.
     /// </summary>
     /// <param name="Template">Model Template</param>
-    public record EditorModel(Guid ModelId, PrinoMex_Classes.clsMacroVorlage Template, TorleLor.Client.Library.Models.SimulationModelInfo ModelInfo);
+    public record EditorModel(Guid ModelId, SiMon_Classes.clsMacroVorlage Template, TorleLor.Client.Library.Models.SimulationModelInfo ModelInfo);
 }

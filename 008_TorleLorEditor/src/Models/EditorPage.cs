@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
-using PrinoMex_Classes;
+using SiMon_Classes;
 
 namespace TorleLor.Editor.Models
 {

@@ -119,7 +119,7 @@ namespace TorleLor.Editor.Models
             LayerType = layerType;
             // Set once from the type passed in here; a later change to LayerType does not update
             // this flag.
-            IsUserCreatedLayer = LayerType == TorleLor.Shared.Enums.WorkspaceLayerType.UserLayer;
+            IsUserCreatedLayer = LayerType == TorleLor.Shared.Enums.WorkspaceLayerType.CustomVariedLayer;
         }
     }
 }

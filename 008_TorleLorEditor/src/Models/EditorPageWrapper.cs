@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Classes;
-using PrinoMex_Common.Models;
+using SiMon_Classes;
+using SiMon_Common.Models;
 using TorleLor.Editor.Enums;
 using System;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using PrinoMex_Common.Interfaces;
+using SiMon_Common.Interfaces;
 
 namespace TorleLor.Editor.Models
 {

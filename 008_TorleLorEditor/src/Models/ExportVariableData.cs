@@ -1,4 +1,4 @@
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Models;
 
 namespace TorleLor.Editor.Models

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Attributes;
-using PrinoMex_Common.Extensions;
+using SiMon_Common.Attributes;
+using SiMon_Common.Extensions;
 using TorleLor.Editor.Enums;
 using System.Collections.ObjectModel;
 

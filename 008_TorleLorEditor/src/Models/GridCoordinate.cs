@@ -1,4 +1,4 @@
-using PrinoMex_Classes;
+using SiMon_Classes;
 
 namespace TorleLor.Editor.Models
 {

@@ -7,8 +7,8 @@
  * following predecessors back from the destination. The open set, closed flags and cell records
  * are per-instance state that all the private methods share.
  */
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.Extensions;
+using SiMon_Common.ReturnValues;
 using System.Linq;
 using System.Runtime.InteropServices;
 

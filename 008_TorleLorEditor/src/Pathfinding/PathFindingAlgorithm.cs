@@ -6,6 +6,9 @@ namespace TorleLor.Editor.Pathfinding
     public enum PathFindingAlgorithm
     {
         AStar8D = 0,
-        AStar4D = 1
+        AStar4D = 1,
+        AStarWithPenalty = 2,
+        GeneralPath = 3,
+        ModHanan = 4
     }
 }

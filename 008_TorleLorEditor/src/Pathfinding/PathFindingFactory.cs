@@ -3,7 +3,7 @@
  * Because each call gets a fresh instance, no search state carries over between calls. An
  * algorithm value with no implementation yields an error result.
  */
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.ReturnValues;
 
 namespace TorleLor.Editor.Pathfinding;
 

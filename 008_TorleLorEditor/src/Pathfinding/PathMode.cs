@@ -8,6 +8,17 @@ namespace TorleLor.Editor.Pathfinding
         /// </summary>
         StraightLines = 0,
         PathFinding_AStar8D = 1,
-        PathFinding_AStar4D = 2
+        PathFinding_AStar4D = 2,
+        None = 3,
+        Creating = 4,
+        Editing = 5,
+        HierarchicalPathFinding = 6,
+        ModHanan = 7,
+        BagOfNodes = 8,
+        NoObstacles = 9,
+        Rerouting = 10,
+        ByFastestPath = 11,
+        Orthogonal = 12,
+        Tangential = 13
     }
 }

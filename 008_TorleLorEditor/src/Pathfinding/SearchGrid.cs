@@ -1,8 +1,6 @@
 using OneOf;
 using OneOf.Types;
-using PrinoMex_Common.ReturnValues;
-using static PrinoMex_Common.ReturnValues.ErrorPool;
-using static PrinoMex_Common.ReturnValues.ErrorPool.LookupReference;
+using SiMon_Common.ReturnValues;
 
 namespace TorleLor.Editor.Pathfinding
 {

@@ -1,6 +1,6 @@
 using OneOf;
 using OneOf.Types;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.ReturnValues;
 
 namespace TorleLor.Editor.Pathfinding
 {

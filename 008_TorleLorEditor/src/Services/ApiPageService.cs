@@ -7,7 +7,6 @@ using SiMon_Common.ReturnValues;
 using TorleLor.Contracts;
 using TorleLor.Contracts.Clients;
 using TorleLor.Contracts.Clients.Api;
-using TorleLor.Contracts.Clients.Shared;
 using TorleLor.Contracts.Extensions;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces.Services;

@@ -4,20 +4,17 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
-using Microsoft.EntityFrameworkCore;
 
-using PrinoMex_Classes;
+using SiMon_Classes;
 
-using PrinoMex_Common;
-using PrinoMex_Common.Models;
+using SiMon_Common;
+using SiMon_Common.Models;
 
-using TorleLor.Client.Shared.Models;
 using TorleLor.Contracts;
 using TorleLor.Editor.Extensions;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Models;
 using TorleLor.Shared;
-using TorleLor.Shared.UIProperties;
 
 namespace TorleLor.Editor.Services;
 

@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.Immutable;
 using System.Diagnostics;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Utility;
 using TorleLor.Editor.Interfaces.Services;
@@ -45,7 +45,7 @@ public class EditorItemPropertiesService(
     }
 
     /// <inheritdoc cref="TryGetImageDimensions(clsMacroVorlage, out (int WITH, int HEIGHT))"/>
-    public bool TryGetImageDimensions(clsMacroVorlage template, out (int WITH, int HEIGHT) dimension)
+    public bool TryGetImageDimensions(clsMacroVorlage template, out (int width, int height) dimension)
     {
         dimension = (0, 0);
 

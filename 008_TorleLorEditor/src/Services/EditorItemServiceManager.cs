@@ -1,4 +1,4 @@
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;

@@ -222,8 +222,8 @@ public class EditorPageMappingService : IEditorPageMappingService
             HeightValue = dto.HeightValue,
             WidthValue = dto.WidthValue,
             ID = dto.ID,
-            X = dto.Coordinates.X,
-            Y = dto.Coordinates.Y,
+            X = dto.Coordinates.Item1,
+            Y = dto.Coordinates.Item2,
             IsImage = dto.IsImage
         };
     }

@@ -1,8 +1,6 @@
 using System.Diagnostics;
-using TorleLor.Client.Library.Mapper;
 using TorleLor.Client.Library.Utility;
 using TorleLor.Contracts.Clients.Api;
-using TorleLor.Contracts.Services;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Mapper;
 using TorleLor.Editor.Models;

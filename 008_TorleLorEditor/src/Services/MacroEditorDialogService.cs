@@ -27,9 +27,9 @@ public class MacroEditorDialogService : IMacroEditorDialogService
             title: "Limit reached",
             message: $"Cannot create macro instance, since the limit has been reached (limit: {limit} instance(s)). {Environment.NewLine}Do you want more details about the location of the instances?",
             messageIdentifier: "macroeditor_show_more_details_about_macro_occurences",
-            buttonFocus: YesNoCancelDialogButtonFocus.Yes,
+            buttonFocus: YesNoCancelDialogButtonFocus.Positive,
             defaultAnswer: YesNoCancelDialogResult.Yes,
-            iconKind: DialogIconKind.Info);
+            iconKind: DialogIconKind.Information);
 
         return messageResult.Result;
     }
@@ -43,9 +43,9 @@ public class MacroEditorDialogService : IMacroEditorDialogService
             title: "Unsaved property changes",
             message: "Do you want to save your unsaved property changes?",
             messageIdentifier: "macroeditor_save_unsaved_page_properties",
-            buttonFocus: YesNoCancelDialogButtonFocus.Yes,
+            buttonFocus: YesNoCancelDialogButtonFocus.Positive,
             defaultAnswer: YesNoCancelDialogResult.Yes,
-            iconKind: DialogIconKind.Info);
+            iconKind: DialogIconKind.Information);
 
         return result.Result;
     }

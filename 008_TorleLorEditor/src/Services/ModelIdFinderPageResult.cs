@@ -1,4 +1,3 @@
-using TorleLor.Editor.Coordination;
 using TorleLor.Editor.Models;
 
 namespace TorleLor.Editor.Services;

@@ -87,6 +87,32 @@ public class ModelIdFinderService : IModelIdFinderService
 
     /// <summary>
     /// Returns true at once for items that already have a model id. Otherwise it fills in
+    /// item.ModelID with the id of the DataKonfig model (every data-konfig item belongs to it),
+    /// taken from the cached models or, when the cache does not hold it, the known id.
+    /// </summary>
+    public bool TryFindMissingModelId(DataKonfigItemData item, [NotNullWhen(true)] out Guid? modelId)
+    {
+        modelId = null;
+        if (item is null) return false;
+
+        if (item.ModelID != Guid.Empty)
+        {
+            modelId = item.ModelID;
+            return true;
+        }
+
+        Trace.TraceWarning($"Found datakonfig '{item.DataKonfigSName}' ({item.DisplayName}) with empty model id");
+        IEnumerable<SimulationModelInfo> models = _ResourceCache.SimulationModels.Values;
+        var model = models.FindModelByType(_DataKonfigModelName);
+
+        item.ModelID = model?.SimulationModelId ?? _DataKonfigModelId;
+        modelId = item.ModelID;
+        Trace.TraceInformation($"Assigned id '{modelId}' (type: {_DataKonfigModelName}) to datakonfig {item.DataKonfigSName}");
+        return true;
+    }
+
+    /// <summary>
+    /// Returns true at once for items that already have a model id. Otherwise it fills in
     /// item.ModelID when a match is found, so the item itself is changed.
     /// </summary>
     public bool TryFindMissingModelId(MacroItemData item, [NotNullWhen(true)] out Guid? modelId)

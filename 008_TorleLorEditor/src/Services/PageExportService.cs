@@ -1,13 +1,13 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Newtonsoft.Json;
-using PrinoMex_Common.Utility;
+using SiMon_Common.Utility;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using PrinoMex_Common.Utility;
+using SiMon_Common.Utility;
 using TorleLor.Contracts;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;

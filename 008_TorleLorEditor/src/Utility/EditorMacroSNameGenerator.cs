@@ -212,8 +212,8 @@ namespace TorleLor.Editor.Utility
         {
             metaData = null;
 
-            // keepIncompleteInfo allows partial metadata, so the template name can still be read.
-            clsMacroMetaDataParser  metaDataParser  = new(macro, keepIncompleteInfo: true);
+            // The parser reads the metadata line on construction.
+            clsMacroMetaDataParser  metaDataParser  = new(macro);
 
             bool gotData = metaDataParser.TryGetFullMetaData(ref metaData);
 

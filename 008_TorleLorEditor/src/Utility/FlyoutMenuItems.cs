@@ -18,11 +18,11 @@ public static class FlyoutMenuItems
     {
         { 
             EditorItemFlyoutMenuType.ActivityInformation, 
-            new FlyoutMenuItem("Activity information", DialogIconKind.ClipboardListOutline, EditorItemFlyoutMenuType.ActivityInformation) 
+            new FlyoutMenuItem("Activity information", DialogIconKind.Activity, EditorItemFlyoutMenuType.ActivityInformation) 
         },
         { 
             EditorItemFlyoutMenuType.Annotations, 
-            new FlyoutMenuItem("Annotations", DialogIconKind.ImageTextOutline, EditorItemFlyoutMenuType.Annotations) 
+            new FlyoutMenuItem("Annotations", DialogIconKind.Annotation, EditorItemFlyoutMenuType.Annotations) 
         },
         { 
             EditorItemFlyoutMenuType.Empty, 
@@ -30,15 +30,15 @@ public static class FlyoutMenuItems
         },
         { 
             EditorItemFlyoutMenuType.SimulationModels, 
-            new FlyoutMenuItem("Models", DialogIconKind.CubeOutline, EditorItemFlyoutMenuType.SimulationModels) 
+            new FlyoutMenuItem("Models", DialogIconKind.Functions, EditorItemFlyoutMenuType.SimulationModels) 
         },
         { 
             EditorItemFlyoutMenuType.Pages, 
-            new FlyoutMenuItem("Pages", DialogIconKind.FileDocumentOutline, EditorItemFlyoutMenuType.Pages) 
+            new FlyoutMenuItem("Pages", DialogIconKind.FileOutline, EditorItemFlyoutMenuType.Pages) 
         },
         { 
             EditorItemFlyoutMenuType.Variables, 
-            new FlyoutMenuItem("Variables", DialogIconKind.ClipboardTextOutline, EditorItemFlyoutMenuType.Variables) 
+            new FlyoutMenuItem("Variables", DialogIconKind.Variables, EditorItemFlyoutMenuType.Variables) 
         }
     };
     
@@ -82,11 +82,11 @@ public static class FlyoutMenuItems
     {
         { 
             AnnotationFlyoutAction.SimpleText, 
-            new AnnotationFlyoutMenuOption(DialogIconKind.FileDocumentOutline, "Add simple text element", AnnotationFlyoutAction.SimpleText) 
+            new AnnotationFlyoutMenuOption(DialogIconKind.FileOutline, "Add simple text element", AnnotationFlyoutAction.SimpleText) 
         },
         { 
             AnnotationFlyoutAction.Image, 
-            new AnnotationFlyoutMenuOption(DialogIconKind.FileDocumentOutline, "Add image", AnnotationFlyoutAction.Image) 
+            new AnnotationFlyoutMenuOption(DialogIconKind.FileOutline, "Add image", AnnotationFlyoutAction.Image) 
         }
     };
 

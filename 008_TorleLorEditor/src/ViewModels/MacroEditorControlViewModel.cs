@@ -1,9 +1,8 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Enums.Flyout;
 using TorleLor.Editor.Interfaces.Services;
-using TorleLor.Editor.Messages.Commands.ItemSelection;
 
 namespace TorleLor.Editor.ViewModels
 {

@@ -4,8 +4,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using TorleLor.Editor.Enums.Flyout;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.ViewModels;
-using TorleLor.Editor.Messages.Commands.ItemSelection;
-using TorleLor.Editor.Messages.Responses.Flyout;
 
 namespace TorleLor.Editor.ViewModels
 {

@@ -12,7 +12,6 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 
 using SiMon_Classes;
 using SiMon_Common;
-using SiMon_Common.Converter;
 using SiMon_Common.Enums;
 using SiMon_Common.Extensions;
 using SiMon_Common.Interfaces.Services;
@@ -28,9 +27,7 @@ using TorleLor.Editor.Interfaces.ViewModels.Factories;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 
-using TorleLor.Client.Shared.Messages;
 
-using TorleLor.Shared.Messages;
 
 #endregion
 

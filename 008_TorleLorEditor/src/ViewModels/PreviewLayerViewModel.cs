@@ -167,7 +167,7 @@ public partial class PreviewLayerViewModel : ObservableRecipient, IPreviewLayerV
             // The clone's visuals are refreshed before it is added, so it does not enter the
             // workspace with stale visuals.
             itemClone.UpdateVisuals();
-            workspace.AddWorkspaceItem(itemClone, args: args);
+            workspace.AddWorkspaceItem(itemClone, presetPosition: null, args: args);
         }
         else
         {
@@ -175,7 +175,7 @@ public partial class PreviewLayerViewModel : ObservableRecipient, IPreviewLayerV
             // from the preview into the workspace and must not stay referenced here. Clearing also
             // removes the snapping hint.
             ResetPreview();
-            workspace.AddWorkspaceItem(item, args: args);
+            workspace.AddWorkspaceItem(item, presetPosition: null, args: args);
             // The menu matching the placed item's kind opens again so the next item can be chosen
             // straight away. Image annotations map to no menu and open nothing.
             ReopenItemFlyout(item);

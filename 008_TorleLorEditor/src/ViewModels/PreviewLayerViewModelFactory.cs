@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Services;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Services;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Interfaces.ViewModels;

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_CommonControls.WPF.Models;
+using SiMon_CommonControls.WPF.Models;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;

@@ -32,5 +32,6 @@ public enum HistoryEditorAction
     [Description("Copy & paste")] CopyAndPaste,
     [Description("Cut & paste")] CutAndPaste,
     [Description("Saved")] Save,
-    [Description("Updated connection")] UpdateConnection
+    [Description("Updated connection")] UpdateConnection,
+    [Description("Resized item")] ResizeSingleItem
 }

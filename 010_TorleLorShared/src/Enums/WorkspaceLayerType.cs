@@ -13,5 +13,6 @@ public enum WorkspaceLayerType
     AnnotationLayer = 1,
     DatakonfigLayer = 2,
     MacroItemLayer = 3,
-    VariedLayer = 4
+    VariedLayer = 4,
+    CustomVariedLayer = 5
 }

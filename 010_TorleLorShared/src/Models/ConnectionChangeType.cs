@@ -11,5 +11,7 @@ public enum ConnectionChangeType
     Unknown = 0,
     Added,
     Removed,
-    Updated
+    Updated,
+    SingleStep,
+    MultiStep
 }

@@ -2,5 +2,5 @@ namespace TorleLor.Editor.Enums.Flyout;
 
 public enum EditorItemFlyoutMenuType
 {
-    Empty, Pages, Variables, SimulationModels, Annotations, ActivityInformation
+    Empty, Pages, Variables, SimulationModels, Annotations, ActivityInformation, ArithmeticOperations
 }

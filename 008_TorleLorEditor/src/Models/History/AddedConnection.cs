@@ -46,7 +46,7 @@ namespace TorleLor.Editor.Models.History
 
             var dataItem = Item.GetDataItem();
             // The connection is logged as Deleted because undoing this entry removes it.
-            dataItem.Type = Shared.Models.ConnectionChangeType.Deleted;
+            dataItem.Type = Shared.Models.ConnectionChangeType.Removed;
             result.Connections.Add(dataItem);
 
             return result;

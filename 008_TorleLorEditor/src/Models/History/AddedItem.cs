@@ -1,6 +1,5 @@
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Models.Arguments;
-using TorleLor.Editor.Pathfinding.Shortening;
 using TorleLor.Shared.Enums;
 using TorleLor.Shared.Models;
 
@@ -31,9 +30,9 @@ namespace TorleLor.Editor.Models.History
             // here, so every new item kind needs its own case.
             ActionType = item switch
             {
-                IDataKonfigEditorItem => HistoryEditorAction.AddedDataKonfigItem,
-                IMacroEditorItem => HistoryEditorAction.AddedMacroItem,
-                IAnnotationEditorItem => HistoryEditorAction.AddedAnnotationItem,
+                IDataKonfigEditorItem => HistoryEditorAction.AddedVariable,
+                IMacroEditorItem => HistoryEditorAction.AddedFunction,
+                IAnnotationEditorItem => HistoryEditorAction.AddedAnnotation,
                 _ => throw new InvalidOperationException()
             };
         }

@@ -69,7 +69,7 @@ namespace TorleLor.Editor.Models.History
             {
                 var dataConnection = item.GetDataItem();
                 // Logged as Deleted, since undo removes these connections.
-                dataConnection.Type = ConnectionChangeType.Deleted;
+                dataConnection.Type = ConnectionChangeType.Removed;
                 result.Connections.Add(dataConnection);
             }
 

@@ -17,7 +17,7 @@ public class CopyAndPaste : CopyCutAndPaste
         IEnumerable<IIOConnection> pastedEditorLines)
         : base(pastedEditorItems, pastedEditorLines)
     {
-        ActionType = HistoryEditorAction.CopyAndPasteItems;
+        ActionType = HistoryEditorAction.CopyAndPaste;
         CopyCutAction = CopyCutAndPasteAction.Copy;
     }
 

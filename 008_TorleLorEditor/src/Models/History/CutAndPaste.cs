@@ -52,7 +52,7 @@ public class CutAndPaste : CopyCutAndPaste
     public override async Task<bool> UndoAsync(IEditorWorkspace workspace)
     {
         // First re-add the cut items and the cut lines.
-        workspace.AddWorkspaceItems(CutEditorItems, AddMultipleWorkspaceItemsArgs.Restore());
+        workspace.AddWorkspaceItems(CutEditorItems, AddMultipleWorkspaceItemsArgs.Restore(false));
         workspace.AddConnections(CutEditorLines, AddMultipleConnectionsArgs.Undo);
         // Then undo the pasting.
         await UndoPastedItems(workspace);

@@ -26,8 +26,7 @@ public abstract partial class EditorActionHistoryItem : ObservableObject
 
     public bool ActionTypeIsUnary => ActionType switch
     {
-        HistoryEditorAction.DragMultipleItems or
-        HistoryEditorAction.DragSingleItem or
+        HistoryEditorAction.MovedItemsByDragging or
         HistoryEditorAction.ResizeSingleItem => true,
 
         _ => false

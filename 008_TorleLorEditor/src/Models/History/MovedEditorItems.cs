@@ -19,7 +19,7 @@ public class MovedEditorItems : EditorActionHistoryItem
 
     private MovedEditorItems()
     {
-        ActionType = HistoryEditorAction.DragMultipleItems;
+        ActionType = HistoryEditorAction.MovedItemsByDragging;
         HasDetails = true;
     }
 

@@ -15,7 +15,7 @@ public class RemovedConnections : EditorActionHistoryItem
 
     private RemovedConnections()
     {
-        ActionType = HistoryEditorAction.DeletedConnection;
+        ActionType = HistoryEditorAction.RemovedConnection;
     }
 
     public RemovedConnections(IIOConnection connection) : this()

@@ -2,6 +2,7 @@ using TorleLor.Editor.Extensions;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Models.Arguments;
 using TorleLor.Shared.Enums;
+using TorleLor.Shared.Models;
 
 namespace TorleLor.Editor.Models.History;
 
@@ -19,9 +20,9 @@ public abstract class RemovedItem : EditorActionHistoryItem
         Item = item;
         ActionType = item switch
         {
-            IDataKonfigEditorItem => HistoryEditorAction.DeletedItem,
-            IMacroEditorItem => HistoryEditorAction.DeletedItem,
-            IAnnotationEditorItem => HistoryEditorAction.DeletedAnnotation,
+            IDataKonfigEditorItem => HistoryEditorAction.RemovedVariable,
+            IMacroEditorItem => HistoryEditorAction.RemovedFunction,
+            IAnnotationEditorItem => HistoryEditorAction.RemovedAnnotation,
             _ => throw new InvalidOperationException()
         };
     }

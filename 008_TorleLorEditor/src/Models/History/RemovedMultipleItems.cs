@@ -85,7 +85,7 @@ namespace TorleLor.Editor.Models.History
     {
 
         public RemovedMultipleItemsInSelection(IEnumerable<EditorItemAndPosition> removedEditorItems, IEnumerable<IIOConnection> removedEditorLines)
-            : base(removedEditorItems, removedEditorLines) => ActionType = HistoryEditorAction.RemovedItemsSelection;
+            : base(removedEditorItems, removedEditorLines) => ActionType = HistoryEditorAction.RemovedMultipleItemsInSelection;
 
         // override with default implementation
         public override async Task<bool> UndoAsync(IEditorWorkspace workspace)
@@ -110,7 +110,7 @@ namespace TorleLor.Editor.Models.History
 
 
         public RemovedMultipleItemsByErasing(IEnumerable<EditorItemAndPosition> removedEditorItems, IEnumerable<IIOConnection> removedEditorLines)
-            : base(removedEditorItems, removedEditorLines) => ActionType = HistoryEditorAction.RemovedItemsByErasing;
+            : base(removedEditorItems, removedEditorLines) => ActionType = HistoryEditorAction.RemovedMultipleItemsByErasing;
 
 
         // override with the default implementation
@@ -129,7 +129,7 @@ namespace TorleLor.Editor.Models.History
     public class RemovedMultipleItemsByClearingAll : RemovedMultipleItems
     {
         public RemovedMultipleItemsByClearingAll(IEnumerable<EditorItemAndPosition> removedEditorItems, IEnumerable<IIOConnection> removedEditorLines)
-            : base(removedEditorItems, removedEditorLines) => ActionType = HistoryEditorAction.RemovedItemsByClearingAll;
+            : base(removedEditorItems, removedEditorLines) => ActionType = HistoryEditorAction.RemovedMultipleItemsByClearingAll;
 
         // override with the default implementation
         public override async Task<bool> UndoAsync(IEditorWorkspace workspace)

@@ -1,5 +1,4 @@
 using SiMon_Classes;
-using SiMon_Common.Global;
 using TorleLor.Shared.Models;
 
 namespace TorleLor.Editor.Models.Instructions

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces;
-using PrinoMex_Common.ViewModels;
+using SiMon_Common.Interfaces;
+using SiMon_Common.ViewModels;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models.History;
 

@@ -371,7 +371,7 @@ public partial class ModelConfigurationViewModel : BaseViewModel, IDialogViewMod
         }
 
         var configs = list
-            .Select(x => builderService.CreateModelConfiguration(x, isWrapper: true, isStorable: true))
+            .Select(x => builderService.CreateModelConfiguration(x))
             .Where(x => x is not null);
 
         foreach (var config in configs)

@@ -1,12 +1,11 @@
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Enums.Flyout;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Messages;
-using TorleLor.Editor.Messages.Flyouts;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Utility;
 

@@ -1,9 +1,9 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Classes;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.ReturnValues;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;

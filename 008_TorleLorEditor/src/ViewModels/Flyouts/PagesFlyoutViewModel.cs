@@ -238,7 +238,7 @@ public abstract partial class PagesFlyoutViewModel : ItemMenuFlyoutViewModel,
         }
         Trace.TraceInformation($"Page '{value.PageHeader}' was selected");
         // Also notify the ViewModel that the page is selected
-        Messenger.Send(new ChangeWorkspaceMessage(new ChangeEditorWorkspaceData(WorkspaceType.Page, value, WorkspaceManager)));
+        Messenger.Send(new ChangeWorkspaceMessage(new ChangeEditorWorkspaceData(WorkspaceType.Page, value, workspaceManager: WorkspaceManager)));
     }
 
     public void Receive(EditorPageSearchUpdateMessage message) => UpdateAvailablePages();

@@ -3,8 +3,8 @@ using System;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common;
-using PrinoMex_Common.Enums;
+using SiMon_Common;
+using SiMon_Common.Enums;
 using TorleLor.Editor.Enums.Flyout;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Interfaces.ViewModels;
@@ -26,7 +26,7 @@ public partial class SettingsFlyoutViewModel : ObservableRecipient, ISettingsFly
     [ObservableProperty]
     private bool _IsFlyoutOpen;
     [ObservableProperty]
-    private PrinoMex_Common.Enums.DialogIconKind _CurrentFlyoutHeaderIcon;
+    private SiMon_Common.Enums.DialogIconKind _CurrentFlyoutHeaderIcon;
     [ObservableProperty]
     private string _CurrentFlyoutHeader = string.Empty;
 

@@ -1,4 +1,4 @@
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Enums.Flyout;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Models;

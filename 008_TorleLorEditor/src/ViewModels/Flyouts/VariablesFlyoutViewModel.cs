@@ -144,7 +144,7 @@ public abstract partial class VariablesFlyoutViewModel : ItemMenuFlyoutViewModel
 
         switch (action)
         {
-            case VariablesFlyoutAction.AddNew:
+            case VariablesFlyoutAction.AddVariable:
                 string trimmedString = NewVariableName.Trim();
 
                 // Blank input or input made only of whitespace adds nothing.

@@ -3,10 +3,10 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Services;
-using PrinoMex_Common.Services.Notifications;
-using PrinoMex_Common.ViewModels;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Services;
+using SiMon_Common.Services.Notifications;
+using SiMon_Common.ViewModels;
 using TorleLor.Client.Library.Interfaces;
 using TorleLor.Client.Library.Services;
 using TorleLor.Client.Library.Services.Empty;
@@ -25,7 +25,7 @@ using System.Net.Http;
 using System.Reflection.Metadata;
 using System.Security.Principal;
 using System.Text.Json.Serialization;
-using PrinoMex_Classes;
+using SiMon_Classes;
 
 namespace TorleLor.Client.Library
 {

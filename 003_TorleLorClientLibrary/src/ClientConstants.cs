@@ -2,7 +2,6 @@
  * Holds shared constants for the client: configuration keys, server route segments, local storage
  * paths, dialog keys and file name formats.
  */
-using SiMon_Common.Converter;
 
 namespace TorleLor.Client.Library
 {

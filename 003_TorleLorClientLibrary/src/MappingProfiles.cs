@@ -1,5 +1,5 @@
 using AutoMapper;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Models;
 using TorleLor.Editor.Models;
 using TorleLor.Shared.DTO;

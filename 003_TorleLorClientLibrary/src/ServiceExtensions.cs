@@ -17,6 +17,9 @@ using TorleLor.Client.Library.ViewModels.Dialogs;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Contracts.Validation;
 using TorleLor.Logging.Extensions;
+using TorleLor.Client.Library.Models.ConsumptionPlan;
+using TorleLor.Client.Library.Models.ConsumptionPlan.WeeklyConsumptionPlan;
+using TorleLor.SimulationModels.ConsumptionPlan;
 
 namespace TorleLor.Client.Library
 {
@@ -117,6 +120,8 @@ namespace TorleLor.Client.Library
             // return the same CommunicationService instance.
             services.AddSingleton<ICommunicationService>(p => p.GetRequiredService<IClientCommunicationService>());
             services.AddSingleton<IImageHandlerService, ImageHandlerService>();
+            services.AddSingleton<IConsumptionPlanFactory, TypicalFixedWeekly24HoursPlanFactory>();
+            services.AddSingleton<IConsumptionPlanStrategy, ConsumptionPlanStrategy>();
         }
 
         public static void AddServiceManager(this IServiceCollection services)

@@ -12,12 +12,12 @@ namespace TorleLor.Client.Library.Enums
     {
         [Description("Comma separated value file (.csv)")]
         [FileExtensions(".csv")]
-        [DialogIcon(DialogIconKind.CommaSeparatedValue)]
+        [DialogIcon(DialogIconKind.FileTextOutline)]
         CSV,
 
         [Description("Spreadsheet file (e.g. excel, ods)")]
         [FileExtensions(".xls", ".xlsx", ".ods")]
-        [DialogIcon(DialogIconKind.Spreadsheet)]
+        [DialogIcon(DialogIconKind.FileSpreadsheetOutline)]
         Spreadsheet
     }
 }

@@ -1,4 +1,5 @@
 using TorleLor.Editor.Models;
+using TorleLor.Editor.Modules;
 using TorleLor.Shared.DTO;
 
 namespace TorleLor.Client.Library.Messages;

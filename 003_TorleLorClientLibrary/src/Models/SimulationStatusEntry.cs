@@ -38,10 +38,10 @@ namespace TorleLor.Client.Library.Models
             {
                 return Status switch
                 {
-                    SimulationStatus.Running => 1,
-                    SimulationStatus.Prepared => 2,
-                    SimulationStatus.Stopped => 3,
-                    SimulationStatus.Canceled => 4,
+                    SimulationStatus.Started => 1,
+                    SimulationStatus.NotStarted => 2,
+                    SimulationStatus.Finished => 3,
+                    SimulationStatus.Cancelled => 4,
                     _ => 5,
                 };
             }
@@ -56,7 +56,7 @@ namespace TorleLor.Client.Library.Models
             {
                 // Prepared runs show 0 and stopped or canceled runs show 1, whatever their
                 // timestamps say.
-                if (Status == SimulationStatus.Prepared) return 0;
+                if (Status == SimulationStatus.NotStarted) return 0;
                 if (HasStopped) return 1;
                 if (SimulationTimeframe is not var (from, to)) return 0;
 
@@ -76,8 +76,8 @@ namespace TorleLor.Client.Library.Models
             }
         }
         public string ShortenedRunnerId => RunnerId.ToString().Substring(0, 8);
-        public bool RunningOrAboutToRun => Status is SimulationStatus.Running or SimulationStatus.Prepared;
-        public bool HasStopped => Status is SimulationStatus.Canceled or SimulationStatus.Stopped;
+        public bool RunningOrAboutToRun => Status is SimulationStatus.Started or SimulationStatus.NotStarted;
+        public bool HasStopped => Status is SimulationStatus.Cancelled or SimulationStatus.Finished;
         public bool HasSimulationInfo => SimulationInfo is not null;
         /// <summary>
         /// Without a timeframe, the widest possible range is used.

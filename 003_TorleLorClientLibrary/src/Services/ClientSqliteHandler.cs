@@ -1,5 +1,5 @@
 using SiMon_Common.Utility;
-using TorleLor.Client.Library.ClientConstants;
+using static TorleLor.Client.Library.ClientConstants;
 using TorleLor.Client.Library.Interfaces;
 using SQLite;
 

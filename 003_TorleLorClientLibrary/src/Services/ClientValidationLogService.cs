@@ -1,4 +1,4 @@
-using TorleLor.Client.Library.ClientConstants;
+using static TorleLor.Client.Library.ClientConstants;
 using TorleLor.Shared.Services.Validation;
 
 

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.DependencyInjection;
-using TorleLor.Client.Library.Controller;
 using TorleLor.Client.Library.Interfaces;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Mapper;
@@ -171,8 +170,8 @@ public partial class DefinitionConfigurationManager : ObservableObject, IDefinit
             var modelConfigDto = ModelConfigurationMapper.ToDto(
                                         modelConfiguration, 
                                         Guid.NewGuid(),
-                                        saveParameter: false,
-                                        saveConfigurationItem: true            //Only save the change
+                                        includeMetaData: false,
+                                        isModifiable: true            //Only save the change
                                         );
 
             modelConfigurations.Add(modelConfigDto);

@@ -149,7 +149,7 @@ namespace TorleLor.Client.Library.Services
                 // equal version the later file in enumeration order wins.
                 if (ModelDisplayData.TryGetValue(modelId, out var cachedData))
                 {
-                    if (cachedData.Version.IsGreaterThan(fileVersion))
+                    if (VersionCompareOperatorStringExtension.IsGreaterThan(cachedData.Version, fileVersion, 4))
                         continue;
 
                     ModelDisplayData[modelId] = foundImage;
@@ -165,7 +165,7 @@ namespace TorleLor.Client.Library.Services
         {
             var cachedModelData = ModelDisplayData;
 
-            var modelDisplayData = await _SimulationApiService.Resources.GetSimulationModelDisplays(fetchImageData: true);
+            var modelDisplayData = await _SimulationApiService.Resources.GetSimulationModelDisplays(onlyItemsWithData: false, includeData: true);
             // When the server call does not return the success case, the whole sync is skipped,
             // leaving the cache and IO data unchanged.
             if (modelDisplayData.TryPickT0(out var modelsWithDisplayData, out _) is false)

@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Client.Library.Enums;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Messages;
@@ -206,7 +206,7 @@ public partial class SettingsService : ObservableObject, ISettingsService
         _Messenger = messenger;
     }
 
-    public event EventHandler<(string url, int port)>? ApiServerSettingsChanged;
+    public event EventHandler<(string ip, int port)>? ApiServerSettingsChanged;
 
     public async Task LoadSettings(string? ip = null, int? port = null)
     {

@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Common.Extensions;
+using SiMon_Common.Extensions;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Services.Api;
@@ -152,7 +152,7 @@ namespace TorleLor.Client.Library.Services
 
                 apiStatus = await CheckStatus(checkHealth: checkHealth);
                 // Online and Unhealthy both mean the server answered, so either ends the loop;
-                // Offline, Disabled or TestInProgress keep retrying.
+                // Offline, Disabled or Testing keep retrying.
                 if (apiStatus != ApiStatus.Online && apiStatus != ApiStatus.Unhealthy)
                     continue;
                 else
@@ -174,9 +174,9 @@ namespace TorleLor.Client.Library.Services
                 && LastHeartbeat.IsWithin(TimeSpan.FromMinutes(1)))
                 return CurrentStatus;
 
-            // Raises StatusChanged with TestInProgress before the request, so listeners see a
+            // Raises StatusChanged with Testing before the request, so listeners see a
             // transition even when the final status equals the previous one.
-            SetStatus(ApiStatus.TestInProgress);
+            SetStatus(ApiStatus.Testing);
 
             var heartbeatResult = await Heartbeat.CheckHeartbeat();
             var heartbeatSuccess = heartbeatResult.IsT0;

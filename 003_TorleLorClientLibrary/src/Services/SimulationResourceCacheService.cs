@@ -322,7 +322,7 @@ namespace TorleLor.Client.Library.Services
 
             // Listeners learn about the new macro templates only after models, configurations and
             // images are all in place.
-            _CacheService.SendAvailableMacroTemplatesUpdateNotification(forced: false);
+            _CacheService.SendAvailableMacroTemplatesUpdateNotification(collectionWasUpdated: false);
             await Task.CompletedTask;
         }
 

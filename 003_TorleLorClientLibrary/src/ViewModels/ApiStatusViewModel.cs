@@ -39,7 +39,7 @@ public partial class ApiStatusViewModel : SimulationClientBaseViewModel
     
     [ObservableProperty] private BackupTypeContainer? _SelectedContainer;
     
-    [ObservableProperty] private BackupType _SelectedBackupType = BackupType.Standard;
+    [ObservableProperty] private BackupType _SelectedBackupType = BackupType.Native;
 
     #endregion
 
@@ -200,8 +200,8 @@ public partial class ApiStatusViewModel : SimulationClientBaseViewModel
         // Called from the constructor, so the list holds exactly these two kinds in this order.
         AvailableBackupTypes.Clear();
         
-        AvailableBackupTypes.Add(Create(BackupType.Standard));
-        AvailableBackupTypes.Add(Create(BackupType.Forced));
+        AvailableBackupTypes.Add(Create(BackupType.Native));
+        AvailableBackupTypes.Add(Create(BackupType.Reduced));
     
         
         static BackupTypeContainer Create(BackupType type)

@@ -127,7 +127,22 @@ public partial class ConfigurationManagerViewModel : SimulationClientBaseViewMod
 
 
     [RelayCommand]
-    private async Task CreateNewEmptyConfiguration() => await Task.CompletedTask;
+    private async Task CreateNewEmptyConfiguration()
+    {
+        var currentDefinition = CurrentDefinition;
+        if (currentDefinition is null || !await _DefinitionConfigurationService.MakeSureConfigIsSaved())
+            return;
+
+        var dialogResult = await Dialogs.SendUserInputRequest("Please input an identifier for the new configuration.", "Input config identifier");
+        if (!dialogResult.TryPickT0(out var identifier, out _) || await _DefinitionConfigurationService.DoesConfigurationWithIdentifierExist(currentDefinition.SimulationId, identifier))
+            return;
+
+        // The new configuration holds no model configurations; it becomes the active one and is
+        // saved from the user state.
+        _UserStateService.SelectActiveConfigurationForSimulation(currentDefinition, new SimulationConfigurationDto(currentDefinition.SimulationId, Guid.NewGuid(), identifier, [], null, null, null, false));
+        await _DefinitionConfigurationService.SaveUserStateConfiguration();
+        await UpdateAvailableSimulationConfigurations(currentDefinition.SimulationId);
+    }
 
     [RelayCommand]
     private async Task CreateCopy(SimulationConfigurationDto? configuration)

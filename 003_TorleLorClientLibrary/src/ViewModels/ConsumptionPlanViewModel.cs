@@ -3,10 +3,8 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using OneOf.Types;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.Services.Notifications;
-using TorleLor.Client.Library.Components.SimulationElements;
-using TorleLor.Client.Library.Delegates;
+using SiMon_Common.Extensions;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Client.Library.Extensions;
 using TorleLor.Client.Library.Interfaces;
 using TorleLor.Client.Library.Interfaces.Services;
@@ -14,16 +12,12 @@ using TorleLor.Client.Library.Messages;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Models.ConsumptionPlan;
 using TorleLor.Client.Library.Models.ConsumptionPlan.WeeklyConsumptionPlan;
-using TorleLor.Client.Library.Models.Maps.BaseMaps;
 using TorleLor.Contracts.Clients.Api;
-using TorleLor.Contracts.Simulation.Enums;
 using TorleLor.Contracts.Simulation.Models.ConsumptionPlan;
 using TorleLor.Shared.Enums;
 using TorleLor.Shared.Results;
 using TorleLor.SimulationModels.ConsumptionPlan;
-using TorleLor.SimulationModels.Simulation;
 using System.Linq;
-using System.Windows;
 
 
 namespace TorleLor.Client.Library.ViewModels
@@ -31,6 +25,7 @@ namespace TorleLor.Client.Library.ViewModels
     public partial class ConsumptionPlanViewModel : SimulationClientBaseViewModel
     {
         protected readonly List<ConsumptionPlanType> _AvailableConsumptionPlans;
+        private readonly IServiceProvider _ServiceProvider;
 
 
         [ObservableProperty]
@@ -50,8 +45,9 @@ namespace TorleLor.Client.Library.ViewModels
         private bool _PlanHasBeenCreated;
 
         #region Constructor
-        public ConsumptionPlanViewModel(ISimulationApiService apiService, ISettingsService settingsService, IClientCommunicationService communicationService) : base(apiService, settingsService, communicationService)
+        public ConsumptionPlanViewModel(IServiceProvider serviceProvider, ISimulationApiService apiService, ISettingsService settingsService, IClientCommunicationService communicationService) : base(apiService, settingsService, communicationService)
         {
+            _ServiceProvider = serviceProvider;
             // The first enum value is always skipped, so it never appears as a choice, and the
             // enum needs at least two values or the index below throws.
             _AvailableConsumptionPlans = Enum
@@ -76,7 +72,7 @@ namespace TorleLor.Client.Library.ViewModels
         [RelayCommand]
         private void BuildConsumptionPlan()
         {
-            IConsumptionPlan? consumptionPlan = null;
+            IConsumptionPlan? consumptionPlan = _ServiceProvider.GetRequiredService<IConsumptionPlanStrategy>().GetPlan(SelectedConsumptionPlan);
             if (consumptionPlan is null)
                 return;
             // Only weekly plans get values generated from the average weekly demand; other plan

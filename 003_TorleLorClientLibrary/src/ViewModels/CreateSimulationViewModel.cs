@@ -1,15 +1,11 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Interfaces.Services;
-using TorleLor.Client.Library.Delegates;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
-using TorleLor.Client.Library.Models.Maps.Repository;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared.DTO;
-using TorleLor.Shared.DTO.Maps;
 using TorleLor.Shared.Results;
-using System.Windows;
 
 namespace TorleLor.Client.Library.ViewModels
 {

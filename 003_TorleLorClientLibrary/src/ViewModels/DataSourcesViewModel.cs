@@ -173,7 +173,8 @@ public partial class DataSourcesViewModel : SimulationClientBaseViewModel
         if (files.Count > 0)
             selectedFile = files[0];
 
-        var message = new OpenExcelImportControlMessage(selectedFile);
+        // Like the csv import, the accepted rows continue into the transformation step.
+        var message = new OpenExcelImportControlMessage(selectedFile, TransformCsvImportDataCommand);
         Messenger.Send(message);
         await Task.CompletedTask;
     }
@@ -203,7 +204,7 @@ public partial class DataSourcesViewModel : SimulationClientBaseViewModel
     private async Task DeleteAllDataReaders()
     {
         // Request confirmation of deletion
-        var yesNoCancelResult = await Dialogs.SendYesNoCancelRequest(_DeleteAllEntriesDialogTitle, _DeleteAllEntriesDialogBody);
+        var yesNoCancelResult = await Dialogs.SendYesNoCancelRequest(_DeleteAllEntriesDialogTitle, _DeleteAllEntriesDialogBody, "");
         // Anything other than an explicit Yes, including Cancel or closing the dialog, aborts the
         // deletion before the server is called.
         bool isNegativeDialogResult = yesNoCancelResult.Result != SiMon_Common.Messages.Async.YesNoCancelDialogResult.Yes;
@@ -253,7 +254,7 @@ public partial class DataSourcesViewModel : SimulationClientBaseViewModel
         // reads "...delete this data source? \n\nPump A".
         deleteSingleEntryBodyText += $" \n\n{selectedItemDisplayName}";
 
-        var yesNoCancelResult = await Dialogs.SendYesNoCancelRequest(_DeleteSingleEntryDialogTitle, deleteSingleEntryBodyText);
+        var yesNoCancelResult = await Dialogs.SendYesNoCancelRequest(_DeleteSingleEntryDialogTitle, deleteSingleEntryBodyText, "");
         bool isNegativeDialogResult = yesNoCancelResult.Result != SiMon_Common.Messages.Async.YesNoCancelDialogResult.Yes;
         if (isNegativeDialogResult)
             return;

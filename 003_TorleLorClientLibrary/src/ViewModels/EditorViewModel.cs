@@ -225,7 +225,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             editorHelpMenu,
             "Save",
             SaveEditorCommand,
-            ShortcutWithIcon("Ctrl+S", MenuIconKind.FloppyFilled));
+            ShortcutWithIcon("Ctrl+S", MenuIconKind.Save));
         MenuBuilder.AddDivider(
             editorHelpMenu);
         MenuBuilder.AddCommand(
@@ -237,7 +237,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
                             "Open flyout",
                             new GroupArgs()
                             {
-                                Icon = MenuIconKind.ListRegular
+                                Icon = MenuIconKind.ListAlt
                             }
                             ),
                         "Pages",
@@ -246,7 +246,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
                         ),
                     "Functions",
                     OpenItemFlyoutCommand,
-                    FlyoutType(EditorItemFlyoutMenuType.Functions)
+                    FlyoutType(EditorItemFlyoutMenuType.SimulationModels)
                     ),
                 "Variables",
                 OpenItemFlyoutCommand,
@@ -260,7 +260,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             editorHelpMenu,
             "Activity",
             OpenItemFlyoutCommand,
-            FlyoutTypeWithicon(EditorItemFlyoutMenuType.Activity, MenuIconKind.SlideTextRegular)
+            FlyoutTypeWithicon(EditorItemFlyoutMenuType.ActivityInformation, MenuIconKind.Activity)
             );
         return editorHelpMenu;
     }
@@ -274,7 +274,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             _PageActions.AddCommand,
             new CommandArgs()
             {
-                Icon = MenuIconKind.NoteAddRegular
+                Icon = MenuIconKind.Add
             });
         MenuBuilder.AddCommand(
             editorHelpMenu,
@@ -282,7 +282,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             _PageActions.RemoveAfterSelectionCommand,
             new CommandArgs()
             {
-                Icon = MenuIconKind.NoteDismissRegular
+                Icon = MenuIconKind.Remove
             });
         MenuBuilder.AddDivider(
             editorHelpMenu);
@@ -292,7 +292,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             _PageActions.ExportAfterSelectionCommand,
             new CommandArgs()
             {
-                Icon = MenuIconKind.DocumentArrowRightRegular
+                Icon = MenuIconKind.Upload
             });
         MenuBuilder.AddCommand(
             editorHelpMenu,
@@ -300,7 +300,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             _PageActions.ExportAllCommand,
             new CommandArgs()
             {
-                Icon = MenuIconKind.ArrowRightRegular
+                Icon = MenuIconKind.ArrowRight
             });
         MenuBuilder.AddCommand(
             editorHelpMenu,
@@ -308,7 +308,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             _PageActions.ImportCommand,
             new CommandArgs()
             {
-                Icon = MenuIconKind.DocumentArrowLeftRegular
+                Icon = MenuIconKind.Download
             });
         return editorHelpMenu;
     }
@@ -374,7 +374,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         }
         // forceSend makes the listeners rebuild their function lists even when the cache considers
         // nothing changed, because all three collections were cleared above.
-        _MacroEditorCacheService.SendAvailableEditorFunctionsUpdateNotification(forceSend: true);
+        _MacroEditorCacheService.SendAvailableEditorFunctionsUpdateNotification(collectionWasUpdated: true);
     }
 
     /// <summary>
@@ -502,7 +502,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         });
         // forceSend is false here, unlike the function update, so listeners are notified only if
         // the cache reports a change.
-        _MacroEditorCacheService.SendAvailableDataKonfigsUpdateNotification(forceSend: false);
+        _MacroEditorCacheService.SendAvailableDataKonfigsUpdateNotification(collectionWasUpdated: false);
     }
 
     private void InitialiseSimonCache(clsCacheBase cache)
@@ -868,7 +868,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
     protected async Task<SimulationDefinitionDTO?> LoadSimulation(Guid simulationId)
     {
         var loadingMessageController = await ShowIndeterminedProgressAsync(Resources.Resources.Loading_InProgress_Header, Resources.Resources.SimulationDefinition_Toast_Loading_Start);
-        var response = await ApiService.SimulationDefinitions.GetSimulationDefinitionByID(simulationId, includePages: true);
+        var response = await ApiService.SimulationDefinitions.GetSimulationDefinitionByID(simulationId, loadPages: true);
         await response.Match(
             success =>
             {
@@ -1135,8 +1135,8 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
                 "A file already exists",
                 "Overwrite the already existing file ?",
                 "",
-                YesNoCancelDialogButtonFocus.No,
-                icon: DialogIconKind.WarningFilled);
+                YesNoCancelDialogButtonFocus.Negative,
+                iconKind: DialogIconKind.Warning);
             if (userInput.Result == YesNoCancelDialogResult.Cancel)
                 return;
             if (userInput.Result == YesNoCancelDialogResult.No)
@@ -1179,8 +1179,8 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
                 "A file already exists",
                 "Overwrite the already existing file ?",
                 "",
-                YesNoCancelDialogButtonFocus.No,
-                icon: DialogIconKind.WarningFilled);
+                YesNoCancelDialogButtonFocus.Negative,
+                iconKind: DialogIconKind.Warning);
             if (userInput.Result == YesNoCancelDialogResult.Cancel)
                 return;
             // No here means export without overwriting, unlike the single page export; what
@@ -1289,7 +1289,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
                 // covers every page.
                 if (pageItemCache is null)
                     // make sure the page is loaded 
-                    await _PageService.LoadPageContent(page, checkIssues: true);
+                    await _PageService.LoadPageContent(page);
                 pageItemCache = page.LoadedCache;
                 // A page that still has no cache after loading is skipped and counts as having no
                 // issues.
@@ -1339,7 +1339,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         if (forceReload)
         {
             // will fetch item cache from database
-            page.LoadedCache = await _PageService.LoadPageContent(page, load: true, checkIssues: true);
+            page.LoadedCache = await _PageService.LoadPageContent(page, reloadIfLoadedAlready: true);
         }
 
         // Fills in model ids missing from the loaded items before the workspace opens, so the
@@ -1359,8 +1359,8 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             "Are you sure?",
             "Do you really want to delete this page?",
             "ClientConstants.DialogIds.YesNoDialogs.DeleteEditorPage",
-            YesNoCancelDialogButtonFocus.No,
-            icon: DialogIconKind.ErrorFilled);
+            YesNoCancelDialogButtonFocus.Negative,
+            iconKind: DialogIconKind.Error);
         // A null result and anything other than Yes both mean no deletion.
         if (result is null || result.Result != YesNoCancelDialogResult.Yes)
         {
@@ -1413,8 +1413,8 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             "Clear page?",
             "Are you sure you want to clear all elements on the current page?",
             "ClientConstants.DialogIds.YesNoDialogs.ClearEditorPageContent",
-            YesNoCancelDialogButtonFocus.No,
-            icon: DialogIconKind.WarningFilled);
+            YesNoCancelDialogButtonFocus.Negative,
+            iconKind: DialogIconKind.Warning);
         if (result is null || result.Result != YesNoCancelDialogResult.Yes)
         {
             // we cancelled or aborted the procedure
@@ -1576,7 +1576,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
 
         var (id, name, description) = definitionInformation;
         var simulationDefinition = new SimulationDefinitionForUpdateDTO(
-            Id: id,
+            ID: id,
             Identifier: name,
             Description: description,
             Pages: pagesDTO);

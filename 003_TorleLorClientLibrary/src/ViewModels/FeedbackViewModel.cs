@@ -1,10 +1,9 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.AspNetCore.Http;
-using PrinoMex_Common.Services.Notifications;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Contracts.Clients.Api;
-using TorleLor.Contracts.Services;
 
 namespace TorleLor.Client.Library.ViewModels;
 

@@ -5,7 +5,7 @@ using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Resources;
 using TorleLor.Contracts;
 using TorleLor.Contracts.Clients.Api;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace TorleLor.Client.Library.ViewModels;

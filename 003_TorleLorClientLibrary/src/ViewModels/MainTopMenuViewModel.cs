@@ -5,20 +5,18 @@ using HtmlAgilityPack;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using ScottPlot;
-using PrinoMex_Common.Enums;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Messages;
-using PrinoMex_Common.Services.Notifications;
-using PrinoMex_Common.Utility;
+using SiMon_Common.Enums;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Messages;
+using SiMon_Common.Services.Notifications;
+using SiMon_Common.Utility;
 using TorleLor.Client.Library.Interfaces;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Contracts.Clients.Api;
-using TorleLor.Contracts.Services;
-using TorleLor.Editor.Library.ViewModels;
 using System.Collections.ObjectModel;
-using PrinoMex_Common.Messages.Async;
-using PrinoMex_Common.Models;
-using PrinoMex_Common.ViewModels;
+using SiMon_Common.Messages.Async;
+using SiMon_Common.Models;
+using SiMon_Common.ViewModels;
 using System.Diagnostics;
 
 namespace TorleLor.Client.Library.ViewModels;
@@ -57,11 +55,11 @@ public partial class MainTopMenuViewModel : SimulationClientBaseViewModel, IMain
     {
         var fileMenu = MenuBuilder.TopLevelSubMenu("File");
 
-        MenuBuilder.AddSubMenu(fileMenu, "New", new GroupArgs { Icon = MenuIconKind.New })
+        MenuBuilder.AddSubMenu(fileMenu, "New", new GroupArgs { Icon = MenuIconKind.Add })
                    .AddCommand("Simulation.. ", SwitchViewCommand, NavigationTarget<CreateSimulationViewModel>())
                    .AddCommand("Configuration.. ", SwitchToConfigurationCreationCommand);
 
-        MenuBuilder.AddSubMenu(fileMenu, "Open", new GroupArgs { Icon = MenuIconKind.Edit })
+        MenuBuilder.AddSubMenu(fileMenu, "Open", new GroupArgs { Icon = MenuIconKind.FileOutline })
                    .AddCommand("Simulation", SwitchViewCommand, NavigationTarget<SelectSimulationViewModel>())
                    .AddCommand("Configuration", SwitchToConfigurationSelectionCommand);
 
@@ -83,13 +81,13 @@ public partial class MainTopMenuViewModel : SimulationClientBaseViewModel, IMain
         var helpMenu = MenuBuilder.TopLevelSubMenu("Help");
 
         helpMenu.AddCommand("Workflows", SwitchViewCommand, NavigationTarget<WorkflowsViewModel>());
-        helpMenu.AddCommand("General help", SwitchViewCommand, NavigationTargetWithIcon<HelpViewModel>(MenuIconKind.Help));
-        helpMenu.AddCommand("Feedback", SwitchViewCommand, NavigationTargetWithIcon<FeedbackViewModel>(MenuIconKind.Feedback));
+        helpMenu.AddCommand("General help", SwitchViewCommand, NavigationTargetWithIcon<HelpViewModel>(MenuIconKind.QuestionMark));
+        helpMenu.AddCommand("Feedback", SwitchViewCommand, NavigationTargetWithIcon<FeedbackViewModel>(MenuIconKind.Comments));
 
         helpMenu.AddDivider();
 
         helpMenu.AddCommand("About", SwitchViewCommand,
-            NavigationTargetWithIcon<StartUpViewModel>(MenuIconKind.Info));
+            NavigationTargetWithIcon<StartUpViewModel>(MenuIconKind.Information));
 
         return helpMenu;
     }
@@ -121,7 +119,7 @@ public partial class MainTopMenuViewModel : SimulationClientBaseViewModel, IMain
     [RelayCommand]
     private async Task ExitApplication()
     {
-        var dialogResult = await Dialogs.SendYesNoCancelRequest("Are you sure?", "Are you sure you want to exit the application? Unsaved changes might be lost.");
+        var dialogResult = await Dialogs.SendYesNoCancelRequest("Are you sure?", "Are you sure you want to exit the application? Unsaved changes might be lost.", "");
 
         // Only an explicit Yes exits; No, Cancel and closing the dialog all keep the app running.
         if (dialogResult.Result != YesNoCancelDialogResult.Yes) return;

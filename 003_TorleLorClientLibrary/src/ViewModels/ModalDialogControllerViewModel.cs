@@ -2,8 +2,8 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
-using PrinoMex_Common.Interfaces;
-using PrinoMex_Common.Messages;
+using SiMon_Common.Interfaces;
+using SiMon_Common.Messages;
 using TorleLor.Client.Library.Interfaces;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Messages;
@@ -340,11 +340,13 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        excelImportViewModel.InputAccepted += OpenExcelImportControlMessage_InputAccepted;
         excelImportViewModel.InputCancelled += InputCancelled;
         excelImportViewModel.FilePath = message.FilePath;
 
         _EventCleanUpAction = new(() =>
         {
+            excelImportViewModel.InputAccepted -= OpenExcelImportControlMessage_InputAccepted;
             excelImportViewModel.InputCancelled -= InputCancelled;
         });
 
@@ -453,12 +455,12 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
         }
     }
 
-    private async void OpenCsvImportMessage_InputAccepted(object? sender, PrinoMex_Common.Utility.Csv.DateTimeDoubleCsvResult? e)
+    private async void OpenCsvImportMessage_InputAccepted(object? sender, SiMon_Common.Utility.Csv.DateTimeDoubleCsvResult? e)
     {
         var currentPayload = CurrentDialogPayload;
         HideController();
 
-        if (e is PrinoMex_Common.Utility.Csv.DateTimeDoubleCsvResult result && currentPayload is OpenCsvImportMessage message)
+        if (e is SiMon_Common.Utility.Csv.DateTimeDoubleCsvResult result && currentPayload is OpenCsvImportMessage message)
         {
             var command = message.AcceptResultCommand;
 
@@ -468,6 +470,16 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
             if (command.CanExecute(result))
                 await command.ExecuteAsync(result);
         }
+    }
+
+    private async void OpenExcelImportControlMessage_InputAccepted(object? sender, SiMon_Common.Utility.Csv.DateTimeDoubleCsvResult? e)
+    {
+        var currentPayload = CurrentDialogPayload;
+        HideController();
+
+        if (e is SiMon_Common.Utility.Csv.DateTimeDoubleCsvResult result && currentPayload is OpenExcelImportControlMessage { AcceptResultCommand: { } command }
+            && command.CanExecute(result))
+            await command.ExecuteAsync(result);
     }
 
     /// <summary>

@@ -99,7 +99,7 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
             return;
         }
 
-        NamingResult configNameResult = await HandleConfigNaming(selectedConfig.DisplayName);
+        InputDialogResult configNameResult = await HandleConfigNaming(selectedConfig.DisplayName);
         if (!configNameResult.TryPickT0(out string? configName, out _)) return;
 
         selectedConfig.DisplayName = configName;
@@ -143,7 +143,7 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
         ModelConfiguration? selectedConfig = SelectedModelTemplate;
         if (selectedConfig is null) return;
 
-        NamingResult configNameResult = await HandleConfigNaming(selectedConfig.DisplayName + " - Copy");
+        InputDialogResult configNameResult = await HandleConfigNaming(selectedConfig.DisplayName + " - Copy");
         if (!configNameResult.TryPickT0(out var configName, out _)) return;
 
         ProgressNotificationController controller = await ShowIndeterminedProgressAsync("Please wait: saving new model template..");
@@ -171,7 +171,7 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
     /// </summary>
     /// <param name="suggestion">The suggestion for the name</param>
     /// <returns>The entered name, or <see cref="Cancelled" /> if naming was cancelled</returns>
-    private async Task<NamingResult> HandleConfigNaming(string suggestion)
+    private async Task<InputDialogResult> HandleConfigNaming(string suggestion)
     {
         InputDialogResult dialogResult = await Dialogs.SendUserInputRequest("Please enter a name for the model configuration", "Enter configuration name", suggestion);
         if (!dialogResult.TryPickT0(out var configName, out _))

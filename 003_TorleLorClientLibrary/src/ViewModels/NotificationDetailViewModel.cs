@@ -2,15 +2,10 @@ using System.Text.Json;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using SiMon_Common.Enum;
-using SiMon_Common.Helpers;
 using SiMon_Common.Interfaces.Services;
-using SiMon_Common.Interfaces.Services.Background;
 using SiMon_Common.Services.Notifications;
 using SiMon_Common.ViewModels;
 using TorleLor.Client.Library.Interfaces.Services;
-using TorleLor.Shared.Log;
-using SimulationCommon.Helpers;
 
 namespace TorleLor.Client.Library.ViewModels
 {

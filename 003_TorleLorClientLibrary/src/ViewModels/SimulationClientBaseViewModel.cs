@@ -142,8 +142,8 @@ public partial class SimulationClientBaseViewModel : BaseCommunicationViewModel,
 
     protected async Task ApiUnhealthyHandler( ProgressNotificationController progressController )
     {
-        progressController.UpdateNotificationType( NotificationType.Info );
-        progressController.SetFinished( false, "It looks like the api is online, but unhealthy. Please check api logs to resolve the issues.", hide: true );
+        progressController.UpdateNotificationType( NotificationType.Information );
+        progressController.SetFinished( false, "It looks like the api is online, but unhealthy. Please check api logs to resolve the issues.", updateTimestamp: true );
         await Task.CompletedTask;
     }
 
@@ -154,12 +154,12 @@ public partial class SimulationClientBaseViewModel : BaseCommunicationViewModel,
     {
         var yesNoResult = await ShowYesNoCancelAsync( "It looks like you are offline or the simulation web service is not reachable. Please check your connection and/or connection details and try again. Do you want to disable automatic attempts to call the api?" );
 
-        if ( yesNoResult == QuestionNotificationResult.No )
+        if ( yesNoResult == QuestionNotificationResult.Negative )
         {
             ApiService.DisableApi();
         }
 
-        else if ( yesNoResult == QuestionNotificationResult.Yes )
+        else if ( yesNoResult == QuestionNotificationResult.Positive )
         {
             await ApiService.EnableApi( false, true );
         }
@@ -167,18 +167,18 @@ public partial class SimulationClientBaseViewModel : BaseCommunicationViewModel,
 
     protected async Task ApiNotOnlineHandler( ProgressNotificationController progressController )
     {
-        progressController.SetFinished( false, "It looks like you are offline or the simulation web service is not reachable. Please check your connection and/or connection details and try again.", hide: true );
+        progressController.SetFinished( false, "It looks like you are offline or the simulation web service is not reachable. Please check your connection and/or connection details and try again.", updateTimestamp: true );
         // The short pause lets the finished notification show before the question dialog appears.
         await Task.Delay( 500 );
 
         var yesNoResult = await ShowYesNoCancelAsync( "Do you want to disable automatic attempts to call the api?" );
 
-        if ( yesNoResult == QuestionNotificationResult.No )
+        if ( yesNoResult == QuestionNotificationResult.Negative )
         {
             ApiService.DisableApi();
         }
 
-        else if ( yesNoResult == QuestionNotificationResult.Yes )
+        else if ( yesNoResult == QuestionNotificationResult.Positive )
         {
             await ApiService.EnableApi( false, true );
         }

@@ -1,12 +1,12 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Extensions;
+using SiMon_Common.Extensions;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;
 using System.Diagnostics.CodeAnalysis;
-using PrinoMex_Common.Services.Notifications;
+using SiMon_Common.Services.Notifications;
 
 namespace TorleLor.Client.Library.ViewModels;
 

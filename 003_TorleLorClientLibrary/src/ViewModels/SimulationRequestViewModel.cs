@@ -1,9 +1,9 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Messages;
-using PrinoMex_Common.ReturnValues;
-using PrinoMex_Common.Services.Notifications;
-using TorleLor.Client.Library.Classes;
+using SiMon_Common.Messages;
+using SiMon_Common.Messages.Async;
+using SiMon_Common.ReturnValues;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Mapper;
 using TorleLor.Client.Library.Models;
@@ -14,6 +14,7 @@ using TorleLor.Shared;
 using TorleLor.Shared.Constants;
 using TorleLor.Shared.DTO;
 using TorleLor.Shared.Resources;
+using TorleLor.Shared.Resources.TestData;
 using TorleLor.Shared.Results;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -226,11 +227,11 @@ namespace TorleLor.Client.Library.ViewModels
             // config, which carries a fresh Guid.
             if (CheckIfConfigExists(simID, configIdentifier))
             {
-                Async.YesNoCancelMessageResults confirmResult = await Dialogs.SendYesNoCancelRequest("Overwrite existing configuration",
+                YesNoCancelMessageResults confirmResult = await Dialogs.SendYesNoCancelRequest("Overwrite existing configuration",
                     "A configuration with the name you input already exists.\n\nDo you wish to overwrite the existing configuration?", "!");
 
                 // Both No and Cancel abort the save with nothing changed.
-                if (confirmResult.Result != Async.YesNoCancelDialogResult.Yes)
+                if (confirmResult.Result != YesNoCancelDialogResult.Yes)
                     return;
 
                 ReplaceExistingConfigLocally(config);
@@ -275,11 +276,11 @@ namespace TorleLor.Client.Library.ViewModels
             Guid configID = selectedConfig.SimulationConfigID;
             string configIdentifier = selectedConfig.Identifier;
 
-            Async.YesNoCancelMessageResults confirmResult =
+            YesNoCancelMessageResults confirmResult =
                 await Dialogs.SendYesNoCancelRequest("Delete selected configuration",
                     $"You are about to delete the selected configuration: {configIdentifier}\nAre you sure?", "?");
 
-            if (confirmResult.Result != Async.YesNoCancelDialogResult.Yes)
+            if (confirmResult.Result != YesNoCancelDialogResult.Yes)
                 return;
 
             ProgressNotificationController controller =
@@ -312,11 +313,11 @@ namespace TorleLor.Client.Library.ViewModels
         [RelayCommand]
         private async Task DeleteAllConfigurations()
         {
-            Async.YesNoCancelMessageResults confirmResult =
+            YesNoCancelMessageResults confirmResult =
                 await Dialogs.SendYesNoCancelRequest("Delete all configurations",
                     $"You are about to delete all configurations.\nAre you sure?", "?");
 
-            if (confirmResult.Result != Async.YesNoCancelDialogResult.Yes)
+            if (confirmResult.Result != YesNoCancelDialogResult.Yes)
                 return;
 
             ProgressNotificationController controller =
@@ -419,7 +420,7 @@ namespace TorleLor.Client.Library.ViewModels
         [RelayCommand]
         private void SetDebugDefinition()
         {
-            SimulationConfigurationDto debugConfig = TestData.AllDataTypesSimulationConfiguration.Configuration;
+            SimulationConfigurationDto debugConfig = AllDataTypesSimulationConfiguration.Configuration;
 
             // Passing true replaces the current models with the test data's models rather than
             // appending them.

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Services.Notifications;
-using TorleLor.Client.Library.Interfaces.ViewModels;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Mapper;
@@ -220,7 +219,7 @@ namespace TorleLor.Client.Library.ViewModels
 
             await UpdateRunnersFromResult(querySuccess.Value);
         }
-        private void HandleUpdateFailure(OneOf.OneOf<PrinoMex_Common.ReturnValues.NoContent, OneOf.Types.Error<PrinoMex_Common.ReturnValues.ErrorData>> noContentOrError, ProgressNotificationController controller)
+        private void HandleUpdateFailure(OneOf.OneOf<SiMon_Common.ReturnValues.NoContent, OneOf.Types.Error<SiMon_Common.ReturnValues.ErrorData>> noContentOrError, ProgressNotificationController controller)
         {
             if (noContentOrError.TryPickT0(out var _, out var error))
             {

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Classes;
-using PrinoMex_Common.Services.Notifications;
+using SiMon_Classes;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;
@@ -222,11 +222,11 @@ public partial class StartUpViewModel : SimulationClientBaseViewModel
         AddToActivityLog("Fetching data from api finished");
         if (allSuccessful)
         {
-            progressController.SetFinished(success: true, message: "Finished fetching data from api");
+            progressController.SetFinished(success: true, finishMessage: "Finished fetching data from api");
         }
         else
         {
-            progressController.SetFinished(success: false, message: "Finished fetching data from api with errors. See details for more details about the errors.");
+            progressController.SetFinished(success: false, finishMessage: "Finished fetching data from api with errors. See details for more details about the errors.");
         }
     }
 

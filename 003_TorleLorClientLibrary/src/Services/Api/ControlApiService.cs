@@ -2,7 +2,6 @@ using SiMon_Common.Extensions;
 using SiMon_Common.ReturnValues;
 using TorleLor.Client.Library.Extensions;
 using TorleLor.Client.Library.Models;
-using TorleLor.Client.Library.Services.DataCollection;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared.DTO;
 using TorleLor.Shared.Results;

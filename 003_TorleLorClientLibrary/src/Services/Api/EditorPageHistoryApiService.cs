@@ -1,7 +1,9 @@
 using TorleLor.Client.Library.Extensions;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;
-using TorleLor.Shared.Messages.Api;
+using ReturnValues = SiMon_Common.ReturnValues;
+using SiMon_Common.ReturnValues;
+using SiMon_Common.Extensions;
 using TorleLor.Shared.Results;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using TorleLor.Client.Library.Extensions;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared.DTO;
-using TorleLor.Shared.Messages.Api;
+using SiMon_Common.ReturnValues;
 using TorleLor.Shared.Results;
 using System;
 using System.Net.Http;

@@ -1,3 +1,6 @@
+using ReturnValues = SiMon_Common.ReturnValues;
+using SiMon_Common.Extensions;
+using OneOf.Types;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared.DTO;

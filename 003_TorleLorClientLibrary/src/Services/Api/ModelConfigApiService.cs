@@ -5,8 +5,8 @@ using TorleLor.Shared.Results;
 using System.Net.Http.Json;
 using OneOf.Types;
 using TorleLor.Client.Library.Models;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.Extensions;
+using SiMon_Common.ReturnValues;
 
 namespace TorleLor.Client.Library.Services.Api
 {

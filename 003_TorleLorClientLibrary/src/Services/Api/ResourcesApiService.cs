@@ -1,12 +1,10 @@
 using Microsoft.Extensions.Configuration;
-using SiMon_Classes.VB;
 using SiMon_Common.Extensions;
 using SiMon_Common.ReturnValues;
 using TorleLor.Client.Library.Extensions;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared;
-using TorleLor.Shared.Configuration;
 using TorleLor.Shared.DTO;
 using TorleLor.Shared.Results;
 using TorleLor.Shared.Services;

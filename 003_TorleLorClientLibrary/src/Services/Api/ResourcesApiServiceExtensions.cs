@@ -14,19 +14,19 @@ public static class ResourcesApiServiceExtensions
 
     public static RouteResult IncludeMetaData(this RouteResult result)
         => new (
-                HttpMethod: result.HttpMethod,
-                Route: QueryHelpers.AddQueryString(result.Route, _IncludeMetaData)
+                httpMethod: result.HttpMethod,
+                route: QueryHelpers.AddQueryString(result.Route, _IncludeMetaData)
                 );
 
     public static RouteResult IncludeDisplayData(this RouteResult result, bool value)
         => new (
-                HttpMethod: result.HttpMethod,
-                Route: QueryHelpers.AddQueryString(result.Route, IncludeDisplayData(value))
+                httpMethod: result.HttpMethod,
+                route: QueryHelpers.AddQueryString(result.Route, IncludeDisplayData(value))
                 );
     public static RouteResult IncludOnlyItemsWithData(this RouteResult result, bool value)
         => new (
-                HttpMethod: result.HttpMethod,
-                Route: QueryHelpers.AddQueryString(result.Route, IncludeOnlyItemsWithData(value))
+                httpMethod: result.HttpMethod,
+                route: QueryHelpers.AddQueryString(result.Route, IncludeOnlyItemsWithData(value))
                 );
 
 

@@ -27,7 +27,7 @@ public class ResultApiService : ApiMessageService, IResultApiService
                     .For.Results
                     .UsingAction(ResultAction.GetResultDataForRunner(runnerID));
         var message = route.BuildMessage();
-        var response = await SendMessage(message, throwIfFailed: true);
+        var response = await SendMessage(message, authenticate: true);
         if (!response.IsSuccessStatusCode)
             return ErrorForUnsuccessfulStatusCode(response);
 
@@ -53,7 +53,7 @@ public class ResultApiService : ApiMessageService, IResultApiService
                     .For.Results
                     .UsingAction(ResultAction.GetResultsForDefinition(simulationId));
         var message = route.BuildMessage();
-        var response = await SendMessage(message, throwIfFailed: true);
+        var response = await SendMessage(message, authenticate: true);
         if (!response.IsSuccessStatusCode)
             return ErrorForUnsuccessfulStatusCode(response);
 
@@ -81,7 +81,7 @@ public class ResultApiService : ApiMessageService, IResultApiService
                             .UsingAction(ResultAction.GetLatestResults)
                             .AppendQueryData("amount", amount.ToString());
         var message = route.BuildMessage();
-        var response = await SendMessage(message, throwIfFailed: true);
+        var response = await SendMessage(message, authenticate: true);
         if (!response.IsSuccessStatusCode)
             return ErrorForUnsuccessfulStatusCode(response);
 
@@ -114,7 +114,7 @@ public class ResultApiService : ApiMessageService, IResultApiService
                     .For.Results
                     .UsingAction(ResultAction.GetResultForRunner(runnerId));
         var message = route.BuildMessage();
-        var response = await SendMessage(message, throwIfFailed: true);
+        var response = await SendMessage(message, authenticate: true);
         if (!response.IsSuccessStatusCode)
             return ErrorForUnsuccessfulStatusCode(response);
 
@@ -142,7 +142,7 @@ public class ResultApiService : ApiMessageService, IResultApiService
                     .For.Results
                     .UsingAction(ResultAction.DeleteResultByID(runnerID));
         var message = route.BuildMessage();
-        var response = await SendMessage(message, throwIfFailed: true);
+        var response = await SendMessage(message, authenticate: true);
         if (!response.IsSuccessStatusCode)
             return 0;
 
@@ -166,7 +166,7 @@ public class ResultApiService : ApiMessageService, IResultApiService
                     .For.Results
                     .UsingAction(ResultAction.DeleteAll());
         var message = route.BuildMessage();
-        var response = await SendMessage(message, throwIfFailed: true);
+        var response = await SendMessage(message, authenticate: true);
         if (!response.IsSuccessStatusCode)
             return 0;
 

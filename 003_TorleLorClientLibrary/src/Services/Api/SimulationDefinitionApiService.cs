@@ -12,13 +12,8 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Web;
 using Microsoft.Extensions.Configuration;
-using SiMon_Classes_VB.Models;
-using SiMon_Common.DTO.Models;
 using SiMon_Common.Extensions;
 using SiMon_Common.Models;
-using SiMon_Common.Models.HierarchyData;
-using SiMon_Common.Models.SimulationDefinition;
-using SiMon_Common.Models.SimulationData;
 using SiMon_Common.ReturnValues;
 using TorleLor.Client.Library.Extensions;
 using TorleLor.Client.Library.Models;
@@ -42,7 +37,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
         var message = route.BuildMessage();
         try
         {
-            var result = await SendMessage(message, throwIfFailed: true);
+            var result = await SendMessage(message, authenticate: true);
             return AuthorizedRequestResult(result);
         }
         catch (Exception ex)
@@ -59,7 +54,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
         var message = route.BuildMessage();
         try
         {
-            var result = await SendMessage(message, throwIfFailed: true);
+            var result = await SendMessage(message, authenticate: true);
             return AuthorizedRequestResult(result);
         }
         catch (Exception ex)
@@ -76,7 +71,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
         var message = route.BuildMessage();
         try
         {
-            var response = await SendMessage(message, throwIfFailed: true);
+            var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
                 var error = await HandleFailedRequest(response);
@@ -112,7 +107,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
         var message = route.BuildMessage();
         try
         {
-            var response = await SendMessage(message, throwIfFailed: true);
+            var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
                 var error = await HandleFailedRequest(response);
@@ -145,7 +140,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
         var message = route.BuildMessage(content);
         try
         {
-            var response = await SendMessage(message, throwIfFailed: true);
+            var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
                 var error = await HandleFailedRequest(response);
@@ -176,7 +171,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
         var message = route.BuildMessage(content);
         try
         {
-            var response = await SendMessage(message, throwIfFailed: true);
+            var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
                 var error = await HandleFailedRequest(response);

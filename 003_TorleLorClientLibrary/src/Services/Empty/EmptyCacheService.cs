@@ -1,4 +1,4 @@
-using PrinoMex_Classes;
+using SiMon_Classes;
 using CommunityToolkit.Mvvm.Messaging;
 using TorleLor.Editor.Interfaces.Services;
 using System.Collections.ObjectModel;

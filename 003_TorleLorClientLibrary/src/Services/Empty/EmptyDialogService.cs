@@ -1,9 +1,9 @@
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Enums;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Messages.Async;
-using PrinoMex_Common.Models;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.Enums;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Messages.Async;
+using SiMon_Common.Models;
+using SiMon_Common.ReturnValues;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -111,7 +111,7 @@ public class EmptyDialogService( IMessenger messenger ) : IBasicDialogService
         return new Cancelled();
     }
 
-    public async Task<MultipleInputTupleDialogResult> SendValueDescriptionTupleSelectionRequest( List<(string value, string description)> possibleChoices,
+    public async Task<MultipleInputTupleDialogResult> SendValueDescriptionTupleSelectionRequest( List<(string Value, string Description)> possibleChoices,
                                                                                         bool multipleChoicesAllowed = false,
                                                                                         string message = "",
                                                                                         string title = "" )
@@ -133,10 +133,10 @@ public class EmptyDialogService( IMessenger messenger ) : IBasicDialogService
     public async Task<YesNoCancelMessageResults> SendYesNoCancelRequest( string title,
                                                             string message,
                                                             string messageIdentifier,
-                                                            YesNoCancelDialogButtonFocus buttonFocus = YesNoCancelDialogButtonFocus.Yes,
+                                                            YesNoCancelDialogButtonFocus buttonFocus = YesNoCancelDialogButtonFocus.Positive,
                                                             bool dontAskMeAgain = false,
                                                             YesNoCancelDialogResult defaultAnswer = YesNoCancelDialogResult.Yes,
-                                                            DialogIconKind iconKind = DialogIconKind.Question )
+                                                            DialogIconKind iconKind = DialogIconKind.QuestionMark )
     {
         await Task.CompletedTask;
         // Answers No, not Cancel, and reports the don't-ask-again flag as false, so code branching

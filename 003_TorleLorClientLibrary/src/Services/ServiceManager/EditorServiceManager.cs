@@ -8,7 +8,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using TorleLor.Contracts.Validation;
 using TorleLor.Editor.Services;
 using AutoMapper;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Client.Library.Services.Empty;
 
 namespace TorleLor.Client.Library.Services.ServiceManager;

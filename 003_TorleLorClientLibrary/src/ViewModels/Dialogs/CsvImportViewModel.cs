@@ -186,8 +186,8 @@ namespace TorleLor.Client.Library.ViewModels.Dialogs
         [RelayCommand]
         private async Task OpenFileSelectionDialog()
         {
-            var fileSelectionResult = Dialogs.SendFilePathRequest(defaultFilePath: DataSourceLocation,
-                                                                  extensionFilter: "Csv file (.csv)|*.csv");
+            var fileSelectionResult = Dialogs.SendFilePathRequest(startupLocation: DataSourceLocation,
+                                                                  fileFilter: "Csv file (.csv)|*.csv");
 
             if (fileSelectionResult.TryPickT0(out var paths, out var _) && paths.Count > 0)
             {
@@ -245,7 +245,7 @@ namespace TorleLor.Client.Library.ViewModels.Dialogs
             var importSettings = new CsvImportOptions()
             {
                 Culture = SelectedCulture,
-                FirstLineContainsHeaders = HasHeaders ? HasHeaderLine.Yes : HasHeaderLine.No,
+                FirstLineContainsHeaders = HasHeaders ? HasHeaderLine.True : HasHeaderLine.False,
                 Separator = csvSeparator,
                 Progress = progress
             };
@@ -359,10 +359,10 @@ namespace TorleLor.Client.Library.ViewModels.Dialogs
             }
 
 
-            var hasHeaderLine = HasHeaderLine.Undecided;
+            var hasHeaderLine = HasHeaderLine.Maybe;
             if (HasHeadersHasBeenSet)
             {
-                hasHeaderLine = HasHeaders ? HasHeaderLine.Yes : HasHeaderLine.No;
+                hasHeaderLine = HasHeaders ? HasHeaderLine.True : HasHeaderLine.False;
             }
             var culture = SelectedCulture ?? CsvDefaults.InvariantCulture;
 

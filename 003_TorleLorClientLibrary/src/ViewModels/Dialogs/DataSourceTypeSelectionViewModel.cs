@@ -1,10 +1,9 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.Interfaces;
-using PrinoMex_Common.Messaging;
-using PrinoMex_Common.Services.Notifications;
+using SiMon_Common.Extensions;
+using SiMon_Common.Interfaces;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Messages;
 using TorleLor.Client.Library.Models;

@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Common.Interfaces;
+using SiMon_Common.Interfaces;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;

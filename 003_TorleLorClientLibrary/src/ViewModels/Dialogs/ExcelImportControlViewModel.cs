@@ -1,8 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Common.Interfaces;
-using PrinoMex_Common.Services.Notifications;
+using CommunityToolkit.Mvvm.Input;
+using SiMon_Common.Interfaces;
+using SiMon_Common.Services.Notifications;
+using SiMon_Common.Utility.Csv;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Utility;
@@ -10,7 +13,7 @@ using TorleLor.Contracts.Clients.Api;
 
 namespace TorleLor.Client.Library.ViewModels.Dialogs;
 
-public partial class ExcelImportControlViewModel : SimulationClientBaseViewModel, IDialogViewModel
+public partial class ExcelImportControlViewModel : SimulationClientBaseViewModel, IDialogViewModel<DateTimeDoubleCsvResult>
 {
     [ObservableProperty]
     private ObservableCollection<string> _Worksheets = [];
@@ -51,5 +54,20 @@ public partial class ExcelImportControlViewModel : SimulationClientBaseViewModel
         }
     }
     
+    /// <summary>
+    /// Hands the rows on as the csv import does: the first column is read as the timestamp and the
+    /// second as the value, in the culture the cells were turned into text with.
+    /// </summary>
+    [RelayCommand]
+    private void AcceptImport()
+    {
+        if (DataGridSource?.Table is not DataTable table)
+            return;
+
+        var lines = table.Rows.Cast<DataRow>().Select(row => string.Join('\t', row.ItemArray));
+        InputAccepted?.Invoke(this, CsvParser.ParseDateTimeDoubleLines(lines, '\t', formatProvider: CultureInfo.CurrentCulture));
+    }
+
     public event EventHandler? InputCancelled;
+    public event EventHandler<DateTimeDoubleCsvResult>? InputAccepted;
 }

@@ -1,10 +1,10 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.Interfaces;
-using PrinoMex_Common.Services.Notifications;
-using PrinoMex_Common.Utility.Csv;
+using SiMon_Common.Extensions;
+using SiMon_Common.Interfaces;
+using SiMon_Common.Services.Notifications;
+using SiMon_Common.Utility.Csv;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
 using TorleLor.Contracts.Clients.Api;

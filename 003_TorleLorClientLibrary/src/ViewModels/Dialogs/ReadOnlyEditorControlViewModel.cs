@@ -4,6 +4,7 @@ using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.ViewModels;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Editor.Models;
+using TorleLor.Editor.Modules;
 using TorleLor.Shared.DTO;
 
 namespace TorleLor.Client.Library.ViewModels.Dialogs;

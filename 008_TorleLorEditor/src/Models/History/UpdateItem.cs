@@ -127,7 +127,7 @@ namespace TorleLor.Editor.Models.History
                 YOld = yold,
                 XNew = xnew,
                 YNew = ynew,
-                UpdateType = UpdateConnectionType.RemovedSegment
+                UpdateType = UpdateConnectionType.MovedSegment
             };
         }
     }

@@ -73,9 +73,6 @@ namespace TorleLor.Editor.Services
             if (directoryPath is null) return false;
             if (filename is null) return false;
 
-            // This check adds ".pageexport" to the full name, while the result path below replaces
-            // any existing extension, so for a name like "Page.v2" the two paths differ and the
-            // check can miss an existing file.
             if (System.IO.File.Exists(System.IO.Path.Combine(directoryPath, filename + ".pageexport")) && !overwriteExistingFiles) return false;
 
             List<MacroItemData> functionsOnPage = CollectRequiredFunctionsForExport(page);
@@ -116,10 +113,8 @@ namespace TorleLor.Editor.Services
             string functionFileTempPath = System.IO.Path.Combine(tempDirectory, "functions.json");
             string variableFileTempPath = System.IO.Path.Combine(tempDirectory, "variables.json");
 
-            string resultFilePath = System.IO.Path.Combine(directoryPath, filename);
-            // ChangeExtension replaces any existing extension, so "Report.old" becomes
-            // "Report.pageexport".
-            resultFilePath = System.IO.Path.ChangeExtension(resultFilePath, ".pageexport");
+            // The same path the existence checks look for, so a name like "Page.v2" keeps its dot.
+            string resultFilePath = System.IO.Path.Combine(directoryPath, filename + ".pageexport");
 
             string infoContent;
             string variableContent;

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using TorleLor.Editor.ViewModels;
-using PrinoMex_Common.Enums;
+using SiMon_Common.Enums;
 using System.Diagnostics;
 using CommunityToolkit.Mvvm.ComponentModel;
 

@@ -6,6 +6,7 @@ using TorleLor.Client.Library.Services.Empty;
 using TorleLor.Editor.Controls;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Models;
+using TorleLor.Editor.Modules;
 using TorleLor.Editor.Services;
 using TorleLor.Editor.Utility;
 using TorleLor.Shared.DTO;

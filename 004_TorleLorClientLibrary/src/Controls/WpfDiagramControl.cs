@@ -2,7 +2,7 @@ using ScottPlot;
 using ScottPlot.Hatches;
 using ScottPlot.Plottables;
 using ScottPlot.WPF;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Utility;
 using System.Collections.ObjectModel;

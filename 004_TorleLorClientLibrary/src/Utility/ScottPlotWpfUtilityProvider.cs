@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using SiMon_Classes;
-using TorleLor.Client.Library.CustomException;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.ViewModels.Dialogs;
 using TorleLor.Shared.Models;

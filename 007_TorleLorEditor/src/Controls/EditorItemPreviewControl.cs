@@ -1,4 +1,4 @@
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Services;
 using System.Windows;

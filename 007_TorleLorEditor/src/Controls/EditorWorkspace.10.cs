@@ -14,51 +14,22 @@ using System.Windows.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
-using PrinoMex_Classes;
-using PrinoMex_Classes.Extensions;
-using PrinoMex_Client.DataContracts;
-using PrinoMex_Common;
-using PrinoMex_Instruments;
-using PrinoMex_MacroData.DataContracts;
-using PrinoMex_MacroData.DataContracts.Library;
-using TorleLor.Client.Shared.DataContracts;
-using TorleLor.Editor.Builder;
-using TorleLor.Editor.Comparer;
+using SiMon_Classes;
+using SiMon_Common;
 using TorleLor.Editor.Controls.Base;
-using TorleLor.Editor.Controls.Interfaces;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Designer;
 using TorleLor.Editor.Enums;
-using TorleLor.Editor.Help;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
-using TorleLor.Editor.Models.Page;
-using TorleLor.Editor.Models.Templates;
-using TorleLor.Editor.Mouse;
 using TorleLor.Editor.Pathfinding;
 
 namespace TorleLor.Editor.Controls
 {
     public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     {
-        [ObservableProperty] private double _ContentOffsetY = 0.0;
-        [ObservableProperty] private double _HoverItemXCoordinate = 0.0;
-        [ObservableProperty] private double _HoverItemYCoordinate = 0.0;
-        [ObservableProperty] private double _ContentViewportWidth = 0.0;
-        [ObservableProperty] private double _ContentViewportHeight = 0.0;
-        [ObservableProperty] private WorkspaceDimensionMode _DimensionMode = WorkspaceDimensionMode.MillimeterAbsolute;
-        [ObservableProperty] private WorkspaceDimensionMode _WorkspaceDimensionMode = WorkspaceDimensionMode.MillimeterAbsolute;
-        [ObservableProperty] private bool _AlwaysDisplayToolTipForLongDataKonfigSNames = false;
-        [ObservableProperty] private bool _EnableSnapping = true;
-        [ObservableProperty] private bool _UseSmartLines = true;
 
-        [ObservableProperty] private int _CurrentlySelectedItemCount;
-        [ObservableProperty] private int _DataKonfigsInCache;
-        [ObservableProperty] private int _MacrosInCache;
-        [ObservableProperty] private int _ConnectionsInCache;
 
-        [ObservableProperty][NotifyPropertyChangedFor(nameof(ShowWorkspaceSettingsFlyout))] private bool _ShowItemFlyout;
         /// <summary>
         /// Both ShowItemFlyout change hooks run on every change. This one only acts on close
         /// (false), clearing the flyout content; an opened flyout is left to the two-argument hook
@@ -83,11 +54,6 @@ namespace TorleLor.Editor.Controls
         }
 
         /// <summary>
-        /// Each flyout flag notifies a change of the other, so bindings on both panels refresh
-        /// together whenever either one toggles.
-        /// </summary>
-        [ObservableProperty][NotifyPropertyChangedFor(nameof(ShowItemFlyout))] private bool _ShowWorkspaceSettingsFlyout;
-        /// <summary>
         /// Same rule as the item flyout: the workspace settings panel cannot stay open while
         /// CurrentMode is StructureBuilderView.
         /// </summary>
@@ -97,19 +63,7 @@ namespace TorleLor.Editor.Controls
                 ShowWorkspaceSettingsFlyout = false;
         }
 
-        [ObservableProperty] private PathMode _PathMode = PathMode.None;
-        [ObservableProperty] private PathFindingFacade? _PathFindingFacade;
-        [ObservableProperty] private bool _ShowPathFindingRaster = false;
-        [ObservableProperty][NotifyPropertyChangedFor(nameof(IsCurrentWorkspaceTheStructureBuilder))] private CurrentEditorMode _CurrentMode;
 
-        [ObservableProperty][NotifyCanExecuteChangedFor(nameof(RemoveExistingLayerCommand))]
-        [NotifyCanExecuteChangedFor(nameof(AddNewLayerCommand))]
-        [NotifyCanExecuteChangedFor(nameof(MoveItemToDifferentLayerCommand))]
-        [NotifyCanExecuteChangedFor(nameof(RemoveItemFromLayerCommand))]
-        [NotifyCanExecuteChangedFor(nameof(HighlightElementsOnLayerCommand))]
-        [NotifyCanExecuteChangedFor(nameof(HighlightSingleElementOnLayerCommand))]
-        [NotifyPropertyChangedFor(nameof(IsLayerOverviewEnabled))][NotifyPropertyChangedFor(nameof(IsLayerEditingEnabled))]
-        private EditorPageLayer? _SelectedPageLayer;
 
         /// <summary>
         /// Every layer selection, including a change to null, refreshes the layer visuals.
@@ -119,17 +73,9 @@ namespace TorleLor.Editor.Controls
             UpdateLayerVisuals(newValue);
         }
 
-        [ObservableProperty] private SearchGrid? _CurrentSearchGrid;
-        [ObservableProperty] private bool _IsErasingModeSelectable;
-        [ObservableProperty] private double _CurrentEraserDiameter;
-        [ObservableProperty] private Brush _EraserFillBrush = new SolidColorBrush(Colors.WhiteSmoke);
 
-        [ObservableProperty] private bool _IsCurrentlyBusy;
-        [ObservableProperty] private string _CurrentlyBusyMessage = string.Empty;
 
-        [ObservableProperty] private bool _IsToastVisible;
 
-        [ObservableProperty] private string _ToastMessage = string.Empty;
 
         // DataKonfig flow control helper
         private List<(string? Key, string? Value)> KonfigNamesToImport = [];
@@ -195,9 +141,9 @@ namespace TorleLor.Editor.Controls
 
                 RemoveConnection(line, true, true);
 
-                // After the line is gone, the action status, path mode, machine state and edit
-                // mode are all reset, so no half-finished edit refers to the removed connection.
-                await ResetActionStatus(true, resetPathMode: true, resetMachineState: true, disableEditMode: true);
+                // After the line is gone, the selected items, IO selection, selected line and
+                // flyout are all reset, so no half-finished edit refers to the removed connection.
+                await ResetActionStatus(true, clearIOSelection: true, clearSelectedLine: true, clearFlyout: true);
             }
         }
     }

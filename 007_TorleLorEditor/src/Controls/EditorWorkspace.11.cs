@@ -71,15 +71,15 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     #endregion
 
-    public async Task<List<IEditorWorkspaceItem>?> LoadWorkspaceAsyncWithBusyMessage(
+    public async Task<List<IEditorWorkspaceItem>?> GenerateWorkspaceItems(
         EditorItemCache editorCache,
         clsCacheBase? simonCache,
         Interfaces.Services.IEditorItemServiceManager serviceManager,
         Interfaces.Services.ICacheService macroEditorCacheService,
         IConfiguration configuration,
         IImageHandlerService imageHandlerService,
-        ILogger logger,
-        IProgress<clsDateString>? progress)
+        ILogger logger = null,
+        IProgress<clsDateString>? progress = null)
     {
         // The old workspace is cleared before loading starts, so it is gone even when loading
         // fails and an empty list is returned.

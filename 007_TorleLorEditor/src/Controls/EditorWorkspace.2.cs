@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
 using MahApps.Metro.Controls;
-using TorleLor.Editor.Business.Interactions;
 using Microsoft.Extensions.DependencyInjection;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Information;
@@ -9,17 +8,9 @@ using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Interfaces;
-using TorleLor.Editor.Library.Services;
 using TorleLor.Editor.Messages;
-using TorleLor.Editor.Models.Base;
-using TorleLor.Editor.Models.Operator;
-using TorleLor.Editor.Models.PathFinding;
-using TorleLor.Editor.Models.WorkspaceItem;
 using TorleLor.Editor.Services;
-using TorleLor.Simulation;
-using TorleLor.Editor.Shared;
-using PrinoMex_CommonControls.WPF.Controls;
-using TorleLor.Editor.Library.Enums;
+using SiMon_CommonControls.WPF.Controls;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -31,21 +22,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PrinoMex_Classes;
-using PrinoMex_CommonControls.WPF.Business;
-using TorleLor.Editor.Controls.Operator;
-using TorleLor.Editor.Enums.Helpers;
+using SiMon_Classes;
+using SiMon_CommonControls.WPF.Business;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Orientation = System.Windows.Controls.Orientation;
 using Point = System.Windows.Point;
 using MouseButtonEventArgs = System.Windows.Input.MouseButtonEventArgs;
-using PrinoMex_CommonControls.WPF.Helpers;
-using TorleLor.Editor.Controls.States;
-using TorleLor.Editor.Controls.Variables;
-using TorleLor.Editor.Controls.Connections;
-using TorleLor.Editor.Factories;
-using TorleLor.Editor.Interfaces.Workspace;
 using System.ComponentModel;
 using System.Windows.Media.Media3D;
 
@@ -234,7 +217,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     /// <param name="e">Event arguments</param>
     private async void DimensionButton_Click(object sender, RoutedEventArgs e)
     {
-        await OpenWorkspaceSettings(WorkspaceSetting.Dimensions);
+        await OpenWorkspaceSettings(WorkspaceSetting.Display);
     }
     
     /// <summary>

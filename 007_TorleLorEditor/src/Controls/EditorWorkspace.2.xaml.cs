@@ -1,3 +1,24 @@
+using Microsoft.Extensions.Configuration;
+using SiMon_Classes;
+using SiMon_Common.Extensions;
+using SiMon_Common.Messages;
+using TorleLor.Editor.Controls.Base;
+using TorleLor.Editor.Controls.IO;
+using TorleLor.Editor.Controls.Lines;
+using TorleLor.Editor.Controls.Workspace;
+using TorleLor.Editor.Enums;
+using TorleLor.Editor.Events.Arguments;
+using TorleLor.Editor.Interfaces;
+using TorleLor.Editor.Models;
+using TorleLor.Editor.Models.Arguments;
+using TorleLor.Editor.Models.History;
+using TorleLor.Shared.Enums;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
 namespace TorleLor.Editor.Controls;
 
 /// <summary>
@@ -92,9 +113,9 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     {
         // Each built-in layer type is created at most once. An existing layer of that type is kept
         // whatever its name.
-        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.Default) == null)
+        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.DefaultLayer) == null)
         {
-            EditorPageLayer defaultLayer = new(Guid.NewGuid(), "Default", WorkspaceLayerType.Default)
+            EditorPageLayer defaultLayer = new(Guid.NewGuid(), "Default", WorkspaceLayerType.DefaultLayer)
             {
                 Elements = [],
                 IsVisible = true,
@@ -105,9 +126,9 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             Layers.Add(defaultLayer);
         }
 
-        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.Datakonfigs) == null)
+        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.DatakonfigLayer) == null)
         {
-            EditorPageLayer defaultLayer = new EditorPageLayer(Guid.NewGuid(), "Datakonfigs", WorkspaceLayerType.Datakonfigs)
+            EditorPageLayer defaultLayer = new EditorPageLayer(Guid.NewGuid(), "Datakonfigs", WorkspaceLayerType.DatakonfigLayer)
             {
                 Elements = [],
                 IsVisible = true,
@@ -118,9 +139,9 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             Layers.Add(defaultLayer);
         }
 
-        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.Annotations) == null)
+        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.AnnotationLayer) == null)
         {
-            EditorPageLayer defaultLayer = new EditorPageLayer(Guid.NewGuid(), "Annotations", WorkspaceLayerType.Annotations)
+            EditorPageLayer defaultLayer = new EditorPageLayer(Guid.NewGuid(), "Annotations", WorkspaceLayerType.AnnotationLayer)
             {
                 Elements = [],
                 IsVisible = true,
@@ -131,9 +152,9 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             Layers.Add(defaultLayer);
         }
 
-        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.Models) == null)
+        if (Layers.FirstOrDefault(x => x.LayerType == WorkspaceLayerType.MacroItemLayer) == null)
         {
-            EditorPageLayer defaultLayer = new EditorPageLayer(Guid.NewGuid(), "Models", WorkspaceLayerType.Models)
+            EditorPageLayer defaultLayer = new EditorPageLayer(Guid.NewGuid(), "Models", WorkspaceLayerType.MacroItemLayer)
             {
                 Elements = [],
                 IsVisible = true,
@@ -266,10 +287,10 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
         switch (WorkspaceDimensionMode)
         {
-            case WorkspaceDimensionMode.Dynamically:
+            case WorkspaceDimensionMode.Dynamic:
                 ExpandContentDynamically(contentRect);
                 break;
-            case WorkspaceDimensionMode.DinA4:
+            case WorkspaceDimensionMode.DynamicDinA4:
                 ExpandContentDynamicallyDinA4(contentRect);
                 break;
             case WorkspaceDimensionMode.Fixed:
@@ -540,7 +561,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private void SendMultipleItemsAddedActivity(AddedItemsAggregate itemsAggregate, AddMultipleItemsOriginAction originAction)
     {
         string originActionAsString = originAction.GetDescription();
-        SendActivity($"Added {itemsAggregate.TotalItems} items by: {originActionAsString}", MessagePriority.Important, false, WorkspaceActivityType.MultipleItemsAdded);
+        SendActivity($"Added {itemsAggregate.TotalItems} items by: {originActionAsString}", MessagePriority.Important, false, WorkspaceActivityType.MultipleAdded);
     }
 
     private void TrackRemovedItem(EditorWorkspaceItem workspaceItem, List<IIOConnection>? removedLines = null)
@@ -618,7 +639,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     private void SendMultipleItemsRemovedActivity(RemovedItemsAggregate itemsAggregate)
     {      
-        SendActivity($"Removed {itemsAggregate.TotalItems} items", MessagePriority.Important, false, WorkspaceActivityType.MultipleItemsRemoved);
+        SendActivity($"Removed {itemsAggregate.TotalItems} items", MessagePriority.Important, false, WorkspaceActivityType.MultipleRemoved);
     }
 
     private void SendMultipleItemsRemovedActivity(List<RemovedItemsAggregate> itemsAggregate, List<IIOConnection> connections)
@@ -626,7 +647,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         int itemsTotal = itemsAggregate.Sum(x => x.TotalItems);
         int numConnections = connections.Count;
         int total = itemsTotal + numConnections;
-        SendActivity($"Removed {total} items", MessagePriority.Important, false, WorkspaceActivityType.MultipleItemsRemoved);
+        SendActivity($"Removed {total} items", MessagePriority.Important, false, WorkspaceActivityType.MultipleRemoved);
     }
 
     private void TrackCopyAndPaste(AddedItemsAggregate pastedItems)

@@ -1,19 +1,19 @@
 using CommunityToolkit.Mvvm.Messaging;
 using OneOf;
 using OneOf.Types;
-using PrinoMex_Classes;
-using PrinoMex_Common;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.Models;
-using PrinoMex_Common.ReturnValues;
-using PrinoMex_Common.Services;
+using SiMon_Classes;
+using SiMon_Common;
+using SiMon_Common.Extensions;
+using SiMon_Common.Models;
+using SiMon_Common.ReturnValues;
+using SiMon_Common.Services;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Controls.Selection;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Events;
+using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Extensions;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
@@ -21,18 +21,10 @@ using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Models.Arguments;
 using TorleLor.Editor.Models.History;
-using TorleLor.Editor.Paths;
-using PrinoMex_Common.DataStructures;
-using TorleLor.Editor.Library;
+using SiMon_Common.DataStructures;
 using TorleLor.Editor.Services;
-using TorleLor.Editor.Utilities.Paths.PathfindingV1;
-using TorleLor.Editor.Utilities.Selection;
 using TorleLor.Shared;
-using TorleLor.Shared.Graph;
-using TorleLor.Shared.Managers;
 using TorleLor.Shared.Models;
-using TorleLor.Shared.Paths;
-using TorleLor.Shared.Paths.PathfindingAStar;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -53,50 +45,7 @@ namespace TorleLor.Editor.Controls;
 public partial class EditorWorkspace : EditorItemBase,
     IEditorWorkspace
 {
-    private readonly BiDictionary<IOConnection, EditorLine> _LineDictionary;
-    private readonly Dictionary<IIOElementContainer, List<EditorLine>> _EditorItemLines;
-
     #region Properties
-
-    public IPageService PageService
-    {
-        get;
-        set;
-    }
-
-    public IEditorWorkspaceHistory History { get; set; }
-
-    public Grid ContentGrid
-    {
-        get;
-        set;
-    }
-
-    public Grid AnnotationGrid
-    {
-        get;
-        set;
-    }
-
-    public Grid LineContainer
-    {
-        get;
-        set;
-    }
-
-    public EditorPageLayer SelectedPageLayer { get; set; }
-
-    public bool EnableSnapping
-    {
-        get;
-        set;
-    }
-
-    public bool UseSmartLines
-    {
-        get;
-        set;
-    }
 
     // Tracks cut & paste:
     private void TrackCutAndPaste(AddedItemsAggregate pastedItems, RemovedItemsAggregate cutItems)
@@ -107,7 +56,7 @@ public partial class EditorWorkspace : EditorItemBase,
             messageText: $"Added {pastedItems.TotalItems}, removed {cutItems.TotalItems} " +
                 $"items by cut & pasting",
             priority: MessagePriority.Information,
-            activity: WorkspaceActivityType.CutPaste);
+            activity: WorkspaceActivityType.CutAndPaste);
     }
 
     // Tracks movement:
@@ -121,7 +70,7 @@ public partial class EditorWorkspace : EditorItemBase,
     {
         SendActivity($"Moved {items.Count()} item(s)", 
             MessagePriority.Information,
-            activity: WorkspaceActivityType.Movement);
+            activity: WorkspaceActivityType.ItemsMoved);
     }
 
     // Track added/removed connections:
@@ -305,7 +254,7 @@ public partial class EditorWorkspace : EditorItemBase,
 
     public void AddWorkspaceItem(
         IEditorWorkspaceItem item,
-        (double xPosition, double yPosition)? presetPosition,
+        (double x, double y)? presetPosition,
         AddWorkspaceItemArgs args)
     {
         if (item is not EditorWorkspaceItem editorWorkspaceItem) return;
@@ -462,12 +411,12 @@ public partial class EditorWorkspace : EditorItemBase,
 
     private void InspectDKChangesItem_InspectDatakonfigChanges(object sender, InspectDatakonfigChangesEventArgs e)
     {
-        if (PrinoMexCache == null) return;
+        if (SiMonCache == null) return;
     }
 
     private void ChangeDKValueItem_ChangeDatakonfig(object sender, DatakonfigChangeEventArgs e)
     {
-        if (PrinoMexCache == null) return;
+        if (SiMonCache == null) return;
     }
 
     private void AnnotationItem_DimensionsChanged(object sender, (double Width, double Height) e)

@@ -265,24 +265,24 @@ namespace TorleLor.Editor.Controls
 
         private void CachedConnectionsButton_Click(object sender, RoutedEventArgs e)
         {
-            OpenCacheAnalysisWindow(EditorCacheAnalysisViews.ConnectionStatistics);
+            OpenCacheAnalysisWindow(EditorCacheAnalysisViews.Connections);
         }
 
         private void CachedVariablesButton_Click(object sender, RoutedEventArgs e)
         {
-            OpenCacheAnalysisWindow(EditorCacheAnalysisViews.VariableStatistics);
+            OpenCacheAnalysisWindow(EditorCacheAnalysisViews.DKs);
         }
 
         private void CachedModelsButton_Click(object sender, RoutedEventArgs e)
         {
-            OpenCacheAnalysisWindow(EditorCacheAnalysisViews.ModelOverview);
+            OpenCacheAnalysisWindow(EditorCacheAnalysisViews.Macros);
         }
 
         /// <summary>
         /// Does nothing when no editor cache is loaded. Otherwise the window is opened through the
         /// messenger, starting at the requested section.
         /// </summary>
-        private void OpenCacheAnalysisWindow(EditorCacheAnalysisViews startSection = EditorCacheAnalysisViews.Home)
+        private void OpenCacheAnalysisWindow(EditorCacheAnalysisViews startSection = EditorCacheAnalysisViews.About)
         {
             var currentEditorCache = EditorCache;
 
@@ -301,9 +301,9 @@ namespace TorleLor.Editor.Controls
         /// </summary>
         private static WorkspaceItemType GetWorkspaceItemType(EditorWorkspaceItem item)
         {
-            if (item is MacroItem or ImageMacroItem) return WorkspaceItemType.Macro;
+            if (item is MacroItem or ImageMacroItem) return WorkspaceItemType.Model;
             else if (item is TextAnnotationItem or ImageAnnotationItem) return WorkspaceItemType.Annotation;
-            else if (item is DataKonfigItem) return WorkspaceItemType.DataKonfigItem;
+            else if (item is DataKonfigItem) return WorkspaceItemType.Datakonfig;
             else return WorkspaceItemType.Unknown;
         }
 
@@ -518,15 +518,15 @@ namespace TorleLor.Editor.Controls
                     await HighlightDefaultLayerItems(layerToHighlight);
                     break;
 
-                case WorkspaceLayerType.Annotation:
+                case WorkspaceLayerType.AnnotationLayer:
                     await HighlightAnnotationLayerItems(layerToHighlight);
                     break;
 
-                case WorkspaceLayerType.Datakonfig:
+                case WorkspaceLayerType.DatakonfigLayer:
                     await HighlightDatakonfigLayerItems(layerToHighlight);
                     break;
 
-                case WorkspaceLayerType.Macro:
+                case WorkspaceLayerType.MacroItemLayer:
                     await HighlightMacroLayerItems(layerToHighlight);
                     break;
 

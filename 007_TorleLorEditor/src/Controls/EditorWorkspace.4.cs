@@ -4,28 +4,19 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using OneOf;
 using OneOf.Types;
-using PrinoMex.Simulation;
-using PrinoMex_Classes;
-using PrinoMex_Common.DataStructures;
-using PrinoMex_Common.ReturnValues;
-using TorleLor.Editor.Abstractions;
-using TorleLor.Editor.Bootstrapping.Extensions;
-using TorleLor.Editor.Bootstrapping.Facades;
-using TorleLor.Editor.Bootstrapping.Subscription;
-using TorleLor.Editor.Controls.Actions.Selection;
+using SiMon_Classes;
+using SiMon_Common.DataStructures;
+using SiMon_Common.ReturnValues;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Information;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Controls.Menus;
 using TorleLor.Editor.Controls.Workspace;
-using TorleLor.Editor.Elements;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Extensions;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Messages;
-using TorleLor.Editor.Messages.Arguments;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Models.Arguments;
 using TorleLor.Editor.Models.History;
@@ -43,18 +34,12 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using static PrinoMex_Common.Constants.AppSettings;
-using static PrinoMex_Common.Constants.Validation;
-using static TorleLor.Editor.Constants.AppSettings;
-using static TorleLor.Editor.Constants.Calculation;
-using static TorleLor.Editor.Constants.Dialog;
-using static TorleLor.Editor.Constants.ToastPostIds;
 using static System.Linq.Enumerable;
-using OneOfError = OneOf.Types.Error<PrinoMex_Common.ReturnValues.ErrorData>;
+using OneOfError = OneOf.Types.Error<SiMon_Common.ReturnValues.ErrorData>;
 using OneOfMessage = OneOf.Types.Success<string>;
-using OneOfMessageError = OneOf.OneOf<OneOf.Types.Success<string>, OneOf.Types.Error<PrinoMex_Common.ReturnValues.ErrorData>>;
-using OneOfMessageSuccess = OneOf.Types.Success<PrinoMex_Common.ReturnValues.ErrorData>;
-using OneOfPathFindingResult = OneOf.OneOf<OneOf.Types.Success<System.Collections.Generic.List<TorleLor.Editor.Pathfinding.Coordinate2D>>, OneOf.Types.Error<PrinoMex_Common.ReturnValues.ErrorData>>;
+using OneOfMessageError = OneOf.OneOf<OneOf.Types.Success<string>, OneOf.Types.Error<SiMon_Common.ReturnValues.ErrorData>>;
+using OneOfMessageSuccess = OneOf.Types.Success<SiMon_Common.ReturnValues.ErrorData>;
+using OneOfPathFindingResult = OneOf.OneOf<OneOf.Types.Success<System.Collections.Generic.List<TorleLor.Editor.Pathfinding.Coordinate2D>>, OneOf.Types.Error<SiMon_Common.ReturnValues.ErrorData>>;
 using TransformGroup = System.Windows.Media.TransformGroup;
 
 namespace TorleLor.Editor.Controls;
@@ -166,34 +151,6 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     #endregion
 
-    private bool _CutInsteadOfCopy = false;
-    private Point _SelectionCopyLocation = CoordinateExtensions.Zero();
-
-    private EditorItemCache? _ClipboardCache = null;
-
-    private WorkspaceSettingsFlyout? _WorkspaceSettingsFlyout = null;
-
-    private const double _FixedVerticalOffset = -50;
-
-    //Stores all connection lines between our ioElements
-    //Key1 (IOConnection) is used for storing the associated IOElements (Input and Output) --> used to find the "Key2" EditorLine
-    //Key2 (EditorLine) is used for drawing on the workspace
-    private readonly BiDictionary<IOConnection, EditorLine> _LineDictionary = [];
-
-    //Stores all currently selected item to be able to copy them into the clipboard
-    private readonly Dictionary<EditorWorkspaceItem, Point> _CurrentlySelectedItems = [];
-
-    private readonly Dictionary<IIOElementContainer, List<EditorLine>> _EditorItemLines = []; // Maps containers to their lines
-    private readonly List<EditorWorkspaceItem> _ClipboardCollection = [];
-    private readonly List<ConnectionToRestore> _ClipboardConnections = [];
-
-    public IEditorWorkspaceHistory? History { get; set; } = null;
-    public CurrentEditorMode CurrentMode { get; set; } = CurrentEditorMode.Panning;
-
-    public bool UseSmartLines { get; set; } = false;
-    public PathMode PathMode { get; set; } = PathMode.NoPathFinding;
-    public PathFindingFacade? PathFindingFacade { get; set; } = null;
-
     private bool DoesConnectionExist(IOConnection connection)
     {
         var input = connection.Input;
@@ -239,11 +196,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         var io1Position = GetRelativePosition(io1);
         var io2Position = GetRelativePosition(io2);
 
-        // In flip-flop and clock modes an input may also act as an output, so the line is created
-        // as a dependent line.
-        var inputIsOutputOrViceVersa = CurrentMode == CurrentEditorMode.FlipFlopMode || CurrentMode == CurrentEditorMode.ClockMode;
-
-        var connectionLine = new StraightSegmentedEditorLine(io1Position, io2Position, isDependentLine: inputIsOutputOrViceVersa)
+        var connectionLine = new StraightSegmentedEditorLine(io1Position, io2Position)
         {
             ControlMessenger = ControlMessenger
         };
@@ -277,15 +230,15 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     private async Task<PathFindingEditorLine?> CreateLineWithPathFinding(IOConnection connection)
     {
-        var searchGrid = GetSearchGrid(flitBlockingGrid: false, updateBlockingGridInCurrentCache: false);
+        var searchGrid = GetSearchGrid(drawRaster: false, update: false);
         var io1 = connection.Input;
         var io2 = connection.Output;
 
         var currentAlgorithm = PathMode switch
         {
-            PathMode.AStar => PathFindingAlgorithm.AStar,
+            PathMode.PathFinding_AStar8D => PathFindingAlgorithm.AStar8D,
             PathMode.HierarchicalPathFinding => PathFindingAlgorithm.GeneralPath,
-            _ => PathFindingAlgorithm.AStar,
+            _ => PathFindingAlgorithm.AStar8D,
         };
 
         var settings = GetPathFindingSettings();
@@ -339,7 +292,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
     private async Task AddMultipleLinesForPathFinding(List<IOConnection> connections, bool addToCache = true)
     {
-        var searchGrid = GetSearchGrid(flitBlockingGrid: false, updateBlockingGridInCurrentCache: false);
+        var searchGrid = GetSearchGrid(drawRaster: false, update: false);
         var settings = GetPathFindingSettings();
 
         var parameterCollection = new List<ConnectionPathFindingParameter>();
@@ -393,9 +346,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
                 line = CreateSegmentedStraightLine(connection);
             }
 
-            // Control clearance is ignored because the search grid was built once for the whole
-            // batch.
-            AddConnection(connection, line, addToCache: addToCache, ignoreControlClearance: true);
+            AddConnection(connection, line, addToCache: addToCache);
         }
     }
 
@@ -444,7 +395,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // Calculate the actual paste position
         if (!useFixedOffset)
         {
-            var mouseSnappingPoint = GetSnappingPoint();
+            var mouseSnappingPoint = GetSnappingPoint((Point?)null);
             mouseSnappingPoint = AdjustMousePositionForPasting(mouseSnappingPoint);
 
             var selectionPoint = _SelectionCopyLocation;
@@ -482,7 +433,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         var itemsAndPositions = itemsToAdd.Select(x => new EditorItemAndPosition
         {
             EditorItem = x.Key,
-            Position = x.Value,
+            Position = (SiMon_Common.Models.Point2D)x.Value.ToTuple(),
             SelectAfterAdd = !isCutOperation
         });
 
@@ -518,7 +469,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         ShowToast($"Pasted {itemsToSelect.Count} items");
         SendActivity($"{itemsToSelect.Count} items pasted", priority: MessagePriority.Change);
 
-        SendRefreshDatakonfigInputsMessage();
+        SendRefreshDatakonfigInputsMessage(Guid.Empty, false, null, true);
 
         TraceCurrentSelection();
 

@@ -8,41 +8,24 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Diagnostics;
-using PrinoMex_Classes;
-using PrinoMex_Classes.Events;
-using PrinoMex_Classes.VB;
-using PrinoMex_Classes.Events.Arguments;
-using PrinoMex_Common.Extensions;
-using PrinoMex_CommonControls.WPF.Controls;
-using PrinoMex_CommonControls.WPF.Extensions;
-using PrinoMex_CommonControls.WPF.Business;
+using SiMon_Classes;
+using SiMon_Common.Extensions;
+using SiMon_CommonControls.WPF.Controls;
+using SiMon_CommonControls.WPF.Extensions;
+using SiMon_CommonControls.WPF.Business;
 using TorleLor.Editor.Models;
-using TorleLor.Editor.Models.FlowchartElements;
 using TorleLor.Editor.Events;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Controls.Base;
-using TorleLor.Editor.Controls.Base.FlowElements.IO;
-using TorleLor.Editor.Controls.Annotations;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Workspace;
-using TorleLor.Editor.Controls.Styles;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Controls.StatusElements;
 using TorleLor.Editor.Converter;
-using TorleLor.Editor.Dialogs;
 using TorleLor.Editor.Enums;
-using TorleLor.Editor.MVVM.Views;
-using TorleLor.Editor.Items.Annotations;
-using Components = TorleLor.Editor.Library.Models.Components;
-using TorleLor.Editor.Interfaces.Factories;
 using TorleLor.Editor.Interfaces;
-using TorleLor.Editor.Items;
 using TorleLor.Editor.Messages;
-using TorleLor.Editor.Utilities;
-using TorleLor.Editor.Validation;
-using PrinoMex_Common;
-using PrinoMex_Common.ReturnValues;
-using PrinoMex_CommonControls.WPF.Events;
+using SiMon_Common;
+using SiMon_Common.ReturnValues;
 
 namespace TorleLor.Editor.Controls;
 
@@ -584,13 +567,13 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
         switch (WorkspaceDimensionMode)
         {
-            case WorkspaceDimensionMode.FitWithoutTolerance:
+            case WorkspaceDimensionMode.Fixed:
                 HandleDragForFixedWorkspaceDimensions(horizontalChange, verticalChange);
                 break;
-            case WorkspaceDimensionMode.FreeDragWithTolerance:
+            case WorkspaceDimensionMode.Dynamic:
                 HandleDragForDynamicWorkspaceDimensions(horizontalChange, verticalChange);
                 break;
-            case WorkspaceDimensionMode.FreeDragWithTolerance_ToCloseDinA4:
+            case WorkspaceDimensionMode.DynamicDinA4:
                 HandleDragForDynamicDinA4WorkspaceDimensions(horizontalChange, verticalChange);
                 break;
         }

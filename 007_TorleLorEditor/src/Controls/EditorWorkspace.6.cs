@@ -6,7 +6,6 @@ using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Lines;
 using TorleLor.Editor.Controls.Workspace;
-using TorleLor.Editor.Factories;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
@@ -454,7 +453,7 @@ namespace TorleLor.Editor.Controls
         /// </summary>
         private bool IsItemVisible(EditorWorkspaceItem workspaceItem)
         {
-            EditorPageLayer tempLayer = new(Guid.Empty, string.Empty, WorkspaceLayerType.Varied)
+            EditorPageLayer tempLayer = new(Guid.Empty, string.Empty, WorkspaceLayerType.CustomVariedLayer)
             {
                 IsVisible = false
             };
@@ -478,7 +477,7 @@ namespace TorleLor.Editor.Controls
         /// </summary>
         private double GetItemOpacity(EditorWorkspaceItem workspaceItem)
         {
-            EditorPageLayer tempLayer = new(Guid.Empty, string.Empty, WorkspaceLayerType.Varied)
+            EditorPageLayer tempLayer = new(Guid.Empty, string.Empty, WorkspaceLayerType.CustomVariedLayer)
             {
                 IsVisible = false
             };
@@ -508,15 +507,15 @@ namespace TorleLor.Editor.Controls
 
             return layerType switch
             {
-                WorkspaceLayerType.AllItems => true,
+                WorkspaceLayerType.DefaultLayer => true,
 
-                WorkspaceLayerType.Annotation => item is TextAnnotationItem or ImageAnnotationItem,
+                WorkspaceLayerType.AnnotationLayer => item is TextAnnotationItem or ImageAnnotationItem,
 
-                WorkspaceLayerType.Datakonfig => item is DataKonfigItem,
+                WorkspaceLayerType.DatakonfigLayer => item is DataKonfigItem,
 
-                WorkspaceLayerType.MacroImages => item is MissingMacroItem or ImageMacroItem || item is MacroItem,
+                WorkspaceLayerType.MacroItemLayer => item is MissingMacroItem or ImageMacroItem || item is MacroItem,
 
-                WorkspaceLayerType.Varied => elementsOfThisLayer.Contains(itemId),
+                WorkspaceLayerType.CustomVariedLayer => elementsOfThisLayer.Contains(itemId),
 
                 _ => false        // Optional: Behandle unbekannte Enum-Werte
             };
@@ -693,9 +692,9 @@ namespace TorleLor.Editor.Controls
         {
             return PathMode switch
             {
-                PathMode.Orthogonal => PathFindingAlgorithm.AStar,
+                PathMode.Orthogonal => PathFindingAlgorithm.AStar8D,
                 PathMode.Tangential => PathFindingAlgorithm.AStarWithPenalty,
-                _ => PathFindingAlgorithm.AStar,
+                _ => PathFindingAlgorithm.AStar8D,
             };
         }
         #endregion

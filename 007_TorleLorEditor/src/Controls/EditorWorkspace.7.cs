@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Messaging;
 
 using SiMon_Classes;
 
-using SiMon_CommonControls.WPF.Static;
 
 using SiMon_Common.Interfaces.Services;
 

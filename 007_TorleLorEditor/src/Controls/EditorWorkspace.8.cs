@@ -5,10 +5,10 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 
-using PrinoMex_Classes;
-using PrinoMex_Common.Models;
-using PrinoMex_CommonControls.WPF.Business;
-using PrinoMex_CommonControls.WPF.Controls;
+using SiMon_Classes;
+using SiMon_Common.Models;
+using SiMon_CommonControls.WPF.Business;
+using SiMon_CommonControls.WPF.Controls;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Lines;
@@ -32,7 +32,7 @@ namespace TorleLor.Editor.Controls
 		/// </summary>
 		/// <param name="searchValue">Der Wert nach dem gesucht werden soll.</param>
 		/// <param name="searchType">Der Part des EditorItems, nach dem gesucht werden soll.</param>
-		private void SearchForContentOnCurrentPage(string searchValue, SearchType searchType = SearchType.Both)
+		private void SearchForContentOnCurrentPage(string searchValue, SearchType searchType = SearchType.Everywhere)
 		{
 			// Earlier marks are cleared first, so even an empty or whitespace search term removes
 			// the previous results before returning.
@@ -46,7 +46,7 @@ namespace TorleLor.Editor.Controls
 			// limited to the current page.
 			var editorItems = ContentGrid.Children.OfType<EditorWorkspaceItem>().ToList();
 
-			if(searchType == SearchType.Both || searchType == SearchType.Macro)
+			if(searchType == SearchType.Everywhere || searchType == SearchType.Macros)
 			{
 				// Filter Makro-Items
 				var macroItems = editorItems.OfType<IMacroEditorItem>().ToList();
@@ -60,7 +60,7 @@ namespace TorleLor.Editor.Controls
 				containedEditorItems.AddRange(matchingMacros);
 			}
 
-			if(searchType == SearchType.Both || searchType == SearchType.DataKonfig)
+			if(searchType == SearchType.Everywhere || searchType == SearchType.DKs)
 			{
 				// Filter Datenbausteine
 				var dataKonfigItems = editorItems.OfType<DataKonfigItem>().ToList();
@@ -138,7 +138,7 @@ namespace TorleLor.Editor.Controls
 				{
 					case StraightSegmentedEditorLine straightEditorLine:
 						// Currently straight - update if conversion needed
-						if (targetPathMode == PathMode.Straight)
+						if (targetPathMode == PathMode.StraightLines)
 						{
 							// Inside the switch, continue moves to the next dictionary entry and
 							// skips the Add below.
@@ -159,9 +159,9 @@ namespace TorleLor.Editor.Controls
 						// so such a line stays as it is.
 						switch (currentAlgorithm)
 						{
-							case PathFindingAlgorithm.AStar:
+							case PathFindingAlgorithm.AStar8D:
 							{
-								if (targetPathMode == PathMode.AStar)
+								if (targetPathMode == PathMode.PathFinding_AStar8D)
 								{
 									continue; // Already correct
 								}
@@ -423,10 +423,10 @@ namespace TorleLor.Editor.Controls
 				// Modes other than Direct and SmartSegmented leave UseSmartLines unchanged.
 				switch (e.Mode)
 				{
-					case TransformLineMode.Direct:
+					case TransformLineMode.Straight:
 						straightEditorLine.UseSmartLines = false;
 						break;
-					case TransformLineMode.SmartSegmented:
+					case TransformLineMode.Smart:
 						straightEditorLine.UseSmartLines = true;
 						break;
 				}

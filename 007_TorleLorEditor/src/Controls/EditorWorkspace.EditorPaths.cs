@@ -5,25 +5,18 @@ using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Messaging;
 
 using SiMon_Classes;
-using SiMon_Classes.Messages;
 
 using SiMon_CommonControls.WPF.Models;
-using SiMon_CommonControls.WPF.Static;
 
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Controls.Messages;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Models.Arguments;
-using TorleLor.Editor.Models.BaseItems;
 using TorleLor.Editor.Pathfinding;
-using TorleLor.Editor.Pathfinding.EditorPathFinding;
 using TorleLor.Editor.Services;
-using TorleLor.Editor.Util;
-using TorleLor.Shared.Controls.Models.PlcConnectorConstruct;
 
 namespace TorleLor.Editor.Controls;
 /// <summary>

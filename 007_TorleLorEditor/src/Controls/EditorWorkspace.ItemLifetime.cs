@@ -5,11 +5,9 @@ using SiMon_Classes;
 using SiMon_Common.Messages.Async;
 
 using SiMon_CommonControls.WPF.Models;
-using SiMon_CommonControls.WPF.Static;
 
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Controls.Messages;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Events;
@@ -55,7 +53,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // Anything but an explicit Yes, including Cancel, leaves the selection untouched.
         if (result != YesNoCancelDialogResult.Yes) return;
 
-        await RemoveWorkspaceItems(selectedItems, trackActivity: true, origin: RemoveMultipleItemsOriginAction.Selection);
+        await RemoveWorkspaceItems(selectedItems, trackActivity: true, origin: RemoveMultipleItemsOriginAction.MultiSelection);
 
         ShowSelectionBorder = false;
         ShowSnappingPreview = false;
@@ -108,7 +106,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     /// one reset and one history entry instead of one per item.
     /// </summary>
     private async Task<RemovedItemsAggregate> RemoveWorkspaceItems(IEnumerable<EditorWorkspaceItem> items,
-        bool resetActionStatus = true, bool expandContentAfterRemoving = true, bool trackActivity = true, RemoveMultipleItemsOriginAction origin = RemoveMultipleItemsOriginAction.None)
+        bool resetActionStatus = true, bool expandContentAfterRemoving = true, bool trackActivity = true, RemoveMultipleItemsOriginAction origin = RemoveMultipleItemsOriginAction.Unknown)
     {
         var itemList = items.ToList();
 
@@ -172,7 +170,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
         EditorItemCacheManager.RemoveWorkspaceItem(item);
         
-        SendRefreshDatakonfigInputsMessage(item.ID);
+        SendRefreshDatakonfigInputsMessage(item.ID, true);
 
         if (SelectedPageLayer is not null)
         {
@@ -342,7 +340,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         LineContainer.Children.Remove(line);
 
         // Only the input side's parent is told to refresh; a null parent passes a null ID.
-        SendRefreshDatakonfigInputsMessage(connection.Input.IOParent?.ID);
+        SendRefreshDatakonfigInputsMessage(connection.Input.IOParent?.ID, true);
 
         if (updateLines) UpdateLines();
         if (trackActivity) TrackRemovedConnection(connection);
@@ -425,10 +423,10 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     {
         switch (e.Type)
         {
-            case RemoveSelectedElementsType.RemoveConnections:
+            case RemoveSelectedElementsType.Connections:
                 await RemoveAllLinesInSelection();
                 break;
-            case RemoveSelectedElementsType.RemoveItems:
+            case RemoveSelectedElementsType.All:
                 await RemoveWorkspaceItemsInSelection();
                 break;
         }

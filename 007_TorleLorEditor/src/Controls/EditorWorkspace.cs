@@ -1,34 +1,29 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 
-using PrinoMex_Classes;
+using SiMon_Classes;
 
-using PrinoMex_Common.DataStructures;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Messages;
+using SiMon_Common.DataStructures;
+using SiMon_Common.Extensions;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Messages;
 
-using PrinoMex_CommonControls.WPF.Controls;
-using PrinoMex_CommonControls.WPF.Services;
+using SiMon_CommonControls.WPF.Controls;
+using SiMon_CommonControls.WPF.Services;
 
 using TorleLor.Editor.Controls.Base;
-using TorleLor.Editor.Controls.ContextSelectionTemplates.IOElements;
 using TorleLor.Editor.Controls.Information;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Lines;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Events.Arguments;
-using TorleLor.Editor.Exceptions;
 using TorleLor.Editor.Extensions;
-using TorleLor.Editor.Factories;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
-using TorleLor.Editor.Libs;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Models.History;
 using TorleLor.Editor.Pathfinding;
 using TorleLor.Editor.Services;
-using TorleLor.Editor.Utils;
 
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -94,12 +89,18 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
   private bool _ShowCacheControl;
 
   [ObservableProperty]
+  [NotifyPropertyChangedFor(nameof(ShowWorkspaceSettingsFlyout))]
   private bool _ShowItemFlyout;
 
   [ObservableProperty]
   private bool _ShowSearchFlyout;
 
+  /// <summary>
+  /// Each flyout flag notifies a change of the other, so bindings on both panels refresh
+  /// together whenever either one toggles.
+  /// </summary>
   [ObservableProperty]
+  [NotifyPropertyChangedFor(nameof(ShowItemFlyout))]
   private bool _ShowWorkspaceSettingsFlyout;
 
   [ObservableProperty]
@@ -121,7 +122,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
   private string _SearchString = "";
 
   [ObservableProperty]
-  private SearchType _SearchType = SearchType.DataKonfig;
+  private SearchType _SearchType = SearchType.DKs;
 
   [ObservableProperty]
   private ObservableCollection<EditorPageLayer> _Layers = [];
@@ -129,7 +130,22 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
   private EditorPageLayer _CurrentlyHighlightedLayer = null;
 
   [ObservableProperty]
+  [NotifyCanExecuteChangedFor(nameof(RemoveExistingLayerCommand))]
+  [NotifyCanExecuteChangedFor(nameof(AddNewLayerCommand))]
+  [NotifyCanExecuteChangedFor(nameof(MoveItemToDifferentLayerCommand))]
+  [NotifyCanExecuteChangedFor(nameof(RemoveItemFromLayerCommand))]
+  [NotifyCanExecuteChangedFor(nameof(HighlightElementsOnLayerCommand))]
+  [NotifyCanExecuteChangedFor(nameof(HighlightSingleElementOnLayerCommand))]
+  [NotifyPropertyChangedFor(nameof(IsLayerOverviewEnabled))]
+  [NotifyPropertyChangedFor(nameof(IsLayerEditingEnabled))]
   private EditorPageLayer _SelectedPageLayer;
+
+  public bool IsLayerOverviewEnabled => SelectedPageLayer is not null;
+
+  /// <summary>
+  /// Only layers the user created can be edited; the built-in layers are fixed.
+  /// </summary>
+  public bool IsLayerEditingEnabled => SelectedPageLayer?.IsUserCreatedLayer == true;
 
   /// <summary>
   /// Two-way map, so a line can be found from its connection and a connection from its line.
@@ -268,7 +284,10 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
   private WorkspaceSetting _CurrentWorkspaceSetting;
 
   [ObservableProperty]
+  [NotifyPropertyChangedFor(nameof(IsCurrentWorkspaceTheStructureBuilder))]
   private CurrentEditorMode _CurrentMode;
+
+  public bool IsCurrentWorkspaceTheStructureBuilder => CurrentMode == CurrentEditorMode.StructureBuilderView;
 
   [ObservableProperty]
   private CurrentEditorAction _CurrentAction;

@@ -1,14 +1,13 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using PrinoMex_Classes;
-using PrinoMex_CommonControls.WPF.Business;
-using PrinoMex_CommonControls.WPF.Controls.MessageHub;
-using PrinoMex_Common;
-using PrinoMex_Common.DataStructures;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Messages;
-using PrinoMex_Common.Messages.Async;
+using SiMon_Classes;
+using SiMon_CommonControls.WPF.Business;
+using SiMon_Common;
+using SiMon_Common.DataStructures;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Messages;
+using SiMon_Common.Messages.Async;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Information;
 using TorleLor.Editor.Controls.IO;
@@ -20,9 +19,7 @@ using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
-using TorleLor.Editor.Resources;
 using TorleLor.Editor.Services;
-using TorleLor.Editor.Utilities;
 using TorleLor.Editor.Windows;
 using TorleLor.Shared;
 using System;
@@ -170,7 +167,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             _CurrentSelectedIOElement = ioElement;
             _CurrentlySelectedIOElementContainer = ioElementParent;
             CurrentAction = CurrentEditorAction.WaitingForSecondInputSelection;
-            SendEditorMessage(true, EditorMessageType.CurrentlyMakingAConnection);
+            SendEditorMessage(true, EditorMessageType.WaitForSecondIO);
             // The mouse-up that belongs to this click must not reach the workspace handler, which
             // would otherwise treat it as a plain click and undo the selection just made.
             SkipNextMouseUp();
@@ -308,7 +305,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
 
         if (item is DataKonfigItem dkItem)
         {
-            FlyoutControl = new DataKonfigItemSettings(PrinoMexCache, EditorItemCacheManager, DialogService, dkItem);
+            FlyoutControl = new DataKonfigItemSettings(SiMonCache, EditorItemCacheManager, DialogService, dkItem);
             ShowItemFlyout = true;
             SendActivity($"Settings opened for DataKonfig Item: {dkItem.ListName}");
         }

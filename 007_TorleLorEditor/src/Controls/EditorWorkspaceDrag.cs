@@ -1,28 +1,18 @@
 using SiMon_Classes;
-using SiMon_Classes.VB;
 using SiMon_Common.Models;
 using SiMon_CommonControls.WPF.Business;
-using SiMon_CommonControls.WPF.Business.Extensions;
-using SiMon_CommonControls.WPF.Business.Helpers;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Lines;
-using TorleLor.Editor.Controls.Lines.LineGeneration;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Events.Arguments;
-using TorleLor.Editor.Events.EventArguments;
-using TorleLor.Editor.Exceptions;
 using TorleLor.Editor.Extensions;
-using TorleLor.Editor.Helper;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
-using TorleLor.Editor.IO;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Models.Arguments;
-using TorleLor.Editor.Models.WPF;
 using TorleLor.Editor.Pathfinding;
 using TorleLor.Editor.Services;
-using TorleLor.Editor.WpfAttached;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
@@ -87,8 +77,8 @@ namespace TorleLor.Editor.Controls
         {
             // Dynamic modes report no edge as crossed, so only the fixed mode restricts the
             // rectangle to the range 0 to WorkspaceWidth/WorkspaceHeight.
-            if (WorkspaceDimensionMode is WorkspaceDimensionMode.DynamicWithNegativeCoordinates
-                or WorkspaceDimensionMode.DynamicFromOrigin)
+            if (WorkspaceDimensionMode is WorkspaceDimensionMode.Dynamic
+                or WorkspaceDimensionMode.DynamicDinA4)
                 return new OutOfScopeInfo(false, false, false, false);
 
             // Each test adds the pending offset, so it judges the position after the move. For
@@ -312,7 +302,7 @@ namespace TorleLor.Editor.Controls
             // moved items as obstacles at their new positions.
             if (IsPathFindingActive())
                 // Update the graph cell values matching the lines for dictionary and path finding
-                GetSearchGrid(forceRecalculation: true, local: true);
+                GetSearchGrid(update: true);
 
             UpdateLines(selectedItemsEditorItemLines);
         }

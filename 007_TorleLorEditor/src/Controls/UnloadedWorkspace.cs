@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using PrinoMex_Classes;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Classes;
+using SiMon_Common.ReturnValues;
 using Microsoft.Extensions.Configuration;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Editor.Interfaces;
@@ -59,7 +59,7 @@ namespace TorleLor.Editor.Controls
             
         }
 
-        public void AddWorkspaceItem(IEditorWorkspaceItem item, (double Left, double Top)? presetPosition, AddWorkspaceItemArgs args)
+        public void AddWorkspaceItem(IEditorWorkspaceItem item, (double x, double y)? presetPosition, AddWorkspaceItemArgs args)
         {
             
         }
@@ -170,7 +170,7 @@ namespace TorleLor.Editor.Controls
             return new AddedItemsAggregate(itemsAndPositions.Select(x => new AddedItemData(x, (List<IIOConnection>?)null)));
         }
 
-        async Task IEditorWorkspace.MoveItems(IEnumerable<IEditorWorkspaceItem> items, PrinoMex_Common.Models.Vector2D movementVector, MoveEditorItemsArgs args)
+        async Task IEditorWorkspace.MoveItems(IEnumerable<IEditorWorkspaceItem> items, SiMon_Common.Models.Vector2D movementVector, MoveEditorItemsArgs args)
         {
             await Task.CompletedTask;
         }

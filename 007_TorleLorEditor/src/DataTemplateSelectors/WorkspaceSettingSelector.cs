@@ -25,8 +25,8 @@ namespace TorleLor.Editor.DataTemplateSelectors
             return workspaceSettingsViewModel.CurrentSetting switch
             {
                 WorkspaceSetting.Overview => OverviewTemplate ?? _EmptyTemplate,
-                WorkspaceSetting.EditThreeDimensions => DimensionDataTemplate ?? _EmptyTemplate,
-                WorkspaceSetting.EditBehaviour => BehaviourDataTemplate ?? _EmptyTemplate,
+                WorkspaceSetting.Display => DimensionDataTemplate ?? _EmptyTemplate,
+                WorkspaceSetting.Behaviour => BehaviourDataTemplate ?? _EmptyTemplate,
                 _ => _EmptyTemplate
             };
         }

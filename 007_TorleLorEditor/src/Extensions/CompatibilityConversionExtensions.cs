@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using PrinoMex_Common.Enums;
+using SiMon_Common.Enums;
+using SiMon_Common.Models;
 using EditorPointerButton = TorleLor.Editor.Events.Arguments.PointerButton;
 
 namespace TorleLor.Editor.Extensions
@@ -27,6 +28,13 @@ namespace TorleLor.Editor.Extensions
         public static IEnumerable<(double X, double Y)> ToTuples(this IEnumerable<System.Windows.Point> point) => point.Select(x => x.ToTuple());
 
         public static System.Windows.Point ToPoint(this (double X, double Y) tuple) => new(tuple.X, tuple.Y);
+
+        public static (double X, double Y) ToValueTuple(this Point2D point) => (point.X, point.Y);
+
+        /// <summary>
+        /// Reads a margin as the top-left corner of an element placed by its margin: Left and Top.
+        /// </summary>
+        public static void Deconstruct(this Thickness thickness, out double left, out double top) => (left, top) = (thickness.Left, thickness.Top);
 
         public static List<System.Windows.Point> ToPoints(this List<(double X, double Y)> tuples) => tuples.ConvertAll(x => x.ToPoint());
 

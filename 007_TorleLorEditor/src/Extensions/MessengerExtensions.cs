@@ -4,7 +4,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Interfaces;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Events.Arguments;
 
 namespace TorleLor.Editor.Extensions

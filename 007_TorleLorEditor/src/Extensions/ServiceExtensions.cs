@@ -57,6 +57,7 @@ namespace TorleLor.Editor.Extensions
             services.AddTransient<IPagesFlyoutViewModelFactory, PagesFlyoutViewModelFactory>();
             services.AddTransient<PagePropertiesFlyoutViewModel>();
             services.AddTransient<ExecutionOrderFlyoutViewModel>();
+            services.AddTransient<ItemLimitFlyoutViewModel>();
 
             services.AddTransient<EditorActionHistoryItemDetailsViewModel>();
 

@@ -1,7 +1,7 @@
 /*
  * Contract for building a workspace MacroItem from a clsMacroVorlage template.
  */
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls.Workspace;
 
 namespace TorleLor.Editor.Interfaces;

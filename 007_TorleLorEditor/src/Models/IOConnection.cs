@@ -2,7 +2,7 @@ using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Interfaces;
 using System.Diagnostics.CodeAnalysis;
 using OneOf;
-using PrinoMex_Classes;
+using SiMon_Classes;
 
 namespace TorleLor.Editor.Models;
 

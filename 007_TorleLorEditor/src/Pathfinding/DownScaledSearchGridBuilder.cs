@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using OneOf.Types;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.ReturnValues;
 using TorleLor.Editor.Pathfinding;
 
 namespace TorleLor.Editor.Pathfinding;
@@ -50,7 +50,7 @@ public class DownscaledSearchGridBuilder : SearchGridBuilder
 
         // Every cell starts at 1, the value the grid uses for a free cell before children are
         // marked.
-        var grid = InitialiseGrid(xSize, ySize, defaultValue: 1);
+        var grid = InitialiseGrid(xSize, ySize, initValue: 1);
 
         return grid;
     }

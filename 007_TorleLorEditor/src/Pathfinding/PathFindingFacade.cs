@@ -4,8 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using OneOf.Types;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.Extensions;
+using SiMon_Common.ReturnValues;
 using TorleLor.Editor.Pathfinding;
 
 namespace TorleLor.Editor.Pathfinding;

@@ -8,9 +8,9 @@ public class PathFindingSettings
     /// </summary>
     public static PathFindingSettings Default => new()
     {
-        Algorithm = PathFindingAlgorithm.Default,
+        Algorithm = PathFindingAlgorithm.AStar8D,
         CompressPath = true,
     };
     public bool CompressPath { get; set; } = true;
-    public PathFindingAlgorithm Algorithm { get; set; } = PathFindingAlgorithm.Default;
+    public PathFindingAlgorithm Algorithm { get; set; } = PathFindingAlgorithm.AStar8D;
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using OneOf.Types;
-using PrinoMex_Common.ReturnValues;
+using SiMon_Common.ReturnValues;
 using TorleLor.Editor.Pathfinding;
 
 namespace TorleLor.Editor.Pathfinding;
@@ -74,22 +74,22 @@ public static class SearchGridBuilderExtensionsWpf
     /// default.
     /// </summary>
     public static Coordinate2D ToScaledUpCoordinate(this Thickness thickness, int scaleFactor = 3,
-        ScaleUpPosition position = ScaleUpPosition.Start)
+        ScaleUpPosition position = ScaleUpPosition.TopLeft)
     {
         return new Coordinate2D(SearchGridBuilderExtensions.ScaleUp(thickness.Left, scaleFactor,
-                ScaleDimension.x, position),
+                ScaleDimension.X, position),
             SearchGridBuilderExtensions.ScaleUp(thickness.Top, scaleFactor,
-                ScaleDimension.y, position));
+                ScaleDimension.Y, position));
     }
 
     public static Coordinate2D ToScaledUpCoordinate(this Coordinate2D coordinate,
         int scaleFactor = 3,
-        ScaleUpPosition position = ScaleUpPosition.Start)
+        ScaleUpPosition position = ScaleUpPosition.TopLeft)
     {
         return new Coordinate2D(SearchGridBuilderExtensions.ScaleUp(coordinate.X, scaleFactor
-                , ScaleDimension.x, position),
+                , ScaleDimension.X, position),
             SearchGridBuilderExtensions.ScaleUp(coordinate.Y, scaleFactor,
-                ScaleDimension.y, position));
+                ScaleDimension.Y, position));
     }
 
     /// <summary>

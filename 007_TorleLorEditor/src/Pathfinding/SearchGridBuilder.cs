@@ -1,5 +1,5 @@
 using CommunityToolkit.HighPerformance;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Workspace;
 using System.Diagnostics;
@@ -11,7 +11,7 @@ using System.Windows.Shapes;
 using DataKonfigIOElement = TorleLor.Editor.Controls.IO.DataKonfigIOElement;
 using EditorWorkspaceItem = TorleLor.Editor.Controls.Workspace.EditorWorkspaceItem;
 using IOElement = TorleLor.Editor.Controls.IO.IOElement;
-using IOElementType = PrinoMex_Classes.IOElementType;
+using IOElementType = SiMon_Classes.IOElementType;
 
 namespace TorleLor.Editor.Pathfinding;
 
@@ -551,7 +551,7 @@ public abstract class SearchGridBuilder
         {
             case IOElementType.Input:
                 var minYAsCoordinate = min.Position.ToCoordinate2D();
-                var maxAsDimension = max.Item.ToDimension(useDesiredSize: true);
+                var maxAsDimension = max.Item.ToDimension(roundUp: true);
                 var maxAsCoordinate = max.Position.ToCoordinate2D();
                 
                 var inputLeft = 0;
@@ -565,7 +565,7 @@ public abstract class SearchGridBuilder
             
             case IOElementType.Output:
                 var minYAsCoordinateOut = min.Position.ToCoordinate2D();
-                var maxAsDimensionOut = max.Item.ToDimension(useDesiredSize: true);
+                var maxAsDimensionOut = max.Item.ToDimension(roundUp: true);
                 var maxAsCoordinateOut = max.Position.ToCoordinate2D();
                 
                 // Output zone starts at the x of the topmost output and reaches the right edge of

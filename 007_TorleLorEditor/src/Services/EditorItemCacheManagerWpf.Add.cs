@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Configuration;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.IO;

@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Workspace;

@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Interfaces;
@@ -33,9 +33,8 @@ namespace TorleLor.Editor.Services
 
                 if (elementsToRemove.Count > 0)
                 {
-                    // forceRemove: true removes the IOs even while connections still refer to
-                    // them.
-                    RemoveIO(elementsToRemove, forceRemove: true);
+                    // The IOs are removed even while connections still refer to them.
+                    RemoveIO(elementsToRemove);
                 }
 
                 NotifyPropertyChanged(nameof(IOData));

@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Configuration;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Utility;
 using TorleLor.Editor.Controls.Base;

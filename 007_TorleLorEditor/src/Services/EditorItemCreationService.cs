@@ -1,8 +1,8 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Configuration;
 using TorleLor.Client.Library.Interfaces.Services;
-using PrinoMex_Classes;
-using PrinoMex_Common.Messages.Async;
+using SiMon_Classes;
+using SiMon_Common.Messages.Async;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;

@@ -1,10 +1,10 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using MahApps.Metro.Controls;
-using PrinoMex_CommonControls.WPF.Controls;
+using SiMon_CommonControls.WPF.Controls;
 using TorleLor.Editor.Controls;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Services.Notifications;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Services.Notifications;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Interfaces.ViewModels;
@@ -15,8 +15,8 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using PrinoMex_Classes;
-using PrinoMex_Common.Messages;
+using SiMon_Classes;
+using SiMon_Common.Messages;
 
 namespace TorleLor.Editor.Services;
 
@@ -59,7 +59,7 @@ public class EditorWindowHostService : ObservableRecipient, IEditorWindowHostSer
     /// <summary>
     /// Loads the page cache on demand. If nothing loads, no window opens.
     /// </summary>
-    public void OpenCacheAnalysisWindow(EditorPage? editorPage, EditorCacheAnalysisViews startView = EditorCacheAnalysisViews.Refresh)
+    public void OpenCacheAnalysisWindow(EditorPage? editorPage, EditorCacheAnalysisViews startView = EditorCacheAnalysisViews.About)
     {
         if (editorPage is null)
             return; 
@@ -74,7 +74,7 @@ public class EditorWindowHostService : ObservableRecipient, IEditorWindowHostSer
         OpenCacheAnalysisWindow(itemCache, startView);
     }
 
-    public void OpenCacheAnalysisWindow(EditorItemCache? editorCache, EditorCacheAnalysisViews startView = EditorCacheAnalysisViews.Refresh)
+    public void OpenCacheAnalysisWindow(EditorItemCache? editorCache, EditorCacheAnalysisViews startView = EditorCacheAnalysisViews.About)
     {
         if (editorCache is null) return;
         clsCacheBase? cache = _Cache;

@@ -1,15 +1,13 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.DataStructures;
-using PrinoMex_Common.Helpers;
-using PrinoMex_Common.Interfaces.Services;
-using PrinoMex_Common.Messages;
-using PrinoMex_CommonControls.WPF.Business;
+using SiMon_Common.DataStructures;
+using SiMon_Common.Interfaces.Services;
+using SiMon_Common.Messages;
+using SiMon_CommonControls.WPF.Business;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Editor.Controls;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Interfaces;
-using TorleLor.Editor.Interfaces.Business;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
@@ -36,7 +34,7 @@ public class EditorWorkspaceService : ObservableRecipient,
   IRecipient<ActiveWorkspaceManagerChangedMessage>,
   IRecipient<RefreshDatakonfigInputsMessage>
 {
-  private readonly PrinoMex_Classes.clsCacheBase _PrinomexCache;
+  private readonly SiMon_Classes.clsCacheBase _PrinomexCache;
   private readonly ICacheService _MacroEditorCacheService;
   private readonly IPageService _PageService;
   private readonly IBasicDialogService _DialogService;
@@ -45,7 +43,7 @@ public class EditorWorkspaceService : ObservableRecipient,
   private readonly IEditorWorkspaceHistoryService _HistoryService;
   private readonly Microsoft.Extensions.Configuration.IConfiguration _Configuration;
   private readonly IImageHandlerService _ImageHandlerService;
-  private readonly PrinoMex_Classes.ILogger? _Logger;
+  private readonly SiMon_Classes.ILogger? _Logger;
 
   /// <summary>
   /// Each page maps to exactly one cached workspace bundle, and lookups work in both directions.
@@ -62,7 +60,7 @@ public class EditorWorkspaceService : ObservableRecipient,
   private int _PageCountDuringLastAnalysis = 0;
 
   public EditorWorkspaceService(
-    PrinoMex_Classes.clsCacheBase prinomexCache,
+    SiMon_Classes.clsCacheBase prinomexCache,
     IPageService pageService,
     IBasicDialogService dialogService,
     IMessenger messenger,
@@ -71,7 +69,7 @@ public class EditorWorkspaceService : ObservableRecipient,
     ICacheService cacheService,
     Microsoft.Extensions.Configuration.IConfiguration configuration,
     IImageHandlerService imageHandlerService,
-    PrinoMex_Classes.ILogger? logger = null) : base(messenger)
+    SiMon_Classes.ILogger? logger = null) : base(messenger)
   {
     _MacroEditorCacheService = cacheService;
     _PrinomexCache = prinomexCache;
@@ -203,7 +201,7 @@ public class EditorWorkspaceService : ObservableRecipient,
   /// <param name="forceReload">If set to true, any cached workspace will be ignored and overwritten</param>
   /// <param name="finishLoading">If set to true, the loading will be finished in the same run, otherwise the caller has to call <see cref="FinishLoading(IEditorWorkspace)"/> after datakonfig prerequisites if required</param>
   /// <returns></returns>
-  public async Task<IEditorWorkspace?> LoadWorkspace(EditorPageWrapper? pageWrapper, bool forceReload = false, bool finishLoading = true, IProgress<PrinoMex_Classes.clsDateString>? progress = null)
+  public async Task<IEditorWorkspace?> LoadWorkspace(EditorPageWrapper? pageWrapper, bool forceReload = false, bool finishLoading = true, IProgress<SiMon_Classes.clsDateString>? progress = null)
   {
     if (pageWrapper is null)
       return null;
@@ -224,7 +222,7 @@ public class EditorWorkspaceService : ObservableRecipient,
   /// <param name="forceReload">If set to true, any cached workspace will be ignored and overwritten</param>
   /// <param name="finishLoading">If set to true, the loading will be finished in the same run, otherwise the caller has to call <see cref="FinishLoading(IEditorWorkspace)"/> after datakonfig prerequisites if required</param>
   /// <returns>If finish loading is set to false, it will return a valid workspace, but the datakonfigs references may be missing</returns>
-  public async Task<IEditorWorkspace?> LoadWorkspace(EditorPage? page, bool forceReload = false, bool finishLoading = true, IProgress<PrinoMex_Classes.clsDateString>? progress = null)
+  public async Task<IEditorWorkspace?> LoadWorkspace(EditorPage? page, bool forceReload = false, bool finishLoading = true, IProgress<SiMon_Classes.clsDateString>? progress = null)
   {
     if (page is null)
       return null;
@@ -383,7 +381,7 @@ public class EditorWorkspaceService : ObservableRecipient,
     if (editorCache is null)
       return;
 
-    Messenger.Send(new OpenCacheAnalysisWindowMessage(editorCache, Enums.EditorCacheAnalysisViews.Default));
+    Messenger.Send(new OpenCacheAnalysisWindowMessage(editorCache, Enums.EditorCacheAnalysisViews.About));
   }
 
   private void Workspace_SearchHasBeenUpdated(object? sender, SearchHasBeenUpdatedEventArgs e)
@@ -421,7 +419,7 @@ public class EditorWorkspaceService : ObservableRecipient,
     await Task.CompletedTask;
   }
 
-  private void Workspace_EditorModeChanged(object? sender, PrinoMex_Classes.CurrentEditorMode e)
+  private void Workspace_EditorModeChanged(object? sender, SiMon_Classes.CurrentEditorMode e)
   {
     Trace.TraceInformation($"Workspace mode changed to {e}");
   }

@@ -4,7 +4,7 @@ using System.Windows.Data;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Interfaces.Services;
 
 namespace TorleLor.Editor.ViewModels

@@ -11,7 +11,7 @@ using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Services;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using System;
@@ -47,7 +47,7 @@ namespace TorleLor.Editor.ViewModels
         [ObservableProperty]
         private string _ConnectionFilterString = string.Empty;
 
-        public EditorCacheAnalysisWpfViewModel(clsCacheBase prinomexCache, EditorItemCache itemCache, IEditorResultEvaluator? evaluator = null, bool goToIssues = false, EditorCacheAnalysisViews startView = EditorCacheAnalysisViews.None) : base(prinomexCache, itemCache, evaluator, goToIssues, startView)
+        public EditorCacheAnalysisWpfViewModel(clsCacheBase prinomexCache, EditorItemCache itemCache, IEditorResultEvaluator? evaluator = null, bool goToIssues = false, EditorCacheAnalysisViews startView = EditorCacheAnalysisViews.About) : base(prinomexCache, itemCache, evaluator, goToIssues, startView)
         {
             // GetDefaultView returns one shared view per collection, so any other binding to these
             // collections sees the same sorting and filtering.

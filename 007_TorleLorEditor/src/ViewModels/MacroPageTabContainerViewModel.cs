@@ -165,7 +165,7 @@ namespace TorleLor.Editor.ViewModels
             EditorPage? selectesPage = item?.Page;
             if (selectesPage is null)
                 return;
-            Messenger.Send(new OpenEditorSettingsFlyoutMessage(EditorSettingsFlyoutMenuType.PageConfig, selectesPage));
+            Messenger.Send(new OpenEditorSettingsFlyoutMessage(EditorSettingsFlyoutMenuType.PageProperties, selectesPage));
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace TorleLor.Editor.ViewModels
             if (propName.Equals(nameof(EditorPageWrapper.IsCurrentlySelected)))
             {
                 string newState = wrapper.IsCurrentlySelected ? "selected" : "unselected";
-                if (wrapper.WorkspaceType == WorkspaceType.GlobalConfig)
+                if (wrapper.WorkspaceType == WorkspaceType.GlobalConfiguration)
                     Trace.TraceInformation($"Global configuration was {newState}");
                 else
                     Trace.TraceInformation($"Page {wrapper.Header} was {newState}");
@@ -378,7 +378,7 @@ namespace TorleLor.Editor.ViewModels
             if (wrapper is null)
                 return;
 
-            if (wrapper.WorkspaceType == WorkspaceType.GlobalConfig)
+            if (wrapper.WorkspaceType == WorkspaceType.GlobalConfiguration)
                 CurrentPageHeader = "Global configuration";
             else
             {
@@ -415,7 +415,7 @@ namespace TorleLor.Editor.ViewModels
         /// </summary>
         public void OpenItemSelectionFlyout(EditorItemFlyoutMenuType menuType)
         {
-            if (menuType == EditorItemFlyoutMenuType.None)
+            if (menuType == EditorItemFlyoutMenuType.Empty)
                 return;
             var message = new OpenEditorItemFlyoutMessage(menuType, true);
             EditorItemFlyoutMenuViewModel.Receive(message); 
@@ -430,10 +430,10 @@ namespace TorleLor.Editor.ViewModels
         {
             EditorItemFlyoutMenuType menuType = item switch
             {
-                IDataKonfigEditorItem => EditorItemFlyoutMenuType.DataItemSelection,
-                ICustomVisuMacroEditorItem or IMacroEditorItem => EditorItemFlyoutMenuType.ItemConfig,
-                ITextAnnotationEditorItem => EditorItemFlyoutMenuType.AnnotationConfig,
-                _ => EditorItemFlyoutMenuType.None
+                IDataKonfigEditorItem => EditorItemFlyoutMenuType.Variables,
+                ICustomVisuMacroEditorItem or IMacroEditorItem => EditorItemFlyoutMenuType.SimulationModels,
+                ITextAnnotationEditorItem => EditorItemFlyoutMenuType.Annotations,
+                _ => EditorItemFlyoutMenuType.Empty
             };
             OpenItemSelectionFlyout(menuType);
         }

@@ -37,16 +37,16 @@ public partial class PageImportOverviewWpfViewModel : PageImportOverviewViewMode
         // sort added here therefore also applies to any control bound directly to
         // _ImportVariables, and the same holds for the other three views.
         ImportVariablesView = CollectionViewSource.GetDefaultView(_ImportVariables);
-        ImportVariablesView.SortDescriptions.Add(new SortDescription(nameof(Models.ImportVariableModel.VariableName), ListSortDirection.Ascending));
+        ImportVariablesView.SortDescriptions.Add(new SortDescription(nameof(Models.ImportVariable.VariableName), ListSortDirection.Ascending));
 
         ImportFunctionsView = CollectionViewSource.GetDefaultView(_ImportFunctions);
-        ImportFunctionsView.SortDescriptions.Add(new SortDescription(nameof(Models.ImportFunctionModel.ModelName), ListSortDirection.Ascending));
+        ImportFunctionsView.SortDescriptions.Add(new SortDescription(nameof(Models.ImportFunctionModelGroup.ModelName), ListSortDirection.Ascending));
 
         MissingVariableModelsView = CollectionViewSource.GetDefaultView(_MissingVariableModels);
-        MissingVariableModelsView.SortDescriptions.Add(new SortDescription(nameof(Models.ImportMissingVariableTypeModel.TypeName), ListSortDirection.Ascending));
+        MissingVariableModelsView.SortDescriptions.Add(new SortDescription(nameof(Models.MissingVariableModel.TypeName), ListSortDirection.Ascending));
 
         MissingFunctionModelsView = CollectionViewSource.GetDefaultView(_MissingFunctionModels);
-        MissingFunctionModelsView.SortDescriptions.Add(new SortDescription(nameof(Models.ImportMissingFunctionTypeModel.TypeName), ListSortDirection.Ascending));
+        MissingFunctionModelsView.SortDescriptions.Add(new SortDescription(nameof(Models.MissingFunctionModel.TypeName), ListSortDirection.Ascending));
     }
 
     #endregion

@@ -3,7 +3,6 @@
  * Export, Clear, Close) to the handlers here; the header's close button and the Close menu item
  * both go to CloseActivePage_Button_Click.
  */
-using TorleLor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

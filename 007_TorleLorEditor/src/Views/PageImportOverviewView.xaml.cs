@@ -5,13 +5,12 @@
  * and InputCancelled otherwise. CleanUp removes the registration.
  */
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
-using PrinoMex_Common.Messages;
-using PrinoMex_CommonControls.WPF.Interfaces;
+using SiMon_Classes;
+using SiMon_Common.Messages;
+using SiMon_Common.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.ViewModels;
-using TorleLor.ViewModels;
 using System;
 using System.Windows.Controls;
 
@@ -20,7 +19,7 @@ namespace TorleLor.Editor.Views
     /// <summary>
     /// Interaction logic for PageImportOverviewView.xaml
     /// </summary>
-    public partial class PageImportOverviewView : UserControl, IDialogView<PageImportResult>, ICleanUp
+    public partial class PageImportOverviewView : UserControl, IDialogViewModel<PageImportResult>, ICleanUp
     {
         /// <summary>
         /// Null when the parameterless constructor was used, in which case CleanUp does nothing.

@@ -7,7 +7,7 @@
  * mouse position to a target index and the layer is moved within the bound collection. The adorner
  * fields are shared by these handlers, so only one drag preview exists at a time.
  */
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Models;
 
 using System;

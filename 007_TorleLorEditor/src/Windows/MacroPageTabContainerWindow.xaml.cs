@@ -8,8 +8,8 @@
  */
 using CommunityToolkit.Mvvm.Input;
 using MahApps.Metro.Controls;
-using PrinoMex_Common.ViewModels;
-using PrinoMex_CommonControls.WPF.Utility;
+using SiMon_Common.ViewModels;
+using SiMon_CommonControls.WPF.Utility;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.ViewModels;
 using TorleLor.Editor.Models;

@@ -6,7 +6,7 @@
  * view clean up its messenger registration.
  */
 using MahApps.Metro.Controls;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.ViewModels;

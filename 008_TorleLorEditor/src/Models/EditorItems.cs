@@ -161,9 +161,24 @@ namespace TorleLor.Editor.Models
 
     public record EditorItemAndPosition(IEditorWorkspaceItem Item, Point2D Position)
     {
-        public IEditorWorkspaceItem Item { get; } = Item;
+        public IEditorWorkspaceItem Item { get; init; } = Item;
 
-        public Point2D Position { get; } = Position;
+        public Point2D Position { get; init; } = Position;
+
+        /// <summary>
+        /// The item under the name the editor's paste code sets it by.
+        /// </summary>
+        public IEditorWorkspaceItem EditorItem { get => Item; init => Item = value; }
+
+        /// <summary>
+        /// Whether the item is to be selected once it is on the workspace.
+        /// </summary>
+        public bool SelectAfterAdd { get; init; }
+
+        /// <summary>
+        /// For object initialisers that set the item and position by name.
+        /// </summary>
+        public EditorItemAndPosition() : this(null!, new Point2D(0, 0)) { }
 
         /// <summary>
         /// Takes the item's current position at the moment of construction; later moves of the item

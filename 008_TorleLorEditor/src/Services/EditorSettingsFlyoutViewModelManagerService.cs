@@ -13,12 +13,14 @@ public class EditorSettingsFlyoutViewModelManagerService : IEditorSettingsFlyout
     public EditorSettingsFlyoutViewModelManagerService(PagePropertiesFlyoutViewModel pagePropertiesViewModel,
         ExecutionOrderFlyoutViewModel executionOrderViewModel,
         ActionHistoryViewModel actionHistoryViewModel,
-        EmptyFlyoutViewModel emptyFlyoutViewModel)
+        EmptyFlyoutViewModel emptyFlyoutViewModel,
+        ItemLimitFlyoutViewModel itemLimitViewModel)
     {
         PagePropertiesViewModel = pagePropertiesViewModel;
         ExecutionOrderViewModel = executionOrderViewModel;
         ActionHistoryViewModel = actionHistoryViewModel;
         EmptyViewModel = emptyFlyoutViewModel;
+        ItemLimitViewModel = itemLimitViewModel;
     }
 
     public IFlyoutViewModel PagePropertiesViewModel { get; }
@@ -28,6 +30,8 @@ public class EditorSettingsFlyoutViewModelManagerService : IEditorSettingsFlyout
     public IFlyoutViewModel ActionHistoryViewModel { get; }
 
     public IFlyoutViewModel EmptyViewModel { get; }
+
+    public IFlyoutViewModel ItemLimitViewModel { get; }
 
     /// <summary>
     /// Unknown menu types fall back to the empty panel instead of throwing, so callers always get a
@@ -40,6 +44,7 @@ public class EditorSettingsFlyoutViewModelManagerService : IEditorSettingsFlyout
             EditorSettingsFlyoutMenuType.PageProperties => PagePropertiesViewModel,
             EditorSettingsFlyoutMenuType.ExecutionOrder => ExecutionOrderViewModel,
             EditorSettingsFlyoutMenuType.ActionHistory => ActionHistoryViewModel,
+            EditorSettingsFlyoutMenuType.ItemLimits => ItemLimitViewModel,
             _ => EmptyViewModel
         };
     }

@@ -6,7 +6,7 @@ using TorleLor.Editor.ViewModels.Flyouts;
 namespace TorleLor.Editor.ViewModels
 {
     /// <summary>
-    /// Every service this factory returns shares the same four flyout view model instances it was
+    /// Every service this factory returns shares the same five flyout view model instances it was
     /// given, so flyout state carries over from one service to the next.
     /// </summary>
     public class EditorSettingsFlyoutViewModelManagerServiceFactory : IEditorSettingsFlyoutViewModelManagerServiceFactory
@@ -15,13 +15,15 @@ namespace TorleLor.Editor.ViewModels
         private readonly ExecutionOrderFlyoutViewModel _ExecutionOrderFlyoutViewModel;
         private readonly ActionHistoryViewModel _ActionHistoryViewModel;
         private readonly EmptyFlyoutViewModel _EmptyFlyoutViewModel;
+        private readonly ItemLimitFlyoutViewModel _ItemLimitFlyoutViewModel;
 
-        public EditorSettingsFlyoutViewModelManagerServiceFactory(PagePropertiesFlyoutViewModel pagePropertiesFlyoutViewModel, ExecutionOrderFlyoutViewModel executionOrderFlyoutViewModel, ActionHistoryViewModel actionHistoryViewModel, EmptyFlyoutViewModel emptyFlyoutViewModel)
+        public EditorSettingsFlyoutViewModelManagerServiceFactory(PagePropertiesFlyoutViewModel pagePropertiesFlyoutViewModel, ExecutionOrderFlyoutViewModel executionOrderFlyoutViewModel, ActionHistoryViewModel actionHistoryViewModel, EmptyFlyoutViewModel emptyFlyoutViewModel, ItemLimitFlyoutViewModel itemLimitFlyoutViewModel)
         {
             _PagePropertiesFlyoutViewModel = pagePropertiesFlyoutViewModel;
             _ExecutionOrderFlyoutViewModel = executionOrderFlyoutViewModel;
             _ActionHistoryViewModel = actionHistoryViewModel;
             _EmptyFlyoutViewModel = emptyFlyoutViewModel;
+            _ItemLimitFlyoutViewModel = itemLimitFlyoutViewModel;
         }
         /// <summary>
         /// A new manager service is built on each call, but only the wrapper is new; the flyout
@@ -30,7 +32,7 @@ namespace TorleLor.Editor.ViewModels
         public IEditorSettingsFlyoutViewModelManagerService GetService()
         {
             return new EditorSettingsFlyoutViewModelManagerService(_PagePropertiesFlyoutViewModel,_ExecutionOrderFlyoutViewModel,
-                _ActionHistoryViewModel, _EmptyFlyoutViewModel);
+                _ActionHistoryViewModel, _EmptyFlyoutViewModel, _ItemLimitFlyoutViewModel);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace TorleLor.Client.Library.Resources.Converter {
             if (value is not ModelConfigurationPropertyType type) return Brushes.Transparent;
             var colorBrush= type switch {
                 ModelConfigurationPropertyType.Input => InputColor, // Farbe für Input
-                ModelConfigurationPropertyType.Config => ConfigColor, // Farbe für Config
+                ModelConfigurationPropertyType.Configuration => ConfigColor, // Farbe für Config
                 ModelConfigurationPropertyType.Output => OutputColor, // Farbe für Output
                 _=> UnsetColor, // Standartfarbe
             };

@@ -13,7 +13,7 @@ using System.Windows.Data;
 
 namespace TorleLor.Client.Library.ViewModels.Dialogs
 {
-    public class DataSourceTypeSelectionWpfViewModel : DataSourceTypeSelectionViewModel
+    public partial class DataSourceTypeSelectionWpfViewModel : DataSourceTypeSelectionViewModel
     {
 
 

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Events;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Interfaces;

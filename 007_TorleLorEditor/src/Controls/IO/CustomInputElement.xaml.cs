@@ -9,7 +9,6 @@ namespace TorleLor.Editor.Controls.IO;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Extensions.DependencyInjection;
-using TorleLor.Client.Shared;
 using static SiMon_Common.Extensions.DoubleExtensions;
 
 /// <summary>

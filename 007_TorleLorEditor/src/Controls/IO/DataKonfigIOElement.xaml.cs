@@ -6,7 +6,6 @@
 namespace TorleLor.Editor.Controls.IO;
 
 using SiMon_Classes;
-using TorleLor.Editor.Converters;
 using System.Windows;
 
 /// <summary>

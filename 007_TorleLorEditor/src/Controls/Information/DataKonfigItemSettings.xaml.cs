@@ -9,12 +9,10 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using SiMon_Classes;
-using SiMon_Common.Entities;
 using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Messages;
-using TorleLor.Editor.Messages.Recipient;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Services;
 using TorleLor.Editor.Windows;

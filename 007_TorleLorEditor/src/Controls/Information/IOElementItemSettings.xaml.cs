@@ -14,8 +14,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_Classes;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Classes;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Services;
@@ -232,10 +232,10 @@ public partial class IOElementItemSettings : EditorItemSettingsBase
             "Continue saving?",
             "Setting the input data type to fixed value will remove the existing connection. Continue?",
             "HideConfirmationWhenDeleting",
-            PrinoMex_Common.Messages.Async.YesNoCancelDialogButtonFocus.Yes,
+            SiMon_Common.Messages.Async.YesNoCancelDialogButtonFocus.Positive,
             true,
-            PrinoMex_Common.Messages.Async.YesNoCancelDialogResult.Yes,
-            PrinoMex_Common.Enums.DialogIconKind.Warning
+            SiMon_Common.Messages.Async.YesNoCancelDialogResult.Yes,
+            SiMon_Common.Enums.DialogIconKind.Warning
         );
 
         // Cancel
@@ -243,14 +243,14 @@ public partial class IOElementItemSettings : EditorItemSettingsBase
         
         var selectedResult = result.Result;
         // Abort
-        if ( selectedResult != PrinoMex_Common.Messages.Async.YesNoCancelDialogResult.Yes )
+        if ( selectedResult != SiMon_Common.Messages.Async.YesNoCancelDialogResult.Yes )
         {
             // This assignment raises PropertyChanged, which marks the mode unsaved again and
             // re-runs the plausibility check.
             MetaValueInputType = MetaValueInputType.DataKonfig;
         }
         // Only proceed if confirmed
-        return selectedResult == PrinoMex_Common.Messages.Async.YesNoCancelDialogResult.Yes;
+        return selectedResult == SiMon_Common.Messages.Async.YesNoCancelDialogResult.Yes;
     }
     
     /// <summary>

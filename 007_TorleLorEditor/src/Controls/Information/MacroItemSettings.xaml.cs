@@ -28,7 +28,6 @@ using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
-using TorleLor.Editor.Library.Helper;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Services;
@@ -140,8 +139,8 @@ namespace TorleLor.Editor.Controls.Information
         {
             MacroType = item switch
             {
-                MacroItem => EditorMacroItemType.EditorMacroItem,
-                ImageMacroItem => EditorMacroItemType.EditorImageMacroItem,
+                MacroItem _ => EditorMacroItemType.Regular,
+                ImageMacroItem _ => EditorMacroItemType.Image,
                 _ => EditorMacroItemType.EditorComponent
             };
         }
@@ -152,8 +151,8 @@ namespace TorleLor.Editor.Controls.Information
             // whenever the item's tooltip or description is null.
             var toolTip = MacroType switch
             {
-                EditorMacroItemType.EditorMacroItem => MacroItem?.MacroToolTip,
-                EditorMacroItemType.EditorImageMacroItem => ImageMacroItem?.MacroDescription,
+                EditorMacroItemType.Regular => MacroItem?.MacroToolTip,
+                EditorMacroItemType.Image => ImageMacroItem?.MacroDescription,
                 EditorMacroItemType.EditorComponent => default,
                 _ => default
             };
@@ -312,8 +311,8 @@ namespace TorleLor.Editor.Controls.Information
         {
             data = MacroType switch
             {
-                EditorMacroItemType.EditorMacroItem => MacroItem?.Data,
-                EditorMacroItemType.EditorImageMacroItem => ImageMacroItem?.Data,
+                EditorMacroItemType.Regular => MacroItem?.Data,
+                EditorMacroItemType.Image => ImageMacroItem?.Data,
                 _ => null
             };
 
@@ -579,10 +578,10 @@ namespace TorleLor.Editor.Controls.Information
             // for them.
             switch (MacroType)
             {
-                case EditorMacroItemType.EditorMacroItem:
+                case EditorMacroItemType.Regular:
                     serviceManager = MacroItem.ServiceManager;
                     break;
-                case EditorMacroItemType.EditorImageMacroItem:
+                case EditorMacroItemType.Image:
                     serviceManager = ImageMacroItem.ServiceManager;
                     break;
                 case EditorMacroItemType.EditorComponent:

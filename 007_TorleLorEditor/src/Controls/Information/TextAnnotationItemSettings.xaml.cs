@@ -8,8 +8,8 @@
  * matching property names to OnItemSaved.
  */
 using CommunityToolkit.Mvvm.Input;
-using PrinoMex_CommonControls.WPF.Color;
-using PrinoMex_CommonControls.WPF.Models;
+using SiMon_CommonControls.WPF.Color;
+using SiMon_CommonControls.WPF.Models;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Controls.Workspace;
 using TorleLor.Editor.Services;
@@ -17,10 +17,10 @@ using System;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Media;
-using PrinoMex_Common.Models;
+using SiMon_Common.Models;
 using System.Threading.Tasks;
-using PrinoMex_Common.ReturnValues;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.ReturnValues;
+using SiMon_Common.Interfaces.Services;
 using System.Windows;
 using System.Collections.Generic;
 

@@ -169,7 +169,7 @@ public partial class WorkspaceSettingsFlyout : System.Windows.Controls.UserContr
         {
             // Every opening resets the view to the configuration page, overriding any page chosen
             // earlier through Show.
-            control._Messenger.Send(new NavigateToSettingsPageMessage(WorkspaceSetting.ConfigurationSetting));
+            control._Messenger.Send(new NavigateToSettingsPageMessage(WorkspaceSetting.Overview));
         }
     }
 

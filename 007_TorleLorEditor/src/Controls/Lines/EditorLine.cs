@@ -9,7 +9,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TorleLor.Editor.Events.Handlers;
 using TorleLor.Editor.Models;
 using System.Windows.Controls.Primitives;
 using TorleLor.Editor.Interfaces;
@@ -17,7 +16,6 @@ using SiMon_CommonControls.WPF.Models;
 using System.ComponentModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using TorleLor.Editor.Controls.Base;
-using TorleLor.Editor.Helpers;
 using SiMon_Classes;
 using TorleLor.Editor.Events.Arguments;
 using CommunityToolkit.Mvvm.Messaging;

@@ -9,7 +9,7 @@
  * SendLinePropertyUpdate.
  */
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrinoMex_CommonControls.WPF.Models;
+using SiMon_CommonControls.WPF.Models;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -19,16 +19,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PrinoMex_Classes;
-using PrinoMex_CommonControls.WPF.Helper;
-using PrinoMex_Common.Extensions;
-using PrinoMex_Common.Models;
-using PrinoMex_CommonControls.WPF.Extensions;
-using TorleLor.Editor.Controls.Lines.Extensions;
+using SiMon_Classes;
+using SiMon_CommonControls.WPF.Helper;
+using SiMon_Common.Extensions;
+using SiMon_Common.Models;
+using SiMon_CommonControls.WPF.Extensions;
 using TorleLor.Editor.Events.Arguments;
 using TorleLor.Editor.Extensions;
 using TorleLor.Editor.Models;
-using TorleLor.Editor.TestHelper;
 using Path = System.Windows.Shapes.Path;
 
 namespace TorleLor.Editor.Controls.Lines

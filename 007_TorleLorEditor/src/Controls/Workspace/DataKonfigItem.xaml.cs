@@ -28,7 +28,7 @@ using System.Windows.Media;
 namespace TorleLor.Editor.Controls.Workspace
 {
     [DebuggerDisplay("DK Item {DisplayName}")]
-    public partial class DataKonfigItem : EditorWorkspaceItem, IDataKonfigEditorItem
+    public partial class DataKonfigItem : EditorWorkspaceItem, IDataKonfigEditorItem, IIOElementContainer
     {
         /// <summary>
         /// Dependency property behind UsedDataKonfig, registered without metadata, so it reads null

@@ -10,10 +10,12 @@
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Editor.Controls.Base;
 using TorleLor.Editor.Events;
 using TorleLor.Editor.Events.Arguments;
@@ -23,7 +25,7 @@ using TorleLor.Editor.Messages;
 
 namespace TorleLor.Editor.Controls.Workspace;
 
-public class EditorWorkspaceItem : EditorItemBase, IEditorWorkspaceItem
+public class EditorWorkspaceItem : EditorItemBase, IEditorWorkspaceItem, IDraggableContainer
 {
     #region Brushes
 
@@ -92,6 +94,23 @@ public class EditorWorkspaceItem : EditorItemBase, IEditorWorkspaceItem
 
     public virtual void ReorderIOs()
     {
+    }
+
+    public virtual ICommand ReorderIOsCommand => new RelayCommand(ReorderIOs, () => true);
+
+    public double ItemHeight => GetItemSize().Height;
+    public double ItemWidth => GetItemSize().Width;
+
+    /// <summary>
+    /// The laid-out size; an item that is not on the canvas yet is measured first.
+    /// </summary>
+    private Size GetItemSize()
+    {
+        if (ActualWidth > 0 || ActualHeight > 0)
+            return new Size(ActualWidth, ActualHeight);
+
+        Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+        return DesiredSize;
     }
     #endregion // #region Public API
 

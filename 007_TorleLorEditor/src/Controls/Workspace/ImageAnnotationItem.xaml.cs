@@ -16,7 +16,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Configuration;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;

@@ -21,7 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
+using SiMon_Classes;
 using TorleLor.Client.Library.Utility;
 using TorleLor.Editor.Controls.IO;
 using TorleLor.Editor.Events;
@@ -281,10 +281,10 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
         if (string.IsNullOrWhiteSpace(name))
             return;
         
-        if (name.Equals(nameof(UsedMacroTemplate.ToolTipSchema)))
+        if (name.Equals(nameof(clsMacroTemplateMetaData.ToolTipSchema)))
             _ToolTipHasChanged = true;
 
-        if (name.Equals(nameof(UsedMacroTemplate.DescriptionSchema)))
+        if (name.Equals(nameof(clsMacroTemplateMetaData.DescriptionSchema)))
             _DescriptionHasChanged = true;
     }
 
@@ -886,7 +886,7 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
     /// </summary>
     private void ExecuteMacro_MenuItem_Click(object sender, RoutedEventArgs e)
     {
-        var message = TriggerMacroMessage.ForMacro(GeneratedSName);
+        var message = TriggerMacroMessage.ForMacro(GeneratedSName, true);
         ControlMessenger.Send(message);
     }
 

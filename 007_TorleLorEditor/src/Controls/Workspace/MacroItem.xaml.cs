@@ -31,7 +31,7 @@ using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Utility;
 using TorleLor.Shared.Constants;
-using PrinoMex_Classes;
+using SiMon_Classes;
 
 namespace TorleLor.Editor.Controls.Workspace
 {
@@ -39,7 +39,7 @@ namespace TorleLor.Editor.Controls.Workspace
     ///     Interaction logic for MacroItem.xaml
     /// </summary>
     [DebuggerDisplay("Macro Item {GeneratedSName} (UsedMacroTemplate.sName)")]
-    public partial class MacroItem : EditorWorkspaceItem, IIOElementContainer
+    public partial class MacroItem : EditorWorkspaceItem, IIOElementContainer, IMacroEditorItem
     {
         /// <summary>
         /// Input connectors in display order; the same list is handed out by GetInputs, so callers

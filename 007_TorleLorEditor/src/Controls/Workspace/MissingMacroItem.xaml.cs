@@ -13,10 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Automation;
-using TorleLor.Editor.Controls.Toolbox;
 using SiMon_Classes;
-using TorleLor.Shared.Store.ToolboxItems;
-using TorleLor.Client.Shared.Store.ToolboxItems;
 
 namespace TorleLor.Editor.Controls.Workspace
 {

@@ -120,15 +120,15 @@ public class SelectionBorderItem : EditorWorkspaceItem, IInspectDKChanges
         return contextMenu;
     }
 
-    private void RemoveAllMenuItem_Click(object sender, RoutedEventArgs e) => RaiseRemoveElements(RemoveSelectedElementsType.RemoveAll);
+    private void RemoveAllMenuItem_Click(object sender, RoutedEventArgs e) => RaiseRemoveElements(RemoveSelectedElementsType.All);
 
-    private void RemoveConnectionsMenuItem_Click(object sender, RoutedEventArgs e) => RaiseRemoveElements(RemoveSelectedElementsType.RemoveLines);
+    private void RemoveConnectionsMenuItem_Click(object sender, RoutedEventArgs e) => RaiseRemoveElements(RemoveSelectedElementsType.Connections);
 
     private void InspectDatakonfigChangesInSelection_Click(object sender, RoutedEventArgs e) => RaiseInspectDatakonfigChanges();
 
-    private void TransformToStraightLinesMenuItem_Click(object sender, RoutedEventArgs e) => RaiseTransformLines(TransformLineMode.ToSimpleLine);
+    private void TransformToStraightLinesMenuItem_Click(object sender, RoutedEventArgs e) => RaiseTransformLines(TransformLineMode.Straight);
 
-    private void TransformToSmartLinesMenuItem_Click(object sender, RoutedEventArgs e) => RaiseTransformLines(TransformLineMode.ToSmartLine);
+    private void TransformToSmartLinesMenuItem_Click(object sender, RoutedEventArgs e) => RaiseTransformLines(TransformLineMode.Smart);
 
     private void RaiseInspectDatakonfigChanges() => InspectDatakonfigChanges?.Invoke(this, new());
 

@@ -10,7 +10,7 @@
  */
 using CommunityToolkit.Mvvm.Messaging;
 
-using PrinoMex_Classes;
+using SiMon_Classes;
 
 using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;

@@ -4,11 +4,8 @@
  */
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Interfaces.Services;
-using TorleLor.Editor.Library.Interfaces.Services;
-using TorleLor.Editor.Library.Models;
-using TorleLor.Editor.ModelParameters.Models;
 using System.ComponentModel;
 using System.Windows.Data;
 

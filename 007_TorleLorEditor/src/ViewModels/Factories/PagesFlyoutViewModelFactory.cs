@@ -3,7 +3,7 @@
  * each call. Every view model it creates shares the same service instances.
  */
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Interfaces.ViewModels.Factories;
 using TorleLor.Editor.ViewModels.Flyouts;

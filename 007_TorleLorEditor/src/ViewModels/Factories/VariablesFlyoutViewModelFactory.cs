@@ -3,7 +3,7 @@
  * VariablesFlyoutWpfViewModel each time one is requested.
  */
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Interfaces.ViewModels.Factories;
 using TorleLor.Editor.ViewModels.Flyouts;

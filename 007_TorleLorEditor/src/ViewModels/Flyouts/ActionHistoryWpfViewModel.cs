@@ -22,7 +22,7 @@ public partial class ActionHistoryWpfViewModel : ActionHistoryViewModel
     {
         CurrentHistoryView = CollectionViewSource.GetDefaultView(CurrentHistory);
         // Sorting descending on Performed puts the most recent action at the top.
-        CurrentHistoryView.SortDescriptions.Add(new SortDescription(nameof(Models.EditorActionItem.Performed), ListSortDirection.Descending));
+        CurrentHistoryView.SortDescriptions.Add(new SortDescription(nameof(Models.History.EditorActionHistoryItem.Performed), ListSortDirection.Descending));
     }
     #endregion
 

@@ -6,7 +6,7 @@
  */
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Enums.Flyout;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;

@@ -4,7 +4,7 @@
  * the view and refreshing it both go through the dispatcher service, since a WPF CollectionView
  * belongs to the thread it was created on.
  */
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Interfaces.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;

@@ -5,10 +5,9 @@
  */
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Classes;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Classes;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Editor.Interfaces.Services;
-using TorleLor.Editor.Library.Interfaces.Services;
 using System.ComponentModel;
 using System.Windows.Data;
 

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using PrinoMex_CommonControls.WPF.Controls;
+using SiMon_CommonControls.WPF.Controls;
 
 namespace TorleLor.Editor.Views.Dialogs
 {

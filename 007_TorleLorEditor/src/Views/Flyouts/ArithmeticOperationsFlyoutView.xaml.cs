@@ -66,7 +66,7 @@ public partial class ArithmeticOperationsFlyoutView : UserControl
         // pointer.
         if(e.ChangedButton != MouseButton.Left) return;
         if (ViewModel is null) return;
-        ExecuteTemplateAction(EditorFunctionAction.Add);
+        ExecuteTemplateAction(EditorFunctionAction.AddPreview);
     }
     
     // Executes an action

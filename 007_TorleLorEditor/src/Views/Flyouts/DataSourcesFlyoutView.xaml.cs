@@ -64,7 +64,7 @@ public partial class DataSourcesFlyoutView : UserControl
         // Only the left button counts. The Add action carries no reference to the clicked row.
         if(e.ChangedButton != MouseButton.Left) return;
         if (ViewModel is null) return;
-        ExecuteTemplateAction(EditorFunctionAction.Add);
+        ExecuteTemplateAction(EditorFunctionAction.AddPreview);
     }
     
     // Executes an action

@@ -77,7 +77,7 @@ namespace TorleLor.Editor.Views.Flyouts
             // Only respond if we have our view model
             if (ViewModel is null) return;
 
-            ExecuteTemplateAction(EditorFunctionAction.AddToWorkspaceColumn);
+            ExecuteTemplateAction(EditorFunctionAction.AddPreview);
         }
 
         private void ExecuteTemplateAction(EditorFunctionAction action)

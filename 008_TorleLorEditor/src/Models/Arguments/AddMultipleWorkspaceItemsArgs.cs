@@ -53,7 +53,7 @@ public record AddMultipleWorkspaceItemsArgs : AddWorkspaceItemArgs
     /// <returns>An <see cref="AddMultipleWorkspaceItemsArgs"/> object with properties set to support copy and paste actions.
     /// The returned object ensures that added items are cached, search is updated, and the layout is refreshed after
     /// the operation.</returns>
-    public static AddMultipleWorkspaceItemsArgs CopyAndPaste(bool trackActivity)
+    public static AddMultipleWorkspaceItemsArgs CopyAndPaste(bool trackActivity = false, bool offsetCoordinatesForWorkspaceExpansion = false)
     {
         return new AddMultipleWorkspaceItemsArgs
         {
@@ -62,7 +62,7 @@ public record AddMultipleWorkspaceItemsArgs : AddWorkspaceItemArgs
             UpdateSearchGrid = true,
             EnableSnapping = false,
             CenterItemAroundMouse = false,
-            ExpandContent = false,
+            ExpandContent = offsetCoordinatesForWorkspaceExpansion,
             UpdateLayout = true,
             TrackActivity = trackActivity,
             OriginAction = AddMultipleItemsOriginAction.CopyAndPaste
@@ -74,7 +74,7 @@ public record AddMultipleWorkspaceItemsArgs : AddWorkspaceItemArgs
     /// </summary>
     /// <returns>An <see cref="AddMultipleWorkspaceItemsArgs"/> instance with properties set to support cut and paste actions,
     /// including cache updates, search updates, and layout refresh.</returns>
-    public static AddMultipleWorkspaceItemsArgs CutAndPaste(bool trackActivity)
+    public static AddMultipleWorkspaceItemsArgs CutAndPaste(bool trackActivity = false, bool offsetCoordinatesForWorkspaceExpansion = false)
     {
         return new AddMultipleWorkspaceItemsArgs
         {
@@ -83,7 +83,7 @@ public record AddMultipleWorkspaceItemsArgs : AddWorkspaceItemArgs
             UpdateSearchGrid = true,
             EnableSnapping = false,
             CenterItemAroundMouse = false,
-            ExpandContent = false,
+            ExpandContent = offsetCoordinatesForWorkspaceExpansion,
             UpdateLayout = true,
             TrackActivity = trackActivity,
             OriginAction = AddMultipleItemsOriginAction.CutAndPaste

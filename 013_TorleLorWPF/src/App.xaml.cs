@@ -7,7 +7,6 @@ using TorleLor.Client.Library;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Utility;
 
-using TorleLor.Model;
 using TorleLor.WPF.Utility;
 using TorleLor.WPF.ViewModels;
 using TorleLor.WPF.Views;
@@ -18,7 +17,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using Localization = TorleLor.Client.Library.Localization;
 
 namespace TorleLor.WPF
 {
@@ -29,7 +27,7 @@ namespace TorleLor.WPF
     {
 
         #region Data
-        private readonly string _GatewayUrl = "http://203.0.113.10";
+        private string _GatewayUrl = "http://203.0.113.10";
         private readonly int _GatewayPort = 60160;
         private readonly string _StaticApiUrl = "http://localhost";
         private readonly int _StaticApiPort = 60161;
@@ -62,6 +60,8 @@ namespace TorleLor.WPF
 
             var defaultSettings = AppStartupUtility.GetDefaultSettings(_StaticApiUrl, _StaticApiPort.ToString());
             var config = Bootstrapper.BuildConfiguration(defaultSettings);
+            // The configuration (appsettings.json) may point the gateway elsewhere; the address above is the default.
+            _GatewayUrl = config["gateway:url"] ?? _GatewayUrl;
             #endregion
 
             if (_UseLogin) SetupAndOpenInitialLoginWindow(config);

@@ -7,7 +7,6 @@ using SiMon_Common.Services;
 
 using SiMon_CommonControls.WPF.Interfaces.Services;
 using SiMon_CommonControls.WPF.Services;
-using SiMon_CommonControls.WPF.Services.Dialog;
 
 using TorleLor.Client.Library;
 using TorleLor.Client.Library.Extensions;

@@ -147,7 +147,7 @@ public class ConsumptionPlanControl : UserControl
         // content.
         var result = plan.Type switch
         {
-            ConsumptionPlanBaseType.Weekday => BuildWeekly24HourPlan(plan),
+            ConsumptionPlanBaseType.Weekly24Hours => BuildWeekly24HourPlan(plan),
             _ => false
         };
 

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-using PrinoMex_Common.Utility;
+using SiMon_Common.Utility;
 using TorleLor.Client.Library.ViewModels;
 
 namespace TorleLor.WPF.Demo;
@@ -78,7 +78,7 @@ public class InputDataSimulator<T> where T : SimulationClientBaseViewModel
                 creationViewModel.SimulationDescription = "";
                 await HumanUIWriter.WriteHumanCharacters(c => creationViewModel.SimulationDescription += c,
                     "This simulation models hybrid power systems that combine renewable energy sources with conventional power plants (e.g., natural gas) and energy storage systems. The goal is to optimize system performance, reduce emissions, and ensure a reliable power supply.", 
-                    typingSpeed: HumanTypingSpeed.Fast);
+                    speed: HumanTypingSpeed.Fast);
             }
         }
         finally

@@ -6,10 +6,9 @@ using CommunityToolkit.Mvvm.Messaging;
 
 using Microsoft.Extensions.DependencyInjection;
 
-using PrinoMex_Common.Messages;
+using SiMon_Common.Messages;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.Services.Api;
-using TorleLor.Client.Shared.Services;
 using TorleLor.Shared.Results;
 
 namespace TorleLor.WPF.Utility;

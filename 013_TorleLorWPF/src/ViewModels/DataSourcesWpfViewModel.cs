@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using PrinoMex_Common.Interfaces.Services;
+using SiMon_Common.Interfaces.Services;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.ViewModels;
 using TorleLor.Contracts.Clients.Api;

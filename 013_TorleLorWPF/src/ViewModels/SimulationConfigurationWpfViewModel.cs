@@ -16,12 +16,11 @@ using TorleLor.Contracts;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Editor.Interfaces.Services;
 using TorleLor.Editor.Models;
-using TorleLor.WPF.Utilities;
+using TorleLor.Editor.Modules;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Configuration = TorleLor.Client.Library.Configs.Configuration;
 
 namespace TorleLor.WPF.ViewModels
 {

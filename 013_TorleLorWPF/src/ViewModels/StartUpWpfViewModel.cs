@@ -7,7 +7,6 @@ using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Client.Library.Models;
 using CommunityToolkit.Mvvm.Input;
-using TorleLor.Shared.Paths;
 
 namespace TorleLor.WPF.ViewModels
 {

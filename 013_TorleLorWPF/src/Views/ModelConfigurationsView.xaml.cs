@@ -6,7 +6,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using PrinoMex_CommonControls.WPF.Controls;
+using SiMon_CommonControls.WPF.Controls;
 using TorleLor.Client.Library.ViewModels;
 
 namespace TorleLor.WPF.Views

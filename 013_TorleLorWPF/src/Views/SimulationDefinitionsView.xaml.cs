@@ -4,7 +4,7 @@
  */
 using System.Windows.Controls;
 
-using PrinoMex_Common.ViewModels;
+using SiMon_Common.ViewModels;
 using TorleLor.Client.Library.ViewModels;
 
 namespace TorleLor.WPF.Views;

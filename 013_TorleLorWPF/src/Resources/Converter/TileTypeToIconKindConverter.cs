@@ -16,9 +16,9 @@ public class TileTypeToIconKindConverter : IValueConverter
 
         return type switch
         {
-            LandingPageTileType.DataSources => AppIcons.DataSources,
-            LandingPageTileType.Models => AppIcons.Models,
-            LandingPageTileType.Definitions => AppIcons.Definitions,
+            LandingPageTileType.DataSource => AppIcons.DataSources,
+            LandingPageTileType.Model => AppIcons.Models,
+            LandingPageTileType.Definition => AppIcons.Definitions,
             _ => PackIconForkAwesomeKind.None
         };
     }

@@ -105,7 +105,7 @@ public partial class ApiStatusViewModel : SimulationClientBaseViewModel
 
         var controller = await ShowIndeterminedProgressAsync("Trying to enable api connection ..");
 
-        var online = await CheckStatusAndHealth();
+        var online = await HandleManualApiUpdateRequest();
 
         // As in CheckStatus, a failed check returns without finishing the progress notification.
         if (!online) return;

@@ -168,8 +168,6 @@ namespace TorleLor.Client.Library.ViewModels
                 // reflects the screen as it was resolved, not after the payload is applied.
                 UpdateViewModelMenu(newMenuItems);
 
-                viewModel.OnNavigation(payload);
-
                 // History only grows when the caller opts in and a screen was already shown; any
                 // other switch, including the first one from the constructor, wipes the whole back
                 // stack.
@@ -183,6 +181,10 @@ namespace TorleLor.Client.Library.ViewModels
                     _BackNavigationStack.Clear();
                     CanNavigateBack = false;
                 }
+
+                // Runs after the history is updated, so a screen that navigates back from its
+                // OnNavigation returns to the screen it was opened from.
+                viewModel.OnNavigation(payload);
             }
         }
         private void HandleNavigateBack(object payload = null)

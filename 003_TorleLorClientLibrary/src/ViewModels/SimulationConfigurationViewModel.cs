@@ -397,6 +397,7 @@ namespace TorleLor.Client.Library.ViewModels
             try
             {
                 _CurrentlyUpdatingConfig = true;
+                ModelConfigStorage = configurationStorage;
                 SelectedConfiguration = configurationStorage.Configuration;
                 SimulationStartTime = configurationStorage.SimulationStartTime;
                 SimulationEndTime = configurationStorage.SimulationEndTime;

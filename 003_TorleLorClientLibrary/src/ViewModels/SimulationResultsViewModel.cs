@@ -279,9 +279,10 @@ namespace TorleLor.Client.Library.ViewModels
                     {
                         continue;
                     }
-                    // Runs are visited newest first, and each one is inserted at 0. A batch of new
-                    // runs A (newest) and B therefore ends up as B, A above the old items.
-                    LatestResults.Insert(0, resultItem);
+                    // Runs are visited newest first, and each one is inserted below the ones added
+                    // before it. A batch of new runs A (newest) and B therefore ends up as A, B above
+                    // the old items.
+                    LatestResults.Insert(updatedItems, resultItem);
                     updatedItems++;
                 }
             }

@@ -31,7 +31,7 @@ namespace TorleLor.Client.Library.ViewModels
         /// <summary>
         /// TitleData
         /// </summary>
-        public override string ViewModelTitle => "Sign-in";
+        public override string ViewModelTitle { get; protected set; } = "Sign-in";
 
         /// <summary>
         /// Construction

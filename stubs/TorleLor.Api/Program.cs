@@ -6,6 +6,7 @@
 //   dotnet run --project stubs/TorleLor.Api -- --urls http://127.0.0.1:60161
 // Settings (arguments, environment or appsettings.json): ApiStandIn:InstanceNumber (N of the
 // gateway prefix and login claim), ApiStandIn:RunnerMode, ApiStandIn:MaxRunsPerStart,
+// ApiStandIn:RunInBackground (true: runs go on after their start answers and can be stopped),
 // ApiStandIn:JwtKey (signing key used when the API_JWTKEY environment variable is not set; a
 // random key otherwise), Jwt:ValidIssuer, Jwt:ValidAudience, Jwt:AccessTokenExpiryInMinutes,
 // Jwt:RefreshTokenExpiryInDays.
@@ -71,7 +72,8 @@ namespace TorleLor.Api
                     ["Jwt:ValidAudience"] = "TorleLor.Client",
                     ["ApiStandIn:InstanceNumber"] = "1",
                     ["ApiStandIn:RunnerMode"] = nameof(ApiRunnerMode.MessageBased),
-                    ["ApiStandIn:MaxRunsPerStart"] = "1000"
+                    ["ApiStandIn:MaxRunsPerStart"] = "1000",
+                    ["ApiStandIn:RunInBackground"] = "false"
                 }
             });
 
@@ -612,18 +614,33 @@ namespace TorleLor.Api
 
         private static void MapControlAndResults(WebApplication app)
         {
+            // Background runs end at the latest when the server stops.
+            CancellationToken? background = app.Configuration.GetValue("ApiStandIn:RunInBackground", false)
+                ? app.Lifetime.ApplicationStopping
+                : null;
             var control = app.MapGroup("/control");
             control.MapPost("/start/{simulationId}", (string simulationId,
                     [FromBody(EmptyBodyBehavior = EmptyBodyBehavior.Allow)] SimulationArgumentsDto? arguments,
                     ApiStore store, ModelCatalogue catalogue) =>
-                Start(simulationId, arguments, store, catalogue, null));
+                Start(simulationId, arguments, store, catalogue, null, background));
             control.MapPost("/start-multiple/{simulationId}", (string simulationId,
                     [FromBody(EmptyBodyBehavior = EmptyBodyBehavior.Allow)] SimulationArgumentsDto? arguments,
                     ApiStore store, ModelCatalogue catalogue, IConfiguration configuration) =>
-                Start(simulationId, arguments, store, catalogue, configuration.GetValue("ApiStandIn:MaxRunsPerStart", 1000)));
-            // Runs end within their start request, so there is nothing left to stop.
-            control.MapPost("/stop/{runnerId:guid}", (Guid runnerId, ApiStore store) =>
-                WithRun(store, runnerId, x => new StopSimulationResultDto(x.RunnerId, false, $"The run has already ended ({x.Status})")));
+                Start(simulationId, arguments, store, catalogue, configuration.GetValue("ApiStandIn:MaxRunsPerStart", 1000), background));
+            // A run still going on its background task is cancelled and answered once it has
+            // stopped; runs that have ended have nothing left to stop.
+            control.MapPost("/stop/{runnerId:guid}", async (Guid runnerId, ApiStore store) =>
+            {
+                SimulationRun? running;
+                lock (store.Sync)
+                    running = store.Runs.FirstOrDefault(x => x.RunnerId == runnerId && x.Status == SimulationStatus.Started && x.Execution != null);
+                if (running == null)
+                    return WithRun(store, runnerId, x => new StopSimulationResultDto(x.RunnerId, false, $"The run has already ended ({x.Status})"));
+                running.Stopping!.Cancel();
+                await running.Execution!;
+                lock (store.Sync)
+                    return Results.Ok(new StopSimulationResultDto(running.RunnerId, running.Status == SimulationStatus.Cancelled, running.Message));
+            });
             control.MapGet("/status/{runnerId:guid}", (Guid runnerId, ApiStore store) => WithRun(store, runnerId, x => x.ToStatusDto()));
             control.MapGet("/status", (ApiStore store) =>
             {
@@ -672,9 +689,11 @@ namespace TorleLor.Api
         /// Runs the posted configuration (or, without one, the definition's default stored
         /// configuration, else the one built from its pages) over the posted time frame (else the
         /// configuration's or the definition's dates). maxRuns set means one run per combination
-        /// of ranged values.
+        /// of ranged values. With background set the runs start on background tasks and go on after
+        /// the answer.
         /// </summary>
-        private static IResult Start(string simulationId, SimulationArgumentsDto? arguments, ApiStore store, ModelCatalogue catalogue, int? maxRuns)
+        private static IResult Start(string simulationId, SimulationArgumentsDto? arguments, ApiStore store, ModelCatalogue catalogue, int? maxRuns,
+            CancellationToken? background)
         {
             StoredDefinition? definition;
             SimulationConfigurationDto? configuration;
@@ -703,10 +722,25 @@ namespace TorleLor.Api
                 return Invalid($"The ranged values give more than {maxRuns} runs");
 
             var groupId = Guid.NewGuid();
-            var runs = combinations.Select(x => SimulationRunner.Run(catalogue, definition.Id, groupId, from, to, configuration, x)).ToList();
-            lock (store.Sync) store.Runs.AddRange(runs);
+            List<SimulationRun> runs;
+            if (background is { } stopping)
+            {
+                // Added under the lock before a run can write its progress under it.
+                lock (store.Sync)
+                {
+                    runs = combinations.Select(x => SimulationRunner.RunInBackground(catalogue, definition.Id, groupId, from, to, configuration, x,
+                        store.Sync, stopping)).ToList();
+                    store.Runs.AddRange(runs);
+                }
+            }
+            else
+            {
+                runs = combinations.Select(x => SimulationRunner.Run(catalogue, definition.Id, groupId, from, to, configuration, x)).ToList();
+                lock (store.Sync) store.Runs.AddRange(runs);
+            }
 
-            var started = runs.Select(x => new StartSimulationResultDto(x.RunnerId, x.Message)).ToList();
+            List<StartSimulationResultDto> started;
+            lock (store.Sync) started = runs.Select(x => new StartSimulationResultDto(x.RunnerId, x.Message)).ToList();
             return maxRuns == null ? Results.Ok(started[0]) : Results.Ok(started);
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the simulation API server (not part of this tree), written for this project.
 // Runs the configured models of a simulation configuration minute by minute through their
 // Logic.VB classes and records the monitored values. Runs complete within the start request, so a
-// run is finished (or failed) by the time the start answers.
+// run is finished (or failed) by the time the start answers; with ApiStandIn:RunInBackground they
+// run on a background task instead and can be stopped (cancelled) between minute steps.
 using System.Globalization;
 using System.Text.Json;
 using TorleLor.Shared.DTO;
@@ -29,14 +30,19 @@ public sealed class SimulationRun
     public string FailureReason { get; set; } = "";
     public int SimulatedMinutes { get; set; }
     public AssetPropertyMonitoringResultContainer Data { get; set; } = new();
+    /// <summary>Set for runs on a background task: stops the run, and the task that ends with it.</summary>
+    public CancellationTokenSource? Stopping { get; set; }
+    public Task? Execution { get; set; }
 
-    public string Message => Success ? $"Simulated {SimulatedMinutes} minutes" : FailureReason;
+    public string Message => Status == SimulationStatus.Started
+        ? $"Running, simulated {SimulatedMinutes} minutes"
+        : Success ? $"Simulated {SimulatedMinutes} minutes" : FailureReason;
 
     public FinishedSimulationDto ToFinishedDto() => new(ResultId, RunnerId, SimulationId, GroupId, Configuration.GeoCoordinate,
         Success, FailureReason, Configuration.Identifier ?? "", Started, Finished, From, To, RangeValues);
 
     public SimulationStatusDto ToStatusDto() => new(RunnerId, SimulationId, GroupId, Message, Configuration.Identifier ?? "",
-        (int)Status, new TimeFrame(From, To), Started, Finished - Started, CurrentSimulationTime);
+        (int)Status, new TimeFrame(From, To), Started, (Status == SimulationStatus.Started ? DateTime.Now : Finished) - Started, CurrentSimulationTime);
 }
 
 public static class SimulationRunner
@@ -85,16 +91,32 @@ public static class SimulationRunner
         _ => Convert.ToDouble(value, CultureInfo.InvariantCulture)
     };
 
-    /// <summary>
-    /// Sets each configured model's posted values (ranged ones from the combination, else their
-    /// start value), then steps every model once per minute from From up to (not including) To and
-    /// records the monitored properties. Any failure ends the run with Success false and the
-    /// reason.
-    /// </summary>
+    /// <summary>Runs the configuration from start to end within the call.</summary>
     public static SimulationRun Run(ModelCatalogue catalogue, Guid simulationId, Guid groupId, DateTime from, DateTime to,
         SimulationConfigurationDto configuration, Dictionary<(int Model, string Property), double>? combination = null)
     {
-        var run = new SimulationRun
+        var run = Prepare(simulationId, groupId, from, to, configuration, combination);
+        Execute(catalogue, run, combination, new object(), CancellationToken.None);
+        return run;
+    }
+
+    /// <summary>
+    /// A run that has started (Status Started) and runs on a background task; cancelling stopping
+    /// (or the server stopping) cancels it. Readers and the task share sync.
+    /// </summary>
+    public static SimulationRun RunInBackground(ModelCatalogue catalogue, Guid simulationId, Guid groupId, DateTime from, DateTime to,
+        SimulationConfigurationDto configuration, Dictionary<(int Model, string Property), double>? combination, object sync,
+        CancellationToken stopping)
+    {
+        var run = Prepare(simulationId, groupId, from, to, configuration, combination);
+        run.Stopping = CancellationTokenSource.CreateLinkedTokenSource(stopping);
+        var token = run.Stopping.Token;
+        run.Execution = Task.Run(() => Execute(catalogue, run, combination, sync, token));
+        return run;
+    }
+
+    private static SimulationRun Prepare(Guid simulationId, Guid groupId, DateTime from, DateTime to,
+        SimulationConfigurationDto configuration, Dictionary<(int Model, string Property), double>? combination) => new()
         {
             SimulationId = simulationId,
             GroupId = groupId,
@@ -110,6 +132,19 @@ public static class SimulationRunner
             Status = SimulationStatus.Started
         };
 
+    /// <summary>
+    /// Sets each configured model's posted values (ranged ones from the combination, else their
+    /// start value), then steps every model once per minute from From up to (not including) To and
+    /// records the monitored properties. Any failure ends the run with Success false and the
+    /// reason. A cancelled run stops between minute steps and keeps what was monitored up to then.
+    /// Progress and the outcome are written under sync.
+    /// </summary>
+    private static void Execute(ModelCatalogue catalogue, SimulationRun run, Dictionary<(int Model, string Property), double>? combination,
+        object sync, CancellationToken cancellation)
+    {
+        var (configuration, from, to) = (run.Configuration, run.From, run.To);
+        AssetPropertyMonitoringResultContainer data = new();
+        var (success, failureReason, status) = (false, "", SimulationStatus.Finished);
         try
         {
             var assets = configuration.Configurations
@@ -117,29 +152,37 @@ public static class SimulationRunner
                 .ToList();
 
             var minute = 0;
-            for (var time = from; time < to; time = time.AddMinutes(1), minute++)
+            var time = from;
+            for (; time < to && !cancellation.IsCancellationRequested; time = time.AddMinutes(1), minute++)
             {
                 foreach (var asset in assets)
                     asset.Step(time, minute);
-                run.CurrentSimulationTime = time;
-                run.SimulatedMinutes = minute + 1;
+                lock (sync)
+                {
+                    run.CurrentSimulationTime = time;
+                    run.SimulatedMinutes = minute + 1;
+                }
             }
             foreach (var asset in assets)
-                asset.Finish(to);
+                asset.Finish(time < to ? time : to);
 
-            run.Data = new AssetPropertyMonitoringResultContainer { Assets = assets.Select(x => x.Result).ToList() };
-            run.Success = true;
+            data = new AssetPropertyMonitoringResultContainer { Assets = assets.Select(x => x.Result).ToList() };
+            success = time >= to;
+            if (!success)
+                (failureReason, status) = ($"Cancelled after {minute} simulated minutes", SimulationStatus.Cancelled);
         }
         catch (Exception exception)
         {
             var inner = exception is System.Reflection.TargetInvocationException { InnerException: { } e } ? e : exception;
-            run.Success = false;
-            run.FailureReason = inner.Message;
+            failureReason = inner.Message;
         }
 
-        run.Finished = DateTime.Now;
-        run.Status = SimulationStatus.Finished;
-        return run;
+        lock (sync)
+        {
+            (run.Data, run.Success, run.FailureReason) = (data, success, failureReason);
+            run.Finished = DateTime.Now;
+            run.Status = status;
+        }
     }
 
     /// <summary>One configured model during a run: its Logic.VB instance and what is monitored of it.</summary>

@@ -27,6 +27,7 @@ using TorleLor.Editor.Mapper;
 using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Services;
+using TorleLor.Editor.Utility;
 using TorleLor.Shared.DTO;
 using TorleLor.Shared.Services.Validation;
 using System.Collections.ObjectModel;
@@ -57,6 +58,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
     protected readonly IPageSynchronisationService _PageSynchronisationService;
     protected readonly IDefinitionConfigurationService _DefinitionConfigurationService;
     protected readonly ILoggingManager _Logger;
+    protected readonly clsCacheBase _SimonCache;
 
     #endregion
 
@@ -67,6 +69,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         : base(serviceManager)
     {
         MacroEditorViewModel = macroEditorViewModel;
+        _SimonCache = cache;
         _UserStateService = serviceManager.UserStateService;
         _PageService = serviceManager.PageService;
         _ResourceCacheService = serviceManager.ResourceCacheService;
@@ -1298,7 +1301,8 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
                     continue;
                 }
 
-                bool pageHasIssues = false;
+                bool pageHasIssues = new EditorResultEvaluator(_SimonCache, new EditorItemCacheManager(pageItemCache)).GetIssues().Count > 0;
+                page.HasIssues = pageHasIssues;
                 anyIssuesFound |= pageHasIssues;
             }
         }
@@ -1313,6 +1317,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         var pageCache = item.LoadedCache;
         if (pageCache is null)
             return Task.CompletedTask;
+        Messenger.Send(new OpenCacheAnalysisWindowMessage(pageCache, EditorCacheAnalysisViews.Issues));
         return Task.CompletedTask;
     }
     #endregion

@@ -11,8 +11,10 @@ using TorleLor.Client.Library.Enums;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.ViewModels;
 using TorleLor.Contracts.Validation;
+using TorleLor.Editor.Enums;
 using TorleLor.Editor.Interfaces;
 using TorleLor.Editor.Interfaces.Services;
+using TorleLor.Editor.Messages;
 using TorleLor.Editor.Models;
 using TorleLor.Editor.Services;
 using TorleLor.Editor.ViewModels;
@@ -65,13 +67,13 @@ internal static class EditorParts
 public class EditorTests
 {
     /// <summary>A page holding the battery, with its input and four outputs unless left out.</summary>
-    private static EditorPageDto BatteryPage(Guid modelId, string header, bool withIOs = true)
+    private static EditorPageDto BatteryPage(Guid modelId, string header, bool withIOs = true, bool powerRequired = false)
     {
         var macroId = Guid.NewGuid();
         (string Name, IOElementType Type)[] ends = withIOs
             ? [("Power", IOElementType.Input), ("ChargeLevel", IOElementType.Output), ("Surplus", IOElementType.Output), ("CanCharge", IOElementType.Output), ("CanDischarge", IOElementType.Output)]
             : [];
-        var ios = ends.Select((x, i) => new IOItemDTO(Guid.NewGuid(), macroId, x.Name, x.Name, "", "Home battery", false, false, false, i,
+        var ios = ends.Select((x, i) => new IOItemDTO(Guid.NewGuid(), macroId, x.Name, x.Name, "", "Home battery", powerRequired && x.Type == IOElementType.Input, false, false, i,
             clsDataKonfig.DataKonfigTyp._Numeric, x.Type, MetaValueInputType.DataKonfig)).ToList();
         var macro = new MacroItemDTO(macroId, modelId, "SimulationBattery", "Battery1", "Home battery", (120, 80), 1,
             ios.Where(x => x.IOElementType == IOElementType.Input).ToDictionary(x => x.ID, x => x.IOName),
@@ -197,5 +199,25 @@ public class EditorTests
         var stored = StoredPages(h, definitionId);
         Assert.Equal("Ground floor copy", stored[2].Header);
         Assert.Equal(imported.ID, Assert.Single(stored[2].EditorItemCache.MacroData).ID);
+    }
+
+    [Fact]
+    public async Task CheckForIssues_FlagsThePageWithAnUnconnectedRequiredInput_ShowIssuesOpensItsCacheAnalysis()
+    {
+        await using var h = await ClientHarness.StartAsync(EditorParts.Add);
+        var (editor, _) = await OpenEditor(h, model => [BatteryPage(model, "Ground floor", powerRequired: true), BatteryPage(model, "Roof")]);
+        IMacroEditorCommandReceiver receiver = editor;
+        var opened = new List<OpenCacheAnalysisWindowMessage>();
+        h.Messenger.Register<List<OpenCacheAnalysisWindowMessage>, OpenCacheAnalysisWindowMessage>(opened, (list, message) => list.Add(message));
+
+        await receiver.CheckForIssues();
+        Assert.True(editor.AnyConfigIssues);
+        Assert.Equal([true, false], editor.AvailablePages.Select(x => x.HasIssues));
+        Assert.Contains("There are some issues with the configuration. Pages with issues are highlighted.", h.Messages);
+
+        await receiver.ShowIssuesForPage(editor.AvailablePages[0]);
+        var opening = Assert.Single(opened);
+        Assert.Same(editor.AvailablePages[0].LoadedCache, opening.EditorItemCache);
+        Assert.Equal(EditorCacheAnalysisViews.Issues, opening.StartSection);
     }
 }

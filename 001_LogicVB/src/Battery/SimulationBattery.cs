@@ -58,19 +58,23 @@ namespace Logic.VB.Battery
             double possibleLoadForMinute = GetMaximumPossibleChargeBasedOnBatteryType(batteryType, capacity);
             // availablePower is per hour, so 120 becomes 2 per minute.
             double newAmount = availablePower / 60; //in kW umwandeln in kW/min, dafür ausgleich der Ladeszeit (Batterie merkt nicht, dass Ladezeit anders ist)
-            // A positive value is the part above the type limit. It is returned in per-minute
-            // units and is not scaled by 60 as in AttemptDischarge.
+            // A positive value is the part above the type limit. It is scaled back by 60 before
+            // it is returned, as in AttemptDischarge.
             double amountOverloadToCutOff = newAmount - possibleLoadForMinute;
             if(amountOverloadToCutOff > 0)
                 newAmount = possibleLoadForMinute;
             else if(amountOverloadToCutOff < 0)
                 amountOverloadToCutOff = 0;
-            // The level is capped at capacity. An amount trimmed by this cap is not added to the
+            // The level is capped at capacity. An amount trimmed by this cap is added to the
             // returned value.
             double chargeplus = currentChargeLevel + newAmount;
             if (chargeplus > capacity)
+            {
+                amountOverloadToCutOff += chargeplus - capacity;
                 chargeplus = capacity;
+            }
             currentChargeLevel = chargeplus;
+            amountOverloadToCutOff *= 60;
             return amountOverloadToCutOff;
         }
         //Gibt die Menge an Überschuss zurück bS. welche nicht benötigt wurde. Normal ist 0. Ausgegeben wird der Wert für den gesamten Kalenderminute.

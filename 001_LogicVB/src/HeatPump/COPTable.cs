@@ -66,13 +66,12 @@ namespace Logic.VB.HeatPump
             // one of the four corners has no candidate.
             if (detectLULORUROetc(TVL, TSole, ref LU, ref LO, ref RU, ref RO) == false) return 1;
 
-            // Corner values are rounded to whole numbers before interpolating, because Point holds
-            // only ints, so fractional table entries lose their fraction here. Each getCOP call on
+            // Corner values keep their full precision when interpolating. Each getCOP call on
             // an exact key returns at the direct-lookup step, so this does not recurse further.
-            double COP1 = Interpolate(TVL, new Point(LU.X, (int)Math.Round(getCOP(LU.X, LU.Y))), new Point(RU.X, (int)Math.Round(getCOP(RU.X, RU.Y))));
-            double COP2 = Interpolate(TVL, new Point(LO.X, (int)Math.Round(getCOP(LO.X, LO.Y))), new Point(RO.X, (int)Math.Round(getCOP(RO.X, RO.Y))));
-            double COP3 = Interpolate(TSole, new Point(LU.Y, (int)Math.Round(getCOP(LU.X, LU.Y))), new Point(LO.Y, (int)Math.Round(getCOP(LO.X, LO.Y))));
-            double COP4 = Interpolate(TSole, new Point(RU.Y, (int)Math.Round(getCOP(RU.X, RU.Y))), new Point(RO.Y, (int)Math.Round(getCOP(RO.X, RO.Y))));
+            double COP1 = Interpolate(TVL, LU.X, getCOP(LU.X, LU.Y), RU.X, getCOP(RU.X, RU.Y));
+            double COP2 = Interpolate(TVL, LO.X, getCOP(LO.X, LO.Y), RO.X, getCOP(RO.X, RO.Y));
+            double COP3 = Interpolate(TSole, LU.Y, getCOP(LU.X, LU.Y), LO.Y, getCOP(LO.X, LO.Y));
+            double COP4 = Interpolate(TSole, RU.Y, getCOP(RU.X, RU.Y), RO.Y, getCOP(RO.X, RO.Y));
 
             // COP1 and COP2 interpolate along flow temperature and COP3 and COP4 along source
             // temperature, and all four are weighted equally. When a corner pair shares an X,
@@ -87,6 +86,13 @@ namespace Logic.VB.HeatPump
             // dividing by zero.
             if (s == 0.0) return P1.Y;
             return P1.Y + ((P2.Y - P1.Y) * (x - P1.X) / s);
+        }
+
+        private double Interpolate(double x, double x1, double y1, double x2, double y2)
+        {
+            double s = x2 - x1;
+            if (s == 0.0) return y1;
+            return y1 + ((y2 - y1) * (x - x1) / s);
         }
 
         private bool PointInTrianlge(Point p,

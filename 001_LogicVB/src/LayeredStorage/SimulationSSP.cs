@@ -203,7 +203,7 @@ public class SimulationSSP
 					_SchichtenList[j] = Tincoming;
 				}
 			}
-			_SchichtenList.Sort();
+			_SchichtenList.Sort(1, _SchichtenList.Count - 1, Comparer<double>.Default);
 			return Tincoming;
 		}
 		// Whole layers are overwritten one at a time, stepping from the outlet toward the inlet.
@@ -237,7 +237,7 @@ public class SimulationSSP
 			}
 			else
 			{
-				_SchichtenList.Sort();
+				_SchichtenList.Sort(1, _SchichtenList.Count - 1, Comparer<double>.Default);
 				// For example, with layerVolume 10 and remainder 4, each layer becomes (own·10 +
 				// neighbour·4) / 14, moving every layer part of the way toward its neighbour.
 				double mixVolume = remainingVolume + layerVolume;
@@ -269,7 +269,7 @@ public class SimulationSSP
 			}
 		}
 		// Sorting restores the cold-to-hot ordering that the indexer and later steps rely on.
-		_SchichtenList.Sort();
+		_SchichtenList.Sort(1, _SchichtenList.Count - 1, Comparer<double>.Default);
 		return outletTemperature;
 	}
 

@@ -139,7 +139,7 @@ namespace Logic.VB.PhotovoltaicModule
                 // instant. No zone shift is applied in JulianDay here.
                 double jDay = JulianDay(time);
                 double jCentury = JulianCentury(jDay);
-                int tz = CalculateTimeZone(timezone);
+                int tz = CalculateTimeZone(timezone) + ((timezone ?? TimeZoneInfo.Local).IsDaylightSavingTime(time) ? 1 : 0);
                 result = CorrSolarElevation(time, jCentury, longitude, latitude, tz);
             }
             catch (Exception ex)
@@ -164,7 +164,7 @@ namespace Logic.VB.PhotovoltaicModule
             {
                 double jDay = JulianDay(time);
                 double jCentury = JulianCentury(jDay);
-                int tz = CalculateTimeZone(timezone);
+                int tz = CalculateTimeZone(timezone) + ((timezone ?? TimeZoneInfo.Local).IsDaylightSavingTime(time) ? 1 : 0);
                 result = SolarAzimuthAngle(time, jCentury, longitude, latitude, tz);
             }
             catch (Exception ex)
@@ -794,9 +794,9 @@ namespace Logic.VB.PhotovoltaicModule
             {
                 timezone = timezone is null ? TimeZoneInfo.Local : timezone;
                 double JD = JulianDay(day);
-                // The check runs against the date passed in, which is midnight, so a switch to or
-                // from daylight saving later that same day is not seen.
-                double mins = timezone.IsDaylightSavingTime(day) ? 60.0 : 0; //Adjust DST (dependend of date in year)
+                // The check runs against the time of day given by time on that date, so a switch
+                // to or from daylight saving earlier that same day is seen.
+                double mins = timezone.IsDaylightSavingTime(day.AddDays(time)) ? 60.0 : 0; //Adjust DST (dependend of date in year)
                 double minutes = mins / 60.0 / 24.0;
                 result = (JD) + (time) + minutes;
             }

@@ -169,11 +169,13 @@ namespace Logic.VB.Physics
             double Tdiff12 = T_Warm_Ein - T_Kalt_Ein;
 
             // Counter flow: the exponent is -(1 - R)·k·A / C_warm. When R is exactly 1, exp is 1
-            // and the next line becomes 0/0, giving NaN for both outlets.
+            // and the next line uses the limit (k·A / C_warm) / (1 + k·A / C_warm) instead of 0/0.
             double exp = Math.Exp(-(1 - vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte) * k * A_ges / vol_kalt_h_spezWk_dichte);
             // For R < 1 and a large k·A, exp tends to 0 and exp2 tends to 1, so the warm outlet
             // approaches the cold inlet.
-            double exp2 = (1 - exp) / (1 - vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte * exp);
+            double exp2 = vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte == 1
+                ? k * A_ges / vol_kalt_h_spezWk_dichte / (1 + k * A_ges / vol_kalt_h_spezWk_dichte)
+                : (1 - exp) / (1 - vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte * exp);
 
             T_Warm_Aus = T_Warm_Ein - exp2 * Tdiff12;
             // The same energy balance as in parallel flow: the cold rise is R times the warm drop.

@@ -26,12 +26,12 @@ public class ExtendedTraceLogger : IExtendedLogger
 
     public void LogError(string msg, Exception ex)
     {
-        Trace.TraceInformation(string.Format("{0}: {1}, {2}", System, msg, ex));
+        Trace.TraceError(string.Format("{0}: {1}, {2}", System, msg, ex));
     }
 
     public void LogError(string msg)
     {
-        Trace.TraceInformation(string.Format("{0}: {1}", System, msg));
+        Trace.TraceError(string.Format("{0}: {1}", System, msg));
     }
 
     public void LogDebug(string msg)
@@ -41,7 +41,7 @@ public class ExtendedTraceLogger : IExtendedLogger
 
     public void LogWarning(string msg)
     {
-        Trace.TraceInformation(string.Format("{0}: {1}", System, msg));
+        Trace.TraceWarning(string.Format("{0}: {1}", System, msg));
     }
 
     public void LogSuccess(string msg)

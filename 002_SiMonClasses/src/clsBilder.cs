@@ -151,7 +151,7 @@ namespace SiMon_Classes
             {
                 // Recomputed on every read from the machine-wide application data folder, the
                 // SIMON subfolder and pfad, so it follows later changes to pfad.
-                return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\" + "SIMON" + "\\\\" + pfad;
+                return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + "SIMON" + "\\" + pfad;
             }
         }
 

@@ -45,8 +45,9 @@ public class clsFormulaMetaDataGenerator : IFormulaMetaDataGenerator
             if (isCorrectFormat)
             {
                 // Only a well-formed meta line gets a target line and Replace behaviour; the
-                // resolved metadata itself is not kept here, only the ID is written later.
+                // resolved metadata itself is not kept here, only its ID is kept and written later.
                 var fullMeta = getMetaDataOrExisting(parser.GetFullMetaData());
+                _FormulaConfigID = fullMeta?.ID ?? "";
                 _MetaDataCodeLine = foundMetaInLine;
                 _MetaDataCodeLineBehaviour = CodeLineBehaviour.Replace;
                 _AllowSettingMetaData = true;
@@ -63,6 +64,7 @@ public class clsFormulaMetaDataGenerator : IFormulaMetaDataGenerator
         {
             // empty metadata, not found
             var emptyMeta = getMetaDataOrExisting(parser.GetEmptyMetaData());
+            _FormulaConfigID = emptyMeta?.ID ?? "";
             _AllowSettingMetaData = true;
             // With no meta line, the new one goes before line 1, or before line 2 when line 1 is a
             // TriggerDK line so that line stays first.
@@ -124,7 +126,7 @@ public class clsFormulaMetaDataGenerator : IFormulaMetaDataGenerator
         for (int i = 0; i <= numberOfLines - 1; i++)
         {
             // Replace drops the old meta line; Add keeps the original line after the new meta
-            // line. If the target index is past the end, no meta line is written at all.
+            // line. If the target index is past the end, the meta line is written after the loop.
             if (i == lineIndexForInsertion)
             {
                 sb.AppendLine(metaCode);
@@ -134,6 +136,7 @@ public class clsFormulaMetaDataGenerator : IFormulaMetaDataGenerator
 
             sb.AppendLine(lines[i]);
         }
+        if (lineIndexForInsertion >= numberOfLines) sb.AppendLine(metaCode);
 
 
         output = sb.ToString();

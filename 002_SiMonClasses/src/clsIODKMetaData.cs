@@ -223,7 +223,8 @@ public class clsIODKMetaData : clsMetaDataBase, IEquatable<clsIODKMetaData>, ICl
     {
         // Names and header are compared ignoring case. IOElementType and Position are not part of
         // equality, so items that differ only in these count as equal.
-        return DKType == other.DKType
+        return other is not null
+               && DKType == other.DKType
                && string.Equals(SName, other.SName, StringComparison.OrdinalIgnoreCase)
                && string.Equals(PName, other.PName, StringComparison.OrdinalIgnoreCase)
                && string.Equals(Header, other.Header, StringComparison.OrdinalIgnoreCase)

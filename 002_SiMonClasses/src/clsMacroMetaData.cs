@@ -149,9 +149,15 @@ public class clsMacroMetaData : clsMetaDataBase, IEquatable<clsMacroMetaData>, I
 
     public clsMacroMetaData DeepClone()
     {
-        // Only Replaces is copied. ID, MetaMacroType, MacroTemplate and MacroTriggerDKs keep the
-        // values a new instance gets from the constructor.
+        // ID, MetaMacroType, MacroTemplate and MacroTriggerDKs are copied; Replaces is copied entry by entry.
         var result = new clsMacroMetaData();
+        result.ID = ID;
+        result.MetaMacroType = MetaMacroType;
+        result.MacroTemplate = MacroTemplate;
+        if (MacroTriggerDKs != null)
+        {
+            result.MacroTriggerDKs = new List<string>(MacroTriggerDKs);
+        }
 
         if (Replaces == null)
         {

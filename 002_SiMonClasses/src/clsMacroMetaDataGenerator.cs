@@ -185,6 +185,7 @@ public class clsMacroMetaDataGenerator : IMacroMetaDataGenerator
         }
 
 
+        if (lineIndexForInsertion >= numberOfLines) sb.AppendLine(metaCode);
         output = sb.ToString();
         return true;
     }

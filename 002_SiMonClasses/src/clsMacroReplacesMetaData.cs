@@ -54,6 +54,7 @@ public class clsMacroReplacesMetaData: clsMetaDataBase, IEquatable<clsMacroRepla
     public bool Equals(clsMacroReplacesMetaData? other)
     {
         // Value is compared ordinally and case-sensitively, unlike the names in clsIODKMetaData.
+        if (other is null) return false;
         return string.Equals(Value, other.Value)
                && ValueType == other.ValueType
                && InputType == other.InputType;

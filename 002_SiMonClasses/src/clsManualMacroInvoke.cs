@@ -73,10 +73,10 @@ namespace SiMon_Classes
         /// Stößt die StateChanged-Handler für Änderungen von Properties an
         /// </summary>
         /// <param name="info">The property, that has been changed</param>
-        private void NotifyPropertyChanged(string info=null)
+        private void NotifyPropertyChanged([CallerMemberName] string info=null)
         {
-            // There is no CallerMemberName here, so the setters' parameterless calls send a null
-            // PropertyName; WPF bindings treat that as a change to every property of the object.
+            // CallerMemberName fills in the calling property's name for the setters' parameterless
+            // calls; an explicit null PropertyName means a change to every property of the object.
             var handler = PropertyChangedEvent;
             if (handler != null)
                 handler(this, new System.ComponentModel.PropertyChangedEventArgs(info));

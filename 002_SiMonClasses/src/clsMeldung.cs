@@ -177,10 +177,10 @@ namespace SiMon_Classes
         /// Stößt die StateChanged-Handler für Änderungen von Properties an
         /// </summary>
         /// <param name="info">The property, that has been changed</param>
-        private void NotifyPropertyChanged(string info=null)
+        private void NotifyPropertyChanged([CallerMemberName] string info=null)
         {
-            // Setters call this without an argument, so every event here carries a null
-            // PropertyName, which WPF reads as all properties changed.
+            // Setters call this without an argument, so the compiler supplies the name of the
+            // calling property as PropertyName.
             var handler = PropertyChangedEvent;
             if (handler != null)
                 handler(this, new System.ComponentModel.PropertyChangedEventArgs(info));
@@ -208,8 +208,8 @@ namespace SiMon_Classes
         }
 
         /// <summary>
-        /// Unlike the ID of clsMail and clsMacroVorlage, this setter raises PropertyChanged, with a
-        /// null name.
+        /// Unlike the ID of clsMail and clsMacroVorlage, this setter raises PropertyChanged, with
+        /// the name ID.
         /// </summary>
         public Int64 ID
         {

@@ -120,7 +120,7 @@ public abstract class clsMetaDataParserBase<T> : IMetaDataParserBase<T>
     protected static string RemoveIdentifier(string line, string identifier)
     {
         if (StringStartsWith(line, identifier))
-            return System.Text.RegularExpressions.Regex.Replace(line, identifier, "", RegexOptions.IgnoreCase);
+            return line.Substring(identifier.Length);
 
         return line;
     }

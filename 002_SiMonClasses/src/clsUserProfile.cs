@@ -159,6 +159,9 @@ namespace SiMon_Classes
         {
             StringBuilder sb = new StringBuilder();
 
+            if (this.HostIdentifier is null | this.LoginName is null)
+                return null;
+
             sb.Append(ProfileType.ToString().ToLower()).Append("|").Append(HostIdentifier.ToLower()).Append("|").Append(Port).Append("|").Append(LoginName.ToLower());
 
             string src = sb.ToString();
@@ -181,6 +184,7 @@ namespace SiMon_Classes
             this.ProfileGroup = other.ProfileGroup;
             this.IsFavorited = other.IsFavorited;
             this.ForceRouterConnection = other.ForceRouterConnection;
+            this.UseQuickSave = other.UseQuickSave;
             this.Port = other.Port;
 
             OnPropertyChanged(nameof(ProfileShortcut));

@@ -76,11 +76,15 @@ public class clsUserProfileContainer : IEquatable<clsUserProfileContainer>
     /// </summary>
     public bool Equals(clsUserProfileContainer other)
     {
-        // HasProfilesWithoutBag and the size of ProfilesWithoutBag are not compared; that list is
-        // only checked by membership below.
+        // HasProfilesWithoutBag and the size of ProfilesWithoutBag are compared as well; that list is
+        // then checked by membership below.
         if (HasProfiles != other.HasProfiles) return false;
 
         if (HasProfileBags != other.HasProfileBags) return false;
+
+        if (HasProfilesWithoutBag != other.HasProfilesWithoutBag) return false;
+
+        if (ProfilesWithoutBag.Count != other.ProfilesWithoutBag.Count) return false;
 
         if (Profiles.Count != other.Profiles.Count) return false;
 

@@ -6,7 +6,7 @@ namespace SiMon_Classes;
 
 public static class modSiMonUserPassword
 {
-    public static string GenerateRandomPassword(int passwordLength = 15, string allowedChars = @"ABCDEFGHIJKLMNOPQRSTUFWXYZabcdefghijklmnopqrstuvwxyz1234567890!?&%$-_.", Random RngObj = null, int RngLengthMinIfEmpty = 15, int RngLengthMaxIfEmpty = 20)
+    public static string GenerateRandomPassword(int passwordLength = 15, string allowedChars = @"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890!?&%$-_.", Random RngObj = null, int RngLengthMinIfEmpty = 15, int RngLengthMaxIfEmpty = 20)
     {
         // See https://docs.aws.amazon.com/secretsmanager/latest/userguide/randomGenerationHints.html
         if (allowedChars.Length <= 0) return "";

@@ -12,13 +12,6 @@ namespace SiMon_Classes
 				return false;
 			}
 
-			// The length check is done first as a quick rejection before the culture-aware
-			// comparison.
-			if (!s1.Length.Equals(s2.Length))
-			{
-				return false;
-			}
-
 			return s1.Equals(s2, StringComparison.InvariantCultureIgnoreCase);
 		}
 

@@ -60,7 +60,7 @@ namespace TorleLor.Client.Library.Models
                 if (HasStopped) return 1;
                 if (SimulationTimeframe is not var (from, to)) return 0;
 
-                long valueTicks = 0;
+                long valueTicks = from.Ticks;
                 if (CurrentSimulationTime is { } value)
                     valueTicks = value.Ticks;
 
@@ -107,6 +107,7 @@ namespace TorleLor.Client.Library.Models
             OnPropertyChanged(nameof(RunningOrAboutToRun));
             OnPropertyChanged(nameof(CurrentSimulationProgress));
             OnPropertyChanged(nameof(SimulationEndTime));
+            OnPropertyChanged(nameof(DisplayOrder));
         }
     }
 }

@@ -63,13 +63,13 @@ namespace TorleLor.Client.Library
             // short timeouts make test calls fail quickly.
             services.AddHttpClient("api-client", config =>
             {
-                config.BaseAddress = new Uri($"localhost:1234");
+                config.BaseAddress = new Uri($"http://localhost:1234");
                 config.Timeout = TimeSpan.FromSeconds(3);
             });
 
             services.AddHttpClient("api-client-result", config =>
             {
-                config.BaseAddress = new Uri($"localhost:1234");
+                config.BaseAddress = new Uri($"http://localhost:1234");
                 config.Timeout = TimeSpan.FromSeconds(3);
             });
         }

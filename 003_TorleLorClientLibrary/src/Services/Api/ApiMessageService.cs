@@ -89,7 +89,8 @@ public abstract class ApiMessageService : ObservableObject, IApiMessageService
             var clonedMessage = await CloneHttpRequestMessageAsync(message);
 
             // The header copied from the original may already hold the old bearer value;
-            // Headers.Add appends, so the retry can carry two Authorization values.
+            // Headers.Add appends, so the copied value is removed before the new one is added.
+            clonedMessage.Headers.Remove("Authorization");
             AddBearerToken(clonedMessage);
 
             return await Client.SendAsync(clonedMessage);

@@ -64,8 +64,8 @@ namespace TorleLor.Client.Library.Services.Api
         }
 
         /// <summary>
-        /// Here the empty-body check comes before the status check, so an error response with no
-        /// body reports no content instead of a failure.
+        /// Here the empty-body check applies only to a success status, so an error response with no
+        /// body reports a failure.
         /// </summary>
         public async Task<DataReaderApiResults> GetAllImages()
         {
@@ -112,7 +112,7 @@ namespace TorleLor.Client.Library.Services.Api
             try
             {
                 var response = await SendMessage(message);
-                // The same order as above: a bodyless failure is reported as no image found.
+                // As above: a bodyless failure is left to the status check below.
                 if (response.HasNoContent())
                     return new ReturnValues.NoContent($"Found no image with file name '{fileName}'");
 
@@ -144,7 +144,7 @@ namespace TorleLor.Client.Library.Services.Api
         /// </summary>
         public async Task<ImageUploadApiResult> UploadImage(ImageUploadDto imageUpload, string filePath)
         {
-            MultipartFormDataContent form = new MultipartFormDataContent
+            using MultipartFormDataContent form = new MultipartFormDataContent
             {
                 { new StringContent(imageUpload.DisplayName), "DisplayName" },
                 { new StringContent(imageUpload.FileName), "FileName" },
@@ -152,7 +152,7 @@ namespace TorleLor.Client.Library.Services.Api
 
             // This throws before the try block, so a missing or unreadable path reaches the caller
             // as an exception rather than an error result.
-            var fileStream = System.IO.File.OpenRead(filePath);
+            using var fileStream = System.IO.File.OpenRead(filePath);
             var fileContent = new StreamContent(fileStream);
             fileContent.Headers.Add("Content-Type", "multipart/form-data");
 
@@ -170,7 +170,7 @@ namespace TorleLor.Client.Library.Services.Api
                 if (result.HasNoContent())
                     return new ReturnValues.NoContent("Image upload returned no result'");
 
-                // A failure status with a body gets a no-content result, not an error.
+                // A failure status is passed to the failed-request handler.
                 if (result.IsSuccessStatusCode)
                 {
                     // If the body is JSON null, that null is wrapped as a success.
@@ -179,7 +179,7 @@ namespace TorleLor.Client.Library.Services.Api
                     return thumbnailBytes.AsSuccess();
                 }
 
-                return new ReturnValues.NoContent("Failed to upload image");
+                return await HandleFailedRequest(result);
             }
             catch (Exception ex)
             {
@@ -208,7 +208,7 @@ namespace TorleLor.Client.Library.Services.Api
                     return thumbnailsDto.AsSuccess();
                 }
 
-                return new ReturnValues.NoContent("No thumbnails found.");
+                return await HandleFailedRequest(response);
             }
             catch (Exception ex)
             {

@@ -33,8 +33,8 @@ namespace TorleLor.Client.Library.Services.Api
 
             var createdPage = new EditorPageDto(pageId, editorPage.Header, editorPage.Description, editorPage.EditorItemCache);
             // Dictionary.Add throws on a duplicate key. With a new Guid that can't happen here,
-            // but the overload that takes a caller-supplied pageId throws if that id is already
-            // stored for the user.
+            // but the overload that takes a caller-supplied pageId returns no content if that id is
+            // already stored for the user.
             userPages.Add(pageId, createdPage);
             // Awaits a completed task only so the method matches the async interface; it adds no
             // delay.
@@ -53,7 +53,9 @@ namespace TorleLor.Client.Library.Services.Api
 
             
             var createdPage = new EditorPageDto(pageId, editorPage.Header, editorPage.Description, editorPage.EditorItemCache);
-            // Throws ArgumentException if this user already has a page with pageId.
+            // Returns no content if this user already has a page with pageId.
+            if (userPages.ContainsKey(pageId))
+                return new ReturnValues.NoContent($"User with id {userId} already has a page with id {pageId}");
             userPages.Add(pageId, createdPage);
             await Task.CompletedTask;
 

@@ -170,14 +170,14 @@ public class ImageHandlerService : ObservableObject, IImageHandlerService
     }
 
     /// <summary>
-    /// The returned FormFile owns an open FileStream; the caller must dispose it to release the
-    /// file. The content type is always set to JPEG, whatever the file's extension.
+    /// The returned FormFile holds an in-memory copy of the file, so no file handle stays open.
+    /// The content type is always set to JPEG, whatever the file's extension.
     /// </summary>
     public IFormFile GetFormFileFromPath(string filePath)
     {
         FileInfo fileInfo = new FileInfo(filePath);
 
-        FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+        MemoryStream fileStream = new MemoryStream(File.ReadAllBytes(filePath));
 
         FormFile formFile = new FormFile(fileStream, 0, fileInfo.Length, fileInfo.Name, fileInfo.Name)
         {

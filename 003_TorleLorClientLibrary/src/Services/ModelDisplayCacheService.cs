@@ -272,10 +272,10 @@ namespace TorleLor.Client.Library.Services
             }
             catch (UnauthorizedAccessException)
             {
-
+                Trace.TraceWarning($"Failed to write model image: '{filePath}'");
+                return;
             }
-            // The entry is recorded even when the write hit UnauthorizedAccessException, so the
-            // path may point at a file that was never written.
+            // The entry is recorded only after the file was written.
             ModelDisplayData foundImage = new(modelId, filePath, version, height, width);
 
 

@@ -12,8 +12,9 @@ namespace TorleLor.Client.Library.Services
     public partial class SimulationApiService : ObservableObject, ISimulationApiService
     {
         private readonly ISettingsService _SettingsService;
-        private readonly HttpClient _HttpClient;
-        private readonly HttpClient _ResultHttpClient;
+        private readonly IHttpClientFactory _HttpClientFactory;
+        private HttpClient _HttpClient;
+        private HttpClient _ResultHttpClient;
         private readonly ClientUserInfo _UserInfo;
         [ObservableProperty]
         private DateTime _LastHeartbeat;
@@ -45,6 +46,7 @@ namespace TorleLor.Client.Library.Services
         public SimulationApiService(IHttpClientFactory httpClientFactory, ISettingsService settingsService, ClientUserInfo userInfo)
         {
             _SettingsService = settingsService;
+            _HttpClientFactory = httpClientFactory;
             _UserInfo = userInfo;
 
             _HttpClient = httpClientFactory.CreateClient("api-client");
@@ -87,10 +89,13 @@ namespace TorleLor.Client.Library.Services
 
         public void UpdateHttpClientAddress(string url, int port)
         {
-            if (!url.StartsWith("http://"))
+            if (!url.StartsWith("http://") && !url.StartsWith("https://"))
                 url = $"http://{url}";
+            _HttpClient = _HttpClientFactory.CreateClient("api-client");
+            _ResultHttpClient = _HttpClientFactory.CreateClient("api-client-result");
             _HttpClient.BaseAddress = new Uri($"{url}:{port}/");
             _ResultHttpClient.BaseAddress = new Uri($"{url}:{port}/");
+            InitialiseServices(_HttpClient, _ResultHttpClient);
             System.Diagnostics.Trace.TraceInformation($"Updated http client address to {_HttpClient.BaseAddress}");
         }
 
@@ -116,10 +121,10 @@ namespace TorleLor.Client.Library.Services
             where TInterface : IApiMessageService
             where TService : TInterface
         {
-            // A Lazy whose value was already built is replaced rather than updated, so the next
-            // access creates a fresh service on the given client; only a not-yet-built Lazy gets
-            // ChangeClient, which forces its creation through Value.
-            if(service is null || service.IsValueCreated)
+            // A service that was already built is moved to the given client in place, so its state
+            // (e.g. the pages held by MemoryEditorPageApiService) survives an address change; a
+            // missing or not-yet-built one is created lazily on the given client.
+            if(service is null || !service.IsValueCreated)
             {
                 service = InitialiseApiService<TInterface, TService>(client);
             }

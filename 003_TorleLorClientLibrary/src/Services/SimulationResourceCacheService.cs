@@ -94,6 +94,8 @@ namespace TorleLor.Client.Library.Services
                     // An empty answer empties the local cache, so models removed on the server do
                     // not linger.
                     SimulationModels.Clear();
+                    _CacheService.MacroTemplates.Clear();
+                    _CacheService.SendAvailableMacroTemplatesUpdateNotification(collectionWasUpdated: false);
                     return HandleNoContent("No simulation models found", noContent, settings);
                 },
                 error => HandleError("Error while fetching simulations models", error, settings)
@@ -159,7 +161,7 @@ namespace TorleLor.Client.Library.Services
 
             await result.Match(
                 e => UpdateAvailableSimulationModelTemplates(modelId, e.Value),
-                noContent => HandleNoModelTemplates(),
+                noContent => UpdateAvailableSimulationModelTemplates(modelId, new List<ModelConfigurationDto>()),
                 error => HandleError("Error while fetching simulations models templates", error, settings)
             );
 
@@ -345,7 +347,7 @@ namespace TorleLor.Client.Library.Services
                 var id = modelConfiguration.ModelID;
                 if (!SimulationModels.TryGetValue(id, out SimulationModelInfo? modelInfo))
                 {
-                    break;
+                    continue;
                 }
 
                 modelInfo.Configuration = modelConfiguration;

@@ -63,8 +63,9 @@ public class UserStateService : IUserStateService
         ConfigurationIdentifier = configurationDto.Identifier;
         Configuration = configurationDto;
         ConfigurationId = configurationDto.SimulationConfigID;
-        // A fresh manager is fetched on every selection, and the previous one is not cleaned up
-        // here.
+        // A fresh manager is fetched on every selection, and the previous one is cleaned up
+        // first.
+        ConfigurationStorage?.CleanUp();
         ConfigurationStorage = _ModelConfigurationStorageService.GetConfigurationManagerWithoutCaching(simulation, configurationDto);
         IsConfigurationSelected = true;
         RaiseStatusChanged();

@@ -50,8 +50,8 @@ public partial class WorkflowService(ISettingsService settingsService) : IWorkfl
                 }
                 var languageId = match.Groups[1].Value;
                 var workFlows = await FindWorkflows(languageId, workflowDirectory);
-                // Add throws if two workflows folders resolve to the same language ID.
-                WorkflowsForLanguage.Add(languageId, workFlows);
+                // Only the first workflows folder found for a language ID is kept.
+                WorkflowsForLanguage.TryAdd(languageId, workFlows);
             }
             _HasBeenUpdated = true;
         }

@@ -61,11 +61,19 @@ public static class ExcelImportProvider
 
             if (firstRow)
             {
-                foreach (var cell in dataRow.Cells())
+                var headerLastCell = dataRow.LastCellUsed();
+                IEnumerable<IXLCell> headerCells = headerLastCell is null
+                    ? Enumerable.Empty<IXLCell>()
+                    : dataRow.Cells(minColumn, headerLastCell.Address.ColumnNumber);
+                foreach (var cell in headerCells)
                 {
 
                     // Header cells are read as text, so a numeric heading becomes its string form.
-                    returntable.Columns.Add(cell.Value.ToString());
+                    var headerName = cell.Value.ToString();
+                    if (returntable.Columns.Contains(headerName))
+                        returntable.Columns.Add();
+                    else
+                        returntable.Columns.Add(headerName);
                     
                 }
                 firstRow = false;
@@ -78,6 +86,7 @@ public static class ExcelImportProvider
                 // Somehow the last row is always empty....
                 if (lastCell is null)
                 {
+                    controller?.UpdateStatus(progress, total);
                     continue;
                 }
 

@@ -88,9 +88,9 @@ public partial class ApiStatusViewModel : SimulationClientBaseViewModel
 
         var online = await CheckStatusAndHealth();
 
-        // When the service is unreachable the method returns here and the progress notification is
-        // left unfinished.
-        if (!online) return;
+        // When the service is unreachable the progress notification is finished as failed and the
+        // method returns here.
+        if (!online) { controller.SetFinished(false, "Api is not reachable"); return; }
 
         UpdateIssues();
         
@@ -107,8 +107,8 @@ public partial class ApiStatusViewModel : SimulationClientBaseViewModel
 
         var online = await HandleManualApiUpdateRequest();
 
-        // As in CheckStatus, a failed check returns without finishing the progress notification.
-        if (!online) return;
+        // As in CheckStatus, a failed check finishes the progress notification as failed and returns.
+        if (!online) { controller.SetFinished(false, "Api connection could not be enabled"); return; }
 
         UpdateIssues();
 
@@ -163,6 +163,7 @@ public partial class ApiStatusViewModel : SimulationClientBaseViewModel
         catch (Exception e)
         {
            Trace.TraceError(e.ToString()); 
+           controller?.SetFinished(false, "Backup failed");
         }
         
     }

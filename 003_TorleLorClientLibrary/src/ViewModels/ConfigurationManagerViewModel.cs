@@ -175,9 +175,11 @@ public partial class ConfigurationManagerViewModel : SimulationClientBaseViewMod
     [RelayCommand]
     private async Task DeleteAllConfigurations() 
     {
-        // Delete-all works on the simulation selected in user state, not on CurrentDefinition, so
-        // the two should match when this command runs.
-        var definitionId = _UserStateService.SelectedSimulationId;
+        // Delete-all works on the definition shown on this screen (CurrentDefinition).
+        var currentDefinition = CurrentDefinition;
+        if (currentDefinition is null)
+            return;
+        var definitionId = currentDefinition.SimulationId;
         await _DefinitionConfigurationService.DeleteAllConfigurations(definitionId);
         await UpdateAvailableSimulationConfigurations(definitionId);
     }
@@ -272,8 +274,11 @@ public partial class ConfigurationManagerViewModel : SimulationClientBaseViewMod
         await UpdateDetails(configuration);
     }
 
+    private int _DetailsLoadVersion;
+
     private async Task UpdateDetails(SimulationConfigurationDto configuration)
     {
+        int version = ++_DetailsLoadVersion;
         var definition = CurrentDefinition;
         if (definition is null)
             return;
@@ -281,6 +286,8 @@ public partial class ConfigurationManagerViewModel : SimulationClientBaseViewMod
         // Loading the model settings runs off the UI thread; the collection is then replaced after
         // the await so observers see it change on the calling context.
         DefinitionConfigurationManager manager = await Task.Run(() => _ModelConfigurationStorageService.GetConfigurationManagerWithoutCaching(definition, configuration));
+        if (version != _DetailsLoadVersion)
+            return;
         ModelConfigurations.Clear();
         ModelConfigurations.AddRange(manager.ModelConfigurations);
     }

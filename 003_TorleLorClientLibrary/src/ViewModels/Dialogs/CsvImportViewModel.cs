@@ -192,7 +192,7 @@ namespace TorleLor.Client.Library.ViewModels.Dialogs
             if (fileSelectionResult.TryPickT0(out var paths, out var _) && paths.Count > 0)
             {
                 DataSourceLocation = paths[0];
-                await TryToCreatePreview();
+                await ReloadDataSource();
             }
         }                           
 
@@ -498,15 +498,23 @@ namespace TorleLor.Client.Library.ViewModels.Dialogs
             for (int i = 0; i < columnCount; i++)
             {
                 var column = columns[i];
-                var cellValue = row[i];
-                if (cellValue is null)
+                ParseResult? result = null;
+                for (int r = 0; r < dataRowCount && result is null; r++)
                 {
-                    continue;
+                    var cellValue = data[(randomRowIndex + r) % dataRowCount][i];
+                    if (cellValue is null)
+                    {
+                        continue;
+                    }
+
+                    var candidate = parseCellValue(column, cellValue, cultureInfo);
+                    if (candidate.Success)
+                    {
+                        result = candidate;
+                    }
                 }
 
-                var result = parseCellValue(column, cellValue, cultureInfo);
-
-                if (!result.Success)
+                if (result is null)
                 {
                     continue;
                 }
@@ -602,6 +610,10 @@ namespace TorleLor.Client.Library.ViewModels.Dialogs
             
             FileHasBeenLoaded = false;
             PreviewHasBeenCreated = false;
+
+            ResultingImport = null;
+            ShowResult = false;
+            UpdateResultCollections(null);
 
             if (SeparatorHasBeenFoundAutomatically)
             {

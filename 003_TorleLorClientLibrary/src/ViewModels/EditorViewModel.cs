@@ -1726,7 +1726,8 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         {
             Trace.TraceError("Failed to validate current editor page!");
             // Stops in the debugger when one is attached; otherwise this call does nothing.
-            Debugger.Break();
+            if (Debugger.IsAttached)
+                Debugger.Break();
             var validationInformation = new ValidationInformation()
             {
                 Location = location

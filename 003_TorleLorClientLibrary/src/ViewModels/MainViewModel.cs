@@ -197,13 +197,14 @@ namespace TorleLor.Client.Library.ViewModels
             }
 
 
-            // Going back skips OnAwayNavigation on the screen being left and sends no menu update,
-            // so the menu stays the one of the screen that was left.
+            // Going back tells the screen being left first, then broadcasts the restored screen's menu.
+            ActiveViewModel?.OnAwayNavigation();
             ActiveViewModel = previousVm;
 
 
             CurrentActiveViewModelTitle = previousVm.ViewModelTitle;
             ShowActiveViewModelTitle = previousVm.ShowViewModelTitle;
+            UpdateViewModelMenu(previousVm.GetViewModelMenu());
 
             // The restored screen gets OnNavigationAfterBackNavigation, not OnNavigation, so it
             // can keep its earlier state.

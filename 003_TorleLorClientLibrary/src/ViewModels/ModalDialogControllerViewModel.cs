@@ -109,11 +109,12 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
         // page.
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         pageSelection.InputAccepted += PageSelection_InputAccepted;
         pageSelection.InputCancelled += InputCancelled;
 
-        // Opening a new dialog replaces this action without running the old one. A dialog still
-        // shown when another request arrives therefore keeps its subscriptions.
+        // Opening a new dialog runs the old action before replacing it. A dialog still
+        // shown when another request arrives therefore loses its subscriptions.
         _EventCleanUpAction = new(() =>
         {
             pageSelection.InputAccepted -= PageSelection_InputAccepted;
@@ -137,6 +138,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         pageImportOverview.InputAccepted += PageImportViewModel_InputAccepted;
         pageImportOverview.InputCancelled += InputCancelled;
 
@@ -166,6 +168,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         modelConfiguration.InputCancelled += InputCancelled;
 
         _EventCleanUpAction = new(() =>
@@ -196,6 +199,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
         mapControlViewModel.Latitude = message.Latitude;
         mapControlViewModel.IsReadOnly = message.IsReadOnly;
 
+        _EventCleanUpAction();
         mapControlViewModel.InputCancelled += InputCancelled;
         mapControlViewModel.InputAccepted += MapControlViewModel_InputAccepted;
 
@@ -227,6 +231,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
         readOnlyEditorControlViewModel.SimulationDefinitionDTO = message.SimulationDefinitionDTO;
         readOnlyEditorControlViewModel.FocusedEditorItemIdentifier = message.FocusedEditorItemIdentifier;
 
+        _EventCleanUpAction();
         readOnlyEditorControlViewModel.InputCancelled += InputCancelled;
 
         _EventCleanUpAction = new(() =>
@@ -255,6 +260,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
         diagramControlViewModel.Description = message.Description;
         diagramControlViewModel.DiagramData = message.DiagramData;
 
+        _EventCleanUpAction();
         diagramControlViewModel.InputCancelled += InputCancelled;
 
         _EventCleanUpAction = new(() =>
@@ -284,6 +290,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         dstSelectionViewModel.InputCancelled += InputCancelled;
         dstSelectionViewModel.InputAccepted += DataSourceTypeSelectionViewModel_InputAccepted;
 
@@ -313,6 +320,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         detailsViewModel.InputCancelled += InputCancelled;
 
         _EventCleanUpAction = new(() =>
@@ -340,6 +348,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         excelImportViewModel.InputAccepted += OpenExcelImportControlMessage_InputAccepted;
         excelImportViewModel.InputCancelled += InputCancelled;
         excelImportViewModel.FilePath = message.FilePath;
@@ -373,6 +382,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         csvImportViewModel.InputAccepted += OpenCsvImportMessage_InputAccepted;
         csvImportViewModel.InputCancelled += InputCancelled;
 
@@ -403,6 +413,7 @@ public partial class ModalDialogControllerViewModel : SimulationClientBaseViewMo
 
         CurrentDialogPayload = message;
 
+        _EventCleanUpAction();
         dataTransformationViewModel.InputAccepted += OpenImportDataTransformationMessage_InputAccepted;
         dataTransformationViewModel.InputCancelled += InputCancelled;
 

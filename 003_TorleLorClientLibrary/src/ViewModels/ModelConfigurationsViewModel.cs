@@ -21,6 +21,7 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
 {
     private readonly ISimulationResourceCacheService _ResourceCacheService;
     private readonly IModelConfigurationBuilder _ModelConfigurationBuilder;
+    private int _UpdateGeneration;
 
     public ModelConfigurationsViewModel(ISimulationResourceCacheService resourceCacheService, IModelConfigurationBuilder modelConfigurationBuilder, ISimulationApiService apiService, ISettingsService settingsService, IClientCommunicationService communicationService) :
         base(apiService, settingsService, communicationService)
@@ -195,9 +196,9 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
         {
             YesNoCancelMessageResults yesNoDialogResult = await Dialogs.SendYesNoCancelRequest("Name exists", "A configuration with this name already exists. Do you want to chose another name?", "config-name-already-exists");
             YesNoCancelDialogResult yesNoCancel = yesNoDialogResult.Result;
-            if (yesNoCancel == YesNoCancelDialogResult.No) return Cancelled.Default;
+            if (yesNoCancel == YesNoCancelDialogResult.Cancel) return Cancelled.Default;
             // Choosing Yes asks again with the trimmed name as suggestion; this repeats until the
-            // user picks a free name, says No or cancels. Cancel falls through and keeps the
+            // user picks a free name, says No or cancels. No falls through and keeps the
             // duplicate name.
             if (yesNoCancel == YesNoCancelDialogResult.Yes) return await HandleConfigNaming(trimmedName);
         }
@@ -316,11 +317,13 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
 
         // The list is cleared before fetching, so when the fetch fails or is declined the view
         // stays empty rather than showing another model's templates.
+        int generation = ++_UpdateGeneration;
         ConfigurationTemplates.Clear();
         bool fetched = await FetchAvailableModelTemplates(modelId);
-        if (!fetched) return;
+        if (!fetched || generation != _UpdateGeneration) return;
 
         await UpdateSelectableModelTemplates(modelId, preselectTemplate);
+        if (generation != _UpdateGeneration) return;
         OnCollectionUpdated();
     }
 
@@ -350,6 +353,7 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
     /// <param name="modelId">Id of the model</param>
     private async Task UpdateSelectableModelTemplates(Guid modelId, bool preselectTemplate = true)
     {
+        int generation = _UpdateGeneration;
         List<ModelConfiguration> configurations = [];
         if (_ResourceCacheService.SimulationModelTemplates.TryGetValue(modelId, out var relevantModels))
         {
@@ -366,6 +370,7 @@ public partial class ModelConfigurationsViewModel : SimulationClientBaseViewMode
             // Create the default model configuration and select it
             ModelConfiguration? defaultModel = await CreateDefaultModelTemplate(modelId);
             if (defaultModel is not null) configurations.Add(defaultModel);
+            if (generation != _UpdateGeneration) return;
         }
 
         // Add fetched templates to collection

@@ -243,9 +243,11 @@ public partial class SelectSimulationViewModel : SimulationClientBaseViewModel
 			new SimulationDefinitionForUpdateDTO(resultingSimulation.ID, resultingSimulation.Identifier,
 				resultingSimulation.Description, addedPages));
 
-		// Only success is reported here. The list is refreshed whatever the update result was.
+		// Success and failure are both reported here. The list is refreshed whatever the update result was.
 		if (response.IsT0)
 			await ShowSuccessAsync("Successfully copied definition", TextNotificationArgs.Headerless);
+		else
+			ShowError("Error when copying definition pages: '" + newName + "'");
 
 		await FetchAvailableSimulations();
 	}
@@ -471,14 +473,14 @@ public partial class SelectSimulationViewModel : SimulationClientBaseViewModel
 
 			if (userStateConfig == null)
 			{
-				// Set before navigating away so OnNavigationAfterBackNavigation knows to resume
-				// loading once the user comes back with a configuration chosen.
-				UserIsSelectingConfiguration = true;
 				List<SimulationConfigurationDto> configs = await _DefinitionConfigurationService.GetConfigurations(simulation.SimulationId);
 
 				if (TryToPickSingleConfiguration(simulation, configs))
 					return true;
 
+				// Set before navigating away so OnNavigationAfterBackNavigation knows to resume
+				// loading once the user comes back with a configuration chosen.
+				UserIsSelectingConfiguration = true;
 				// Let user make decision, 2 options. Make new, or select existing
 				await LetUserSelectConfiguration(simulation, configs);
 				return false;

@@ -598,7 +598,11 @@ namespace TorleLor.Client.Library.ViewModels
         {
             SelectedStoredConfiguration = null;
             if (value is not { } selectedConfig)
+            {
+                ModelIsSelected = false;
+                AvailableStoredConfigurations.Clear();
                 return;
+            }
             
             UpdateAvailableModelConfigurationsForModel(selectedConfig);
         }

@@ -314,6 +314,7 @@ public partial class SimulationResultsCalculationViewModel : SimulationClientBas
 
     private async Task<bool> FetchResults(SiMon_Common.Services.Notifications.ProgressNotificationController controller)
     {
+        var allFetched = true;
         try
         {
             CurrentlyFetchingResults = true;
@@ -328,9 +329,9 @@ public partial class SimulationResultsCalculationViewModel : SimulationClientBas
 
                 var rangeValues = simResult.RangeValues;
 
-                // The returned success flag is ignored here. A row is added for every run, so a
-                // run that fails to load still shows its inputs.
-                await FetchResultForSingleRunner(runnerID, controller);
+                // A row is added for every run, so a run that fails to load still shows its inputs.
+                if (!await FetchResultForSingleRunner(runnerID, controller))
+                    allFetched = false;
 
                 var newValueDisplay = new ValueDisplay
                 {
@@ -363,9 +364,8 @@ public partial class SimulationResultsCalculationViewModel : SimulationClientBas
         {
             CurrentlyFetchingResults = false;
         }
-        // This returns true even when single runs fail. Those failures only show up through the
-        // progress message.
-        return true;
+        // This returns false when any single run fails to load.
+        return allFetched;
     }
 
     private async Task<bool> FetchResultForSingleRunner(Guid runnerID, SiMon_Common.Services.Notifications.ProgressNotificationController controller)

@@ -125,7 +125,7 @@ public partial class SimulationStatusViewModel : SimulationClientBaseViewModel
 
         // Sends stop requests one after another and only for runners not yet stopped; a failing
         // request ends the loop.
-        foreach (var runner in CurrentRunners.Where(x => !x.HasStopped))
+        foreach (var runner in CurrentRunners.Where(x => !x.HasStopped).ToList())
         {
             await ApiService.Controls.StopSimulation(runner.RunnerId);
         }
@@ -194,6 +194,12 @@ public partial class SimulationStatusViewModel : SimulationClientBaseViewModel
         IsDetailPaneVisible = false;
     }
 
+    partial void OnIsDebugModeActiveChanged(bool value)
+    {
+        if (value is false)
+            CurrentRunners.Clear();
+    }
+
     [RelayCommand]
     private async Task ToggleDebugMode()
     {
@@ -203,8 +209,8 @@ public partial class SimulationStatusViewModel : SimulationClientBaseViewModel
 
     /// <summary>
     /// CurrentlyUpdating is the only guard against overlapping refreshes from the timer, commands
-    /// and navigation. It is reset only on the normal path, so an exception in any awaited step
-    /// leaves it true and every later refresh, including the timer's, returns early.
+    /// and navigation. It is reset in a finally block, so an exception in any awaited step does
+    /// not block later refreshes, including the timer's.
     /// </summary>
     private async Task UpdateRunners(bool showProgress)
     {
@@ -213,22 +219,28 @@ public partial class SimulationStatusViewModel : SimulationClientBaseViewModel
 
         CurrentlyUpdating = true;
 
-        if (IsDebugModeActive is false)
+        try
         {
-            await UpdateApiRunners(showProgress);
-        }
-        else
-        {
-            await ClearRunningList();
-            await UpdateDebugRunners();
-        }
+            if (IsDebugModeActive is false)
+            {
+                await UpdateApiRunners(showProgress);
+            }
+            else
+            {
+                await ClearRunningList();
+                await UpdateDebugRunners();
+            }
 
-        HasUpdatedBefore = true;
-        await UpdateDetailPaneRunner();
-        // LastUpdate is set after the work finishes, so the next automatic refresh comes at least
-        // one second after the previous one ended, not after it started.
-        LastUpdate = DateTime.UtcNow;
-        CurrentlyUpdating = false;
+            HasUpdatedBefore = true;
+            await UpdateDetailPaneRunner();
+            // LastUpdate is set after the work finishes, so the next automatic refresh comes at least
+            // one second after the previous one ended, not after it started.
+            LastUpdate = DateTime.UtcNow;
+        }
+        finally
+        {
+            CurrentlyUpdating = false;
+        }
         await OnStatusUpdated();
     }
 

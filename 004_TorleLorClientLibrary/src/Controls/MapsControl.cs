@@ -262,15 +262,19 @@ namespace TorleLor.Client.Library.Controls
         }
 
         /// <summary>
-        /// Calls RegisterRightClick on any change of the value; that method removes the handler
-        /// before adding it, so repeated changes leave one subscription.
+        /// Calls RegisterRightClick when the value becomes false and removes the handler when it
+        /// becomes true; RegisterRightClick removes the handler before adding it, so repeated
+        /// changes leave one subscription.
         /// </summary>
         private static void IsReadOnlyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (e.NewValue is not bool) return;
+            if (e.NewValue is not bool isReadOnly) return;
             if (d is not MapsControl control) return;
 
-            control.RegisterRightClick();
+            if (isReadOnly)
+                control._MapControl.MouseRightButtonDown -= control.MapControl_MouseRightButtonDown;
+            else
+                control.RegisterRightClick();
         }
 
         #endregion === Dependency Properties ===
@@ -429,6 +433,8 @@ namespace TorleLor.Client.Library.Controls
             // return early.
             Longitude = lonLat.X;
             Latitude = lonLat.Y;
+            _ChangedFromRightClick1 = false;
+            _ChangedFromRightClick2 = false;
             _StartingPos = worldPosition;
 
             if (_LonLatTextBlock is not null)
@@ -719,6 +725,7 @@ namespace TorleLor.Client.Library.Controls
         {
             double curRes = _MapControl.Map.Navigator.Viewport.Resolution;
             List<double> resolutions = GetAvailableResolutions();
+            if (resolutions.Count == 0) return;
 
             if (resolutions.Contains(curRes))
             {
@@ -729,7 +736,7 @@ namespace TorleLor.Client.Library.Controls
             }
             else
             {
-                int idx = System.Math.Abs(resolutions.BinarySearch(curRes));
+                int idx = System.Math.Abs(resolutions.BinarySearch(curRes)) - 1;
                 if (idx > 0) idx--;
                 if (idx >= resolutions.Count) idx = resolutions.Count - 1;
                 _AllegetNewRes = resolutions[idx];
@@ -744,6 +751,7 @@ namespace TorleLor.Client.Library.Controls
         {
             double curRes = _MapControl.Map.Navigator.Viewport.Resolution;
             List<double> resolutions = GetAvailableResolutions();
+            if (resolutions.Count == 0) return;
             if (resolutions.Contains(curRes))
             {
                 int idx = resolutions.IndexOf(curRes) + 1;
@@ -752,7 +760,7 @@ namespace TorleLor.Client.Library.Controls
             }
             else
             {
-                int optIndex = System.Math.Abs(resolutions.BinarySearch(curRes));
+                int optIndex = System.Math.Abs(resolutions.BinarySearch(curRes)) - 1;
                 if (optIndex >= resolutions.Count) optIndex = resolutions.Count - 1;
                 _AllegetNewRes = resolutions[optIndex];
             }
@@ -782,6 +790,8 @@ namespace TorleLor.Client.Library.Controls
 
             if (_ZoomSlider != null)
                 Dispatcher.Invoke(() => _ZoomSlider.Value = pos);
+
+            _SliderChangedManually = false;
         }
 
         /// <summary>

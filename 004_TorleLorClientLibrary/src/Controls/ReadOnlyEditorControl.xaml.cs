@@ -209,7 +209,8 @@ namespace TorleLor.Client.Library.Controls
             // Identifiers may arrive with a "model_" prefix and surrounding whitespace, while page
             // caches and item names store the bare name, so both are stripped before any
             // comparison.
-            macroItemIdentifier = macroItemIdentifier.Trim().Replace("model_", "");
+            var trimmedIdentifier = macroItemIdentifier.Trim();
+            macroItemIdentifier = trimmedIdentifier.StartsWith("model_", StringComparison.Ordinal) ? trimmedIdentifier["model_".Length..] : trimmedIdentifier;
 
             if (tryPageChange)
             {
@@ -362,7 +363,7 @@ namespace TorleLor.Client.Library.Controls
                 return;
 
             _InitialLoadFinished = finished;
-            // This shows the pop-out button whenever loading finished, regardless of AllowPopOut.
+            // This shows the pop-out button when loading finished and AllowPopOut is set.
             SetButtonVis(finished);
         }
 
@@ -378,7 +379,7 @@ namespace TorleLor.Client.Library.Controls
             }
             else
             {
-                _PopOutButton.Visibility = Visibility.Visible;
+                _PopOutButton.Visibility = AllowPopOut ? Visibility.Visible : Visibility.Collapsed;
                 _ResetFocusButton.Visibility = Visibility.Visible;
             }
         }

@@ -271,9 +271,9 @@ namespace TorleLor.Client.Library.Controls
 			// Only the time axis zooms: 1.1 zooms in and 0.9 zooms out around the pointer, and the
 			// vertical factor stays at 1.
 			if (e.Delta > 0)
-				_WpfPlot.Plot.Axes.Zoom(new Pixel(position.X, position.Y), 1.1, 1);
+				_WpfPlot.Plot.Axes.Zoom(new Pixel(position.X * _WpfPlot.DisplayScale, position.Y * _WpfPlot.DisplayScale), 1.1, 1);
 			else
-				_WpfPlot.Plot.Axes.Zoom(new Pixel(position.X, position.Y), 0.9, 1);
+				_WpfPlot.Plot.Axes.Zoom(new Pixel(position.X * _WpfPlot.DisplayScale, position.Y * _WpfPlot.DisplayScale), 0.9, 1);
 
 			RefreshPlot();
 			// Marked handled so the wheel does not also reach the plot's default input handling or
@@ -478,6 +478,7 @@ namespace TorleLor.Client.Library.Controls
 				return;
 
 			ScottPlotUtilityProvider.SetTitle(control._WpfPlot.Plot, newName, control.ShowName);
+			control.RefreshPlot();
 		}
 
 		public bool LegendVisible

@@ -3,6 +3,7 @@ using SiMon_Classes;
 using TorleLor.Client.Library.Models;
 using TorleLor.Client.Library.ViewModels.Dialogs;
 using TorleLor.Shared.Models;
+using System.Globalization;
 using System.IO;
 
 namespace TorleLor.Client.Library.Utility {
@@ -17,9 +18,8 @@ namespace TorleLor.Client.Library.Utility {
             foreach (SignalContainer s in signals) {
 
                 if (s==null) { continue; }
-                // Unlike the DiagramData overload, Ys is neither null-checked nor length-checked
-                // here, and Ys must be at least as long as Xs.
-                if (s.Data.Xs==null) { continue; }
+                // Signals whose Ys are null or shorter than Xs are skipped silently.
+                if (s.Data.Xs==null||s.Data.Ys==null||s.Data.Ys.Length<s.Data.Xs.Length) { continue; }
 
 
                 // Konvertiere die Daten in einen 2d Array
@@ -87,14 +87,14 @@ namespace TorleLor.Client.Library.Utility {
         }
 
         /// <summary>
-        /// Overwrites an existing file, writes no header, and formats values with the current
-        /// culture, so a comma decimal separator yields extra columns.
+        /// Overwrites an existing file, writes no header, and formats values with the invariant
+        /// culture, so the decimal separator is always a point.
         /// </summary>
         private static void SaveToCsv(List<(string, double)> doubleTuples, string filePath) {
             using (var writer = new StreamWriter(filePath)) {
 
                 foreach (var values in doubleTuples) {
-                    writer.WriteLine($"{values.Item1},{values.Item2}");
+                    writer.WriteLine($"{values.Item1},{values.Item2.ToString(CultureInfo.InvariantCulture)}");
 
                 }
 

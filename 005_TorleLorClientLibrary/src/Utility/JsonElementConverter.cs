@@ -40,12 +40,12 @@ namespace TorleLor.Client.Library.Utility
                     return valueBool;
                 }
 
-                if (fixedValueElement.TryGetInt32(out int valueInt))
+                if (fixedValueElement.ValueKind == JsonValueKind.Number && fixedValueElement.TryGetInt32(out int valueInt))
                 {
                     return valueInt != 0;
                 }
 
-                if (fixedValueElement.TryGetDouble(out double valueDouble))
+                if (fixedValueElement.ValueKind == JsonValueKind.Number && fixedValueElement.TryGetDouble(out double valueDouble))
                 {
                     return !valueDouble.IsZero();
                 }

@@ -17,6 +17,7 @@ public class JsonElementConverterTests
     [InlineData("null", typeof(string), null)]        // JSON null is a null string
     [InlineData("[1,2]", typeof(string), null)]       // no string in an array
     [InlineData("\"abc\"", typeof(Guid), null)]       // unsupported type
+    [InlineData("\"yes\"", typeof(bool), null)]       // a string is no bool: null, not a throw
     public void RetrieveValueBasedOnType_ConvertsEachSupportedKind(string json, Type type, object? expected)
     {
         Assert.Equal(expected, Json(json).RetrieveValueBasedOnType(type));
@@ -34,7 +35,6 @@ public class JsonElementConverterTests
     {
         Assert.Throws<InvalidOperationException>(() => Json("\"x\"").RetrieveValueBasedOnType(typeof(int)));
         Assert.Throws<InvalidOperationException>(() => Json("true").RetrieveValueBasedOnType(typeof(double)));
-        Assert.Throws<InvalidOperationException>(() => Json("\"yes\"").RetrieveValueBasedOnType(typeof(bool)));
         Assert.Throws<FormatException>(() => Json("\"not a date\"").RetrieveValueBasedOnType(typeof(DateTime)));
     }
 }

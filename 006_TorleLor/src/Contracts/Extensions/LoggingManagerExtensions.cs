@@ -17,9 +17,9 @@ public static class LoggingManagerExtensions
 		}
 		else
 		{
-			// The message becomes the format template, so braces inside it would be read as
-			// placeholders; the exception fills slot {0}.
-			logger.LogError($"{message}, exception: {{0}}", exception);
+			// The message becomes part of the format template with its braces escaped, so they
+			// are not read as placeholders; the exception fills slot {0}.
+			logger.LogError($"{message.Replace("{", "{{").Replace("}", "}}")}, exception: {{0}}", exception);
 		}
 	}
 }

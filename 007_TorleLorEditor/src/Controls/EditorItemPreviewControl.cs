@@ -20,6 +20,7 @@ namespace TorleLor.Editor.Controls
         public static readonly DependencyProperty EditorItemPreviewManagerProperty = DependencyProperty.Register(nameof(EditorItemPreviewManager), typeof(EditorItemPreviewManager), typeof(EditorItemPreviewControl), new PropertyMetadata(null, EditorItemPreviewManagerPropertyChanged));
 
         private Grid _ContentGrid;
+        private UserControl _CurrentMacroItem;
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -38,8 +39,9 @@ namespace TorleLor.Editor.Controls
             // later.
             if (macroItemControl == null || _ContentGrid == null) return;
 
-            // Children are only ever added, so each load stacks another item on top of the earlier
-            // ones.
+            // The item added by the previous load is removed before the new one is added.
+            if (_CurrentMacroItem != null) _ContentGrid.Children.Remove(_CurrentMacroItem);
+            _CurrentMacroItem = macroItemControl;
             _ContentGrid.Children.Add(macroItemControl);
         }
 

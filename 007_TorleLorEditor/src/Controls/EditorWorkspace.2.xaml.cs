@@ -267,6 +267,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         // positions stay the same.
         xOffset = Math.Abs(xOffset);
         yOffset = Math.Abs(yOffset);
+        contentRect.Offset(xOffset, yOffset);
 
         foreach (EditorWorkspaceItem item in items)
         {

@@ -414,7 +414,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         foreach (var item in _ClipboardCollection)
         {
             var itemMargin = item.Margin;
-            var currentPosition = new Point(itemMargin.Left, itemMargin.Top);
+            var currentPosition = new Point(itemMargin.Left + horizontalOffset, itemMargin.Top + verticalOffset);
 
             // Items whose new instance is not a workspace item are skipped, so they are neither
             // pasted nor part of the connection mapping.

@@ -561,7 +561,7 @@ namespace TorleLor.Editor.Controls
                     case IOElementType.Output:
 
                         EditorLine? inputLine = GetLineFromInputParent(ioConnectionId, parentId);
-                        if (inputLine == null) return null;
+                        if (inputLine == null) continue;
 
                         Guid lineId2 = inputLine.ID;
                         lineIds.Add(lineId2);
@@ -666,7 +666,7 @@ namespace TorleLor.Editor.Controls
 
         public void UpdateSearchGridIfNecessary(bool forceUpdate = false)
         {
-            if (!IsPathFindingActive() || ShowPathFindingRaster) return;
+            if (!IsPathFindingActive()) return;
 
             GetSearchGrid(forceUpdate, ShowPathFindingRaster);
         }

@@ -324,7 +324,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
             if (ioItem is CustomInputElement or InputElement)
                 SendActivity($"Settings opened for input element: {ioItem.Name}");
 
-            if (ioItem is CustomOutputElement or OutputElement)
+            else if (ioItem is CustomOutputElement or OutputElement)
                 SendActivity($"Settings opened for ouput element: {ioItem.Name}");
             else
                 SendActivity($"Settings opened for IO element: {ioItem.Name}");
@@ -648,7 +648,7 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
         if (EnableSnapping && !shiftPressed && enableSnapping)
         {
             //Do a rounding on the position
-            Point newPositionRounded = GetSnappingPoint(position);
+            Point newPositionRounded = GetSnappingPoint(new Point(newPositionX, newPositionY));
             newPositionX = newPositionRounded.X;
             newPositionY = newPositionRounded.Y;
         }

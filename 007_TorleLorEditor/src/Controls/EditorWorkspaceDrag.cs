@@ -260,7 +260,8 @@ namespace TorleLor.Editor.Controls
             {
                 var updatedPosition = DragItem(item, movementVector.X, movementVector.Y);
                 EditorItemCacheManager.UpdateItemPosition(item, updatedPosition);
-                _CurrentlySelectedItems[item] = updatedPosition;
+                if (_CurrentlySelectedItems.ContainsKey(item))
+                    _CurrentlySelectedItems[item] = updatedPosition;
 
                 TraceMessage($"Updated final position of {item.ListName} to {updatedPosition}", priority: MessagePriority.Information);
             }

@@ -105,6 +105,7 @@ public partial class IOElementItemSettings : EditorItemSettingsBase
         FixedValue           = item.FixedValue ?? "";
         IsObsolete           = item.IsObsolete;
         Position             = item.Position;
+        CheckPlausibility( );
 
         // The subscription comes after the assignments above, so loading the item does not mark
         // anything as unsaved.

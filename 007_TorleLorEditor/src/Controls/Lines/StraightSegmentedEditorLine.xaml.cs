@@ -684,9 +684,9 @@ namespace TorleLor.Editor.Controls.Lines
                 return;
 
             _Segments.Remove(point);
-            UpdateSegmentedLine();
-            UpdateCollider();
+            UpdateAfterLineChange();
             SegmentsView?.Refresh();
+            SendLinePropertyUpdate();
         }
 
         /// <summary>
@@ -966,6 +966,7 @@ namespace TorleLor.Editor.Controls.Lines
             _Segments.Clear();
 
             _Segments.AddRange(segments.Select(x => new DisplayPoint(x, EditorSegmentIndicator.CenterOffsetFunction)));
+            SegmentsView?.Refresh();
 
             UpdateAfterLineChange();
         }

@@ -134,6 +134,14 @@ namespace TorleLor.Editor.Controls.Workspace
         private void DataKonfigItem_Unloaded(object sender, RoutedEventArgs e)
         {
             UnregisterHighlightingMessage();
+            Loaded -= DataKonfigItem_Loaded_RegisterAgain;
+            Loaded += DataKonfigItem_Loaded_RegisterAgain;
+        }
+
+        private void DataKonfigItem_Loaded_RegisterAgain(object sender, RoutedEventArgs e)
+        {
+            Loaded -= DataKonfigItem_Loaded_RegisterAgain;
+            RegisterHighlightingMessage();
         }
 
         private void DataKonfigItem_Loaded_CreateIOs(object sender, RoutedEventArgs e)

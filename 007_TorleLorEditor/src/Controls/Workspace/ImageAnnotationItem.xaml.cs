@@ -160,7 +160,7 @@ public partial class ImageAnnotationItem : EditorWorkspaceItem, IImageAnnotation
     private async void ImageAnnotationItem_Loaded( object sender, RoutedEventArgs e )
     {
         await SetupImageControl( _FileName );
-        RegisterHighlightingMessage();
+        if ( IsLoaded ) RegisterHighlightingMessage();
     }
     /// <summary>
     /// Pairs with the registration in Loaded, so the messenger keeps no handler for an item that

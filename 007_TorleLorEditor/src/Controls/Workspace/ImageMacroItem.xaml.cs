@@ -514,7 +514,7 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
                 element.SetMetaProperties(meta);
 
                 var posData = input.PositionData;
-                if (posData == null) return;
+                if (posData == null) continue;
 
                 // Math.Floor rounds toward negative infinity, so an angle of 45.7 becomes 45 and
                 // -0.5 becomes -1.
@@ -555,7 +555,7 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
                 element.SetMetaProperties(meta);
 
                 var posData = output.PositionData;
-                if (posData == null) return;
+                if (posData == null) continue;
 
                 element.Degree = (int)Math.Floor(posData.PointerAngle);
                 element.HorizontalAlignment = HorizontalAlignment.Left;
@@ -851,6 +851,12 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
 
         if (UsedMacroTemplate is not null)
             UsedMacroTemplate.PropertyChanged -= Template_PropertyChanged;
+
+        if (_MacroInstance is not null)
+            _MacroInstance.PropertyChanged -= MacroInstancePropertyChangedHandler;
+
+        if (Data is not null)
+            Data.PropertyChanged -= Data_PropertyChanged;
     }
 
     /// <summary>
@@ -994,6 +1000,12 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
     /// Copies the priority at once and then follows later changes through Data_PropertyChanged;
     /// setting null leaves the priority unchanged.
     /// </summary>
+    partial void OnDataChanging(MacroItemData? value)
+    {
+        if (Data is not null)
+            Data.PropertyChanged -= Data_PropertyChanged;
+    }
+
     partial void OnDataChanged(MacroItemData? value)
     {
         if (value is null) return;

@@ -86,6 +86,7 @@ namespace TorleLor.Editor.Controls.Workspace
         private object? _MacroToolTip;
         private string _DisplayName = "";
         private clsMacro? _MacroInstance;
+        private MacroItemData? _SubscribedData;
 
         /// <summary>
         /// Order matters: InitializeComponent must run before the context menu is touched, and the
@@ -900,11 +901,14 @@ namespace TorleLor.Editor.Controls.Workspace
         }
 
         /// <summary>
-        /// Called by the generated Data setter; a null value is ignored, otherwise the priority is
-        /// copied and later changes on the data keep it in step.
+        /// Called by the generated Data setter; the previous data is detached, a null value sets
+        /// nothing else, otherwise the priority is copied and later changes on the data keep it
+        /// in step.
         /// </summary>
         partial void OnDataChanged(MacroItemData? value)
         {
+            if (_SubscribedData is not null) _SubscribedData.PropertyChanged -= Data_PropertyChanged;
+            _SubscribedData = value;
             if (value is null) return;
             ExecutionPriority = value.ExecutionPriority;
             value.PropertyChanged += Data_PropertyChanged;

@@ -91,6 +91,7 @@ namespace TorleLor.Editor.Controls.Workspace
             this.MacroToolTip = "The macro template for this item is missing";
             this.DisplayName = itemData.DisplayName;
             this.ID = itemData.ID;
+            this.Data = itemData;
             this.UpdateVisuals(itemData, cachedInputs, cachedOutputs);
             
         }

@@ -197,9 +197,10 @@ public abstract class SearchGridBuilder
                 var xInGrid = x + position.X;
                 var yInGrid = y + position.Y;
                 var value = adaptedGrid[x, y];
-                // No bounds check here: an item reaching past the grid edge throws
-                // IndexOutOfRangeException, unlike the overload below that skips out-of-range
-                // cells.
+                // Cells outside the grid are skipped, so an item reaching past the grid edge is
+                // clipped like in the overload below.
+                if (xInGrid < 0 || yInGrid < 0 || xInGrid >= grid.GetLength(0) || yInGrid >= grid.GetLength(1))
+                    continue;
                 grid[xInGrid, yInGrid] = value;
             }
         }

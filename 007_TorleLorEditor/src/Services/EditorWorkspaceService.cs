@@ -507,10 +507,10 @@ public class EditorWorkspaceService : ObservableRecipient,
   /// <returns></returns>
   private async Task AnalysePagesForDatakonfigInputs()
   {
-    // The page count is recorded before the loop, so the comparison in
-    // CheckIfCurrentPageCountIsDifferent uses the list that was actually analysed.
+    // The page count is taken before the loop and stored once the loop completes, so the comparison
+    // in CheckIfCurrentPageCountIsDifferent uses the list that was actually analysed.
     var pages = _PageService.AvailablePages;
-    _PageCountDuringLastAnalysis = pages.Count;
+    var pageCount = pages.Count;
 
     foreach (var page in pages)
     {
@@ -536,6 +536,7 @@ public class EditorWorkspaceService : ObservableRecipient,
 
     // This is set only after every page has been processed. If an exception is thrown part way
     // through, the next load repeats the analysis.
+    _PageCountDuringLastAnalysis = pageCount;
     _PagesAnalysed = true;
   }
 

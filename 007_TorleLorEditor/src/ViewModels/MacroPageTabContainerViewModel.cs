@@ -315,7 +315,7 @@ namespace TorleLor.Editor.ViewModels
                 return;
             if (workspace is null)
                 return;
-            if (CurrentWorkspace == workspace)
+            if (CurrentWorkspace == workspace && _ActivePagesService.ContainsActivePage(pageWrapper))
                 return; // avoid double handling of selected page!
 
             AddPageToActivePages(pageWrapper);
@@ -407,6 +407,7 @@ namespace TorleLor.Editor.ViewModels
         public void CleanUp()
         {
             _EditorWorkspaceService.UnregisterWorkspaceManager(this);
+            IsActive = false;
         }
 
         /// <summary>

@@ -176,6 +176,18 @@ public partial class PageLayerView : UserControl
 
         // Initialize the drag.
         DragDrop.DoDragDrop(draggedItem, itemToDrag, DragDropEffects.Move);
+
+        // The drag has ended, whether dropped, left or cancelled, so any preview still shown goes.
+        if (_DragAdorner != null)
+        {
+            _AdornerLayer?.Remove(_DragAdorner);
+            _DragAdorner = null;
+        }
+        if (_DropPreviewAdorner != null)
+        {
+            _AdornerLayer?.Remove(_DropPreviewAdorner);
+            _DropPreviewAdorner = null;
+        }
     }
     private void ListBox_DragEnter(object sender, DragEventArgs e)
     {
@@ -265,9 +277,11 @@ public partial class PageLayerView : UserControl
     private void ListBox_DragLeave(object sender, DragEventArgs e)
     {
         // DragLeave also fires when the pointer moves between child elements. A leave reported
-        // left of X 500 is marked handled and keeps the adorners; only a leave further right
-        // removes them.
-        if (e.GetPosition((UIElement)sender).X < 500)
+        // inside the list's bounds is marked handled and keeps the adorners; a leave outside
+        // them removes them.
+        Point leavePosition = e.GetPosition((UIElement)sender);
+        Size listSize = ((UIElement)sender).RenderSize;
+        if (leavePosition.X > 0 && leavePosition.Y > 0 && leavePosition.X < listSize.Width && leavePosition.Y < listSize.Height)
         {
             e.Handled = true;
         }
@@ -536,7 +550,7 @@ public partial class PageLayerView : UserControl
     #endregion
 
     /// <summary>
-    /// Parses the chosen item's text with the current culture; text that does not parse leaves the
+    /// Parses the chosen item's text with a comma or dot decimal; text that does not parse leaves the
     /// opacity unchanged. This also fires when the Loaded handler selects the matching item,
     /// writing the same value back.
     /// </summary>
@@ -555,7 +569,7 @@ public partial class PageLayerView : UserControl
         if (content == null) return;
 
         double value = 1.0;
-        if (!double.TryParse(content, out value)) return;
+        if (!double.TryParse(content.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value)) return;
 
         layer.Opacity = value;
     }

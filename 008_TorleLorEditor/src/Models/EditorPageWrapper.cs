@@ -51,6 +51,7 @@ namespace TorleLor.Editor.Models
                     break;
                 case WorkspaceType.Page:
                     Header = page?.PageHeader ?? "Page";
+                    HasIssues = page?.HasIssues ?? false;
                     CanClose = true;
 
                     // This subscription keeps the wrapper reachable from the page; CleanUp must

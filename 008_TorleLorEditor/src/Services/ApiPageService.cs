@@ -224,8 +224,8 @@ public class ApiPageService : IPageService
 
     /// <summary>
     /// Returns the cached content unless a reload is requested, and null when the call or the
-    /// mapping fails. The page's cache is always overwritten on success, whatever setCacheReference
-    /// is set to.
+    /// mapping fails. The page's cache is overwritten on success only when setCacheReference is
+    /// true.
     /// </summary>
     public async Task<EditorItemCache> LoadPageContent(EditorPage page, bool reloadIfLoadedAlready = false, bool setCacheReference = true)
     {
@@ -247,7 +247,8 @@ public class ApiPageService : IPageService
         if (receivedEditorCache == null)
             return null;
 
-        page.LoadedCache = receivedEditorCache;
+        if (setCacheReference)
+            page.LoadedCache = receivedEditorCache;
 
         return receivedEditorCache;
     }

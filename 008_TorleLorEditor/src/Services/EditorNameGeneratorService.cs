@@ -133,6 +133,12 @@ public class EditorNameGeneratorService : IEditorMacroSNameGenerator
     {
         // The random file name has the form "xxxxxxxx.xxx"; removing the dot leaves 11 letters or
         // digits.
-        return Path.GetRandomFileName().Replace(".", "");
+        string name;
+        do
+        {
+            name = Path.GetRandomFileName().Replace(".", "");
+        } while (!char.IsLetter(name[0]));
+
+        return name;
     }
 }

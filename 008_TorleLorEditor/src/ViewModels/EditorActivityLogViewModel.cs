@@ -82,9 +82,9 @@ namespace TorleLor.Editor.ViewModels
 			{
 				if (activity is null) { continue; }
 
-				// Text is written raw with no quoting, so a comma in a message becomes an extra
-				// column.
-				builder.AppendFormat("{0:yyyy-MM-dd HH:mm:ss},{1}", activity.Timestamp, activity.StringValue);
+				// Text is always quoted with inner quotes doubled, so commas and line breaks stay
+				// in one column.
+				builder.AppendFormat("{0:yyyy-MM-dd HH:mm:ss},\"{1}\"", activity.Timestamp, activity.StringValue?.Replace("\"", "\"\""));
 				builder.AppendLine();
 			}
 

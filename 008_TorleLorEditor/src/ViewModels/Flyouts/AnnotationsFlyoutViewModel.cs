@@ -91,6 +91,8 @@ public partial class AnnotationsFlyoutViewModel : ItemMenuFlyoutViewModel
             return [];
         
         // Directory.GetFiles throws if the configured folder does not exist.
+        if (!Directory.Exists(thumbnailPath))
+            return [];
         var files = Directory.GetFiles(thumbnailPath);
         if (files.Length is 0)
             return [];

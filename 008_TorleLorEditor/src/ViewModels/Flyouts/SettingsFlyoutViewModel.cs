@@ -84,6 +84,10 @@ public partial class SettingsFlyoutViewModel : ObservableRecipient, ISettingsFly
 
     private async Task<bool> HandleFlyoutSwitching(EditorSettingsFlyoutMenuType type, object? payload = null)
     {
+        // An open page is asked first; if it refuses, it stays current and the panel stays open.
+        if (IsFlyoutOpen && !await AttemptToCloseFlyout())
+            return true;
+
         var flyout = _FlyoutViewModelManagerService.GetFlyoutByType(type);
 
         if (flyout == null)

@@ -305,6 +305,8 @@ public partial class MacroEditorViewModel : ObservableRecipient, IMacroEditorVie
     /// </summary>
     partial void OnCurrentWorkspaceChanged(IEditorWorkspace? value)
     {
+        // Busy state belongs to the workspace that was shown, so it ends when another one is shown.
+        ShowBusy(false);
         WorkspaceChanged?.Invoke(this, CurrentWorkspace);
     }
 

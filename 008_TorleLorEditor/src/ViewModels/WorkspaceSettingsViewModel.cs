@@ -140,8 +140,9 @@ namespace TorleLor.Editor.ViewModels
 
             EditorWidth = settings.DimensionWidth;
             EditorHeight = settings.DimensionHeight;
-            // DimensionMode is set directly without moving SelectedDimensionModeHelper, so the
-            // selector can show a different entry than the stored mode until the user picks one.
+            // The selector is moved to the stored mode, then DimensionMode is set directly so the
+            // stored value is kept even when no entry matches.
+            SelectedDimensionModeHelper = _AvailableDimensionModeItems.Find(x => x.Mode == settings.DimensionMode);
             DimensionMode = settings.DimensionMode;
             AlwaysDisplayToolTipForLongDataKonfigSNames = settings.AlwaysDisplayToolTipForLongDataKonfigSNames;
             EnableSnapping = settings.EnableSnapping;

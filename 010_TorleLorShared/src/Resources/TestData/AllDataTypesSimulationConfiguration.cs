@@ -259,30 +259,30 @@ public static class AllDataTypesSimulationConfiguration
     );
 
     /// <summary>
-    /// Every monitor container below reuses IntModelContainerId rather than its own model's ID.
+    /// Every monitor container below uses its own model's container ID.
     /// </summary>
     private static ModelMonitorPropertiesDto CreateLongModelMonitorContainer() => new(
-        IntModelContainerId,
+        LongModelContainerId,
         CreateMonitorConfigurations<long>()
     );
 
     private static ModelMonitorPropertiesDto CreateDoubleModelMonitorContainer() => new(
-        IntModelContainerId,
+        DoubleModelContainerId,
         CreateMonitorConfigurations<double>()
     );
 
     private static ModelMonitorPropertiesDto CreateStringModelMonitorContainer() => new(
-        IntModelContainerId,
+        StringModelContainerId,
         CreateMonitorConfigurations<string>()
     );
 
     private static ModelMonitorPropertiesDto CreateDateTimeModelMonitorContainer() => new(
-        IntModelContainerId,
+        DateTimeModelContainerId,
         CreateMonitorConfigurations<DateTime>()
     );
 
     private static ModelMonitorPropertiesDto CreateBoolModelMonitorContainer() => new(
-        IntModelContainerId,
+        BooleanModelContainerId,
         CreateMonitorConfigurations<bool>()
     );
 

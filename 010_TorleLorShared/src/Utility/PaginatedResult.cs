@@ -40,8 +40,8 @@ public class PaginatedResult<T>
     {
         int totalAmount = collection.Count();
             
-        // Integer division, so 45 items at size 20 gives 2.
-        this.MaxPages = totalAmount / this.PageSize;
+        // Rounded up, so 45 items at size 20 gives 3.
+        this.MaxPages = (totalAmount + this.PageSize - 1) / this.PageSize;
 
         // With fewer items than one page, the page shrinks to the item count, which can be 0.
         if (this.PageSize > totalAmount)
@@ -52,12 +52,12 @@ public class PaginatedResult<T>
 
         int skip = this.CurrentPage * this.PageSize;
 
-        // A page past the end is moved back to end at the last item. With 45 items, size 20 and
-        // page 2, skip goes from 40 to 25 and the page becomes 1.
-        if (skip + this.PageSize > totalAmount)
+        // A page past the end is moved back to the last page. With 45 items, size 20 and
+        // page 2, skip stays 40 and the page holds the last 5 items.
+        if (skip >= totalAmount && totalAmount > 0)
         {
-            skip = totalAmount - this.PageSize;
-            this.CurrentPage = totalAmount / this.PageSize - 1;
+            this.CurrentPage = (totalAmount - 1) / this.PageSize;
+            skip = this.CurrentPage * this.PageSize;
         }
 
         List<T> pagedItems = collection.Skip(skip).Take(this.PageSize).ToList();

@@ -36,7 +36,7 @@ public class WireTypesTests
 
         var read = await JsonContent.Create(page).ReadFromJsonAsync<PaginatedResult<EditorPageHistoryItemDto>>();
 
-        Assert.Equal((1, 2, 20), (read!.CurrentPage, read.MaxPages, read.PageSize));
+        Assert.Equal((1, 3, 20), (read!.CurrentPage, read.MaxPages, read.PageSize));
         Assert.Equal(items.Skip(20).Take(20), read.Values);
 
         var full = new EditorPageHistoryDto(Guid.NewGuid(), Guid.NewGuid(), items);

@@ -74,7 +74,7 @@ namespace TorleLor.WPF
             var gatewayIp = e.Ip ?? _GatewayUrl;
             if (!gatewayIp.StartsWith("http")) gatewayIp = $"http://{gatewayIp}";
 
-            var gatewayClient = new HttpClient
+            using var gatewayClient = new HttpClient
             {
                 BaseAddress = new Uri($"{gatewayIp}:{_GatewayPort}/"),
                 Timeout = TimeSpan.FromSeconds(10)

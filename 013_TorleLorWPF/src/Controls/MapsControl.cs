@@ -462,9 +462,9 @@ namespace TorleLor.WPF.Controls
         /// <summary>
         /// Limits the sorted resolutions by the value the limiter helper computes from the viewport
         /// size and pan bounds; without pan bounds the full list is returned. If that maximum is
-        /// itself in the list, only the entries before it are returned. Otherwise every entry up to
+        /// itself in the list, the entries up to and including it are returned. Otherwise every entry up to
         /// it is kept and the maximum is appended. Example: [1, 2, 4, 8, 16] with a maximum of 6
-        /// gives [1, 2, 4, 6], and with a maximum of 4 gives [1, 2].
+        /// gives [1, 2, 4, 6], and with a maximum of 4 gives [1, 2, 4].
         /// </summary>
         private List<double> GetAvailableResolutions()
         {
@@ -478,7 +478,7 @@ namespace TorleLor.WPF.Controls
             
             int count = 0;
             if (_MapResolutions.Contains(maxResolution))
-                return _MapResolutions.GetRange(0, _MapResolutions.IndexOf(maxResolution));
+                return _MapResolutions.GetRange(0, _MapResolutions.IndexOf(maxResolution) + 1);
             else
             {
                 // The early break relies on the ascending order of _MapResolutions.
@@ -650,7 +650,7 @@ namespace TorleLor.WPF.Controls
             }
             else
             {
-                int ind = Math.Abs(resolutionsList.BinarySearch(currentResolution));
+                int ind = Math.Abs(resolutionsList.BinarySearch(currentResolution)) - 1;
                 if (ind > 0) ind--;
                 if (ind >= resolutionsList.Count) ind = resolutionsList.Count - 1;
                 _AllegetNewRes = resolutionsList[ind];
@@ -674,7 +674,7 @@ namespace TorleLor.WPF.Controls
             }
             else
             {
-                int ind = Math.Abs(resolutionsList.BinarySearch(currentResolution));
+                int ind = Math.Abs(resolutionsList.BinarySearch(currentResolution)) - 1;
                 if (ind >= resolutionsList.Count) ind = resolutionsList.Count - 1;
                 _AllegetNewRes = resolutionsList[ind];
             }
@@ -701,7 +701,7 @@ namespace TorleLor.WPF.Controls
             _SliderChangedManually = true;
             if (pos < 0) pos = 0;
             if (pos > 100) pos = 100;
-            if (_ZoomSlider != null) Dispatcher.Invoke(() => _ZoomSlider.Value = pos);
+            if (_ZoomSlider != null) Dispatcher.Invoke(() => { if (_ZoomSlider.Value != pos) _ZoomSlider.Value = pos; else _SliderChangedManually = false; });
         }
 
 

@@ -50,9 +50,12 @@ namespace TorleLor.WPF.Views
 
         private void StartTimeoutTimer()
         {
-            // Detaches the handler from any earlier timer so it no longer updates this view.
+            // Stops any earlier timer and detaches its handler so it no longer updates this view.
             if (_TimeoutTimer != null)
+            {
+                _TimeoutTimer.Stop();
                 _TimeoutTimer.Tick -= TimeoutTimer_Tick;
+            }
 
             _TimeoutTimer = new DispatcherTimer();
             _TimeoutTimer.Tick += TimeoutTimer_Tick;

@@ -268,7 +268,7 @@ public partial class SimulationResultView : UserControl
         {
             Filter = ".xlsx Files (*.xlsx)|*.xlsx",
             Title = "Save Excel file",
-            FileName = vm.SimulationConfiguration.Identifier + "_Export" + vm.SimulationConfiguration.EndDate.ToString()
+            FileName = vm.SimulationConfiguration.Identifier + "_Export" + vm.SimulationConfiguration.EndDate?.ToString("yyyy-MM-dd_HH-mm-ss")
         };
 
         var result = saveFileDialog.ShowDialog();

@@ -164,13 +164,13 @@ public sealed partial class SerializableType : IEquatable<SerializableType>
                 return null;
 
             // Argument names are resolved by full name alone, without assembly qualification;
-            // names that do not resolve are dropped before the definition is closed.
+            // if any name does not resolve, no type is built.
             var validGenericTypes = GenericTypes
                 .Select(Type.GetType)
                 .Where(x => x is not null)
                 .ToArray();
 
-            if (validGenericTypes.Length == 0)
+            if (validGenericTypes.Length == 0 || validGenericTypes.Length != GenericTypes.Length)
             {
                 var unsafeTypes = string.Join(", ", GenericTypes);
 
@@ -268,7 +268,12 @@ public class SerializableTypeInformation
     /// </summary>
     public static Type GetType(SerializableTypeInformation typeInformation)
     {
-        var type = Type.GetType(typeInformation.BaseType) ?? 
+        var baseTypeName = typeInformation.BaseType;
+        var bracketIndex = baseTypeName.IndexOf('<');
+        if (bracketIndex >= 0)
+            baseTypeName = $"{baseTypeName[..bracketIndex]}`{baseTypeName[bracketIndex..].Count(c => c == ',') + 1}";
+
+        var type = Type.GetType(baseTypeName) ?? 
                    throw new InvalidOperationException($"Failed to build type from {typeInformation.BaseType}");
 
         if (typeInformation.HasGenericType)
@@ -278,7 +283,7 @@ public class SerializableTypeInformation
                                                 Where(x => x is not null).
                                                 ToArray();
 
-            type.MakeGenericType(genericTypes);
+            type = type.MakeGenericType(genericTypes);
         }
 
         return type;

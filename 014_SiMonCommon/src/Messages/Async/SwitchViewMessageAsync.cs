@@ -44,7 +44,7 @@ public static class SwitchViewMessageAsyncExtensions
     {
         var targetType = typeof(T);
 
-        messenger.SendSwitchContentMessage(targetType, payload, canNavigateBack);
+        messenger.SendSwitchContentAsyncMessage(targetType, payload, canNavigateBack);
     }
     /// <summary>
     /// Throws InvalidOperationException before any message is built. For example, typeof(string) is

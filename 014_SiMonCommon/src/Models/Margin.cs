@@ -57,10 +57,10 @@ public struct Margin : IEquatable<Margin>
         => this == other;
 
     /// <summary>
-    /// Hashes the exact values, so two margins equal under the 3-digit rule can hash differently.
+    /// Returns one shared value for all margins, so margins equal under the 3-digit rule always hash alike.
     /// </summary>
     public override readonly int GetHashCode()
-        => HashCode.Combine(Left, Top, Right, Bottom);
+        => 0;
 
     public override string ToString()
     {

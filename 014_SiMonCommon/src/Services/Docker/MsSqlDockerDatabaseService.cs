@@ -140,6 +140,9 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
 
         CurrentActiveContainerID = containerID;
         ContainerHasBeenStarted = true;
+        _CurrentSAPassword = data.SAPassword ?? string.Empty;
+        _CurrentLoginName = data.Username ?? string.Empty;
+        _CurrentPassword = data.Password ?? string.Empty;
         // A reused container is never removed at shutdown, whatever it was created with.
         RemoveContainerAtShutdown = false;
 
@@ -151,8 +154,8 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
         DockerDatabaseContainerData data,
         CancellationToken token = default)
     {
-        // Stays true on every early return and on exceptions, so the finally block undoes partial
-        // state. Only the full success path sets it to false.
+        // Stays true on early returns after the started check and on exceptions, so the finally
+        // block undoes partial state. Only the started check and the full success path set it to false.
         var reset = true;
         try
         {
@@ -160,6 +163,7 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
             // overwrite CurrentActiveContainerID.
             if(ContainerHasBeenStarted)
             {
+                reset = false;
                 return new ErrorData("Container has already been started. Stop it first or reset the service.").AsError();
             }
 
@@ -234,11 +238,10 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
         {
             if(reset)
             {
-                // Reset runs before StopAndRemoveContainer and clears ContainerHasBeenStarted and
-                // the ID, so that call always returns its "not started" error without stopping or
-                // removing the container.
-                Reset();
+                // StopAndRemoveContainer runs before Reset, so a started container is stopped and
+                // removed before ContainerHasBeenStarted and the ID are cleared.
                 await StopAndRemoveContainer(token);
+                Reset();
             }
         }
     }
@@ -272,7 +275,7 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
             {
                 saPassword = envData.Data;
                 // Cached so RunInitScript can log in as sa. It is set only when the SA_PASSWORD
-                // variable is non-blank, and it is never restored for a reused container.
+                // variable is non-blank. A reused container restores it from its stored data.
                 _CurrentSAPassword = saPassword;
             }
         }

@@ -32,10 +32,13 @@ namespace SiMon_Common.Services.Notifications
 
         public static async Task HandleCustomAction(CustomActionNotificationDetails actionDetails)
         {
-            // The task must be created but not yet started; Start throws if it was already started
-            // or is a promise-style task.
+            // The task is started only if it has not been started yet; a task that is already
+            // running or finished is awaited as it is.
             var task = actionDetails.ActionTask;
-            task.Start();
+            if (task.Status == TaskStatus.Created)
+            {
+                task.Start();
+            }
 
             // Awaiting lets exceptions from the action reach the caller.
             await task;

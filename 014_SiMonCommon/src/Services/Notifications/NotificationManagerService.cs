@@ -247,8 +247,9 @@ namespace SiMon_Common.Services.Notifications
 
             InsertNotification(notification);
 
-            // Returned as the base controller even for determined progress, so callers cannot
-            // update the percentage through it.
+            // Determined progress returns a controller that can update the percentage.
+            if (notification is DeterminedProgressNotification determinedNotification)
+                return new DeterminedProgressNotificationController(determinedNotification);
             return new ProgressNotificationController(notification);
         }
 

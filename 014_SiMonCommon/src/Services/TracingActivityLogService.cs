@@ -7,11 +7,11 @@ using SiMon_Common.Interfaces.Services;
 namespace SiMon_Common.Services;
 
 /// <summary>
-/// Log items are dropped: the property builds a new empty collection on every read.
+/// Log items are kept in a single collection that lives as long as the service.
 /// </summary>
 public class TracingActivityLogService : IActivityLogService
 {
-	public ObservableCollection<clsDateString> ActivityLogItems => [];
+	public ObservableCollection<clsDateString> ActivityLogItems { get; } = [];
 
 	public void AddToActivityLog(string activityMessage, MessagePriority priority = MessagePriority.Normal, bool refreshView = true)
 	{
@@ -24,7 +24,7 @@ public class TracingActivityLogService : IActivityLogService
 
 	public void AddToActivityLog(clsDateString activityItem, bool refreshView = true)
 	{
-		// The item is added to a collection that is thrown away at once, and refreshView is never
+		// The item is added to the shared collection; refreshView is never
 		// used.
 		ActivityLogItems.Add(activityItem);
 	}

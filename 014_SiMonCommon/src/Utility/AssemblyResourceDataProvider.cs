@@ -410,10 +410,13 @@ public static class AssemblyResourceDataProvider
         var sourceFiles = Directory.GetFiles(externalTestDataDirectory).ToList();
         var tempFolder = CreateTempDirectory().FullName;
 
-        // If any copy fails, null is returned but the temporary folder and the files already
-        // copied stay on disk.
+        // If any copy fails, the temporary folder and the files already copied are removed and
+        // null is returned.
         if (!CopyFiles(tempFolder, sourceFiles))
+        {
+            RemoveTestDataDirectory(tempFolder);
             return null;
+        }
 
         return tempFolder;
     }
@@ -434,7 +437,10 @@ public static class AssemblyResourceDataProvider
         // after the assembly prefix.
         var resourceContent = GetResourceContent<TAssembly>(pathSegmentsToResource);
         if (resourceContent == null)
+        {
+            RemoveTestDataDirectory(tempFolderPath);
             return null;
+        }
 
         var destinationFile = Path.Combine(tempFolderPath, fileName);
         if (string.IsNullOrWhiteSpace(destinationFile))
@@ -456,7 +462,10 @@ public static class AssemblyResourceDataProvider
         // is accepted.
         var resourceContent = GetResourceContentForFullResourcePath<TAssembly>(resourcePath, false);
         if (resourceContent == null)
+        {
+            RemoveTestDataDirectory(tempFolderPath);
             return null;
+        }
 
         var destinationFile = Path.Combine(tempFolderPath, fileName);
         if (string.IsNullOrWhiteSpace(destinationFile))
@@ -496,7 +505,11 @@ public static class AssemblyResourceDataProvider
         if (!Directory.Exists(tempFolderPath))
             return null;
 
-        return CopyResourceAsBytes<TAssembly>(filename, tempFolderPath, resourcePath);
+        var filePath = CopyResourceAsBytes<TAssembly>(filename, tempFolderPath, resourcePath);
+        if (filePath == null)
+            RemoveTestDataDirectory(tempFolderPath);
+
+        return filePath;
     }
 
     public static string? CopyResourceAsBytes<TAssembly>(string filename, string targetFolder, params string[] resourcePath)

@@ -7,9 +7,9 @@ public class CsvCulture
     public CsvCulture(CultureInfo culture)
     {
         Culture = culture;
-        // Reference equality is used, so only the InvariantCulture instance itself counts as
-        // invariant, not an equal copy.
-        IsInvariant = ReferenceEquals(culture, CultureInfo.InvariantCulture);
+        // Value equality is used, so an equal copy of the InvariantCulture also counts as
+        // invariant, not only the instance itself.
+        IsInvariant = CultureInfo.InvariantCulture.Equals(culture);
     }
 
     public CultureInfo Culture { get; }

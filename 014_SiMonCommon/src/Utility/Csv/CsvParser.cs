@@ -130,9 +130,8 @@ public static class CsvParser
         if (line.IsEmptyLine()) return new Empty();
         if (line.IsComment()) return new Comment();
 
-        // The split is capped at three parts, so the last part keeps any further separators and
-        // indices above 2 can never be reached.
-        var split = csvLine.Split(separator, 3);
+        // The line is split on every separator, so any column can be selected by index.
+        var split = csvLine.Split(separator);
         if (split.Length < 3)
             return new NotParsable($"Too few arguments ({split.Length}), expected: {3}");
 

@@ -11,7 +11,11 @@ namespace SiMon_Common.Utility
 		{
 			// One random value per character gives delays in milliseconds, e.g. Medium is 150 to
 			// 249 ms and HyperDriveSpeed is 5 to 14 ms.
-			var random = _Random.NextDouble();
+			double random;
+			lock (_Random)
+			{
+				random = _Random.NextDouble();
+			}
 			return speed switch
 			{
 				HumanTypingSpeed.Slow => (int)(random * 150) + 250,

@@ -191,19 +191,18 @@ public class BaseCommunicationViewModel : BaseViewModel
 	}
 
 	/// <summary>
-	/// Missing args become headerless here but are not forced to stay visible, unlike the
-	/// synchronous ShowError.
+	/// Same rule as the synchronous error: only missing args are replaced and kept visible.
 	/// </summary>
 	protected async Task ShowErrorAsync(string message, TextNotificationArgs? args = null)
 	{
 		await Task.CompletedTask;
-		Notifications.ShowError("Error", message, ArgsOrHeaderless(args));
+		ShowError(message, args);
 	}
 
 	protected async Task ShowErrorAsync(string header, string message, TextNotificationArgs? args = null)
 	{
 		await Task.CompletedTask;
-		Notifications.ShowError(header, message, args);
+		ShowError(header, message, args);
 	}
 
 	/// <summary>

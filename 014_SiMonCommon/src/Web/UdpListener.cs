@@ -28,10 +28,10 @@ public class UdpListener(IPAddress ip, int port = 18978)
 			if (_CurrentlyActive) return;
 			_CurrentlyActive = true;
 		}
-		using var client = GetClient();
 
 		try
 		{
+			using var client = GetClient();
 			while (!token.IsCancellationRequested)
 			{
 				// On cancellation ReceiveAsync throws OperationCanceledException, which reaches
@@ -55,34 +55,42 @@ public class UdpListener(IPAddress ip, int port = 18978)
 			_CurrentlyActive = true;
 		}
 
-		var client = GetClient();
+		UdpClient? client = null;
 		try
 		{
+			client = GetClient();
 			while (!token.IsCancellationRequested)
 			{
 				var receivedData = await client.ReceiveAsync(token);
 
-				await asyncCallback!.Invoke(this, receivedData);
+				if (asyncCallback != null) await asyncCallback.Invoke(this, receivedData);
 			}
 		}
 		finally
 		{
 			_CurrentlyActive = false;
-			client.Dispose();
+			client?.Dispose();
 		}
 	}
 
 	private UdpClient GetClient()
 	{
 		var listener = new UdpClient();
-
-		// ReuseAddress lets other sockets bind the same port, so several listeners can share the
-		// broadcast port.
-		listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-		listener.Client.ReceiveBufferSize = 500000;
-		listener.Client.Bind(new IPEndPoint(_ListenerIP, _ListenPort));
-		listener.EnableBroadcast = true;
-		return listener;
+		try
+		{
+			// ReuseAddress lets other sockets bind the same port, so several listeners can share the
+			// broadcast port.
+			listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+			listener.Client.ReceiveBufferSize = 500000;
+			listener.Client.Bind(new IPEndPoint(_ListenerIP, _ListenPort));
+			listener.EnableBroadcast = true;
+			return listener;
+		}
+		catch
+		{
+			listener.Dispose();
+			throw;
+		}
 	}
 }
 

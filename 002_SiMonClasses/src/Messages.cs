@@ -5,11 +5,12 @@
  * and its results by identifier and compares each pair the same way. Any difference shows up as
  * one of the rule's properties in the returned UnequalPropertyValueInfo. Detail and result
  * identifiers are built from refsName and ID, so the caller must fill both before a comparison
- * means anything. Property setters notify with a null property name.
+ * means anything. Property setters notify with their own property name.
  */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
@@ -28,11 +29,10 @@ namespace SiMon_Classes
         [field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
-        /// No caller passes a name, so every notification has a null PropertyName. Under the
-        /// INotifyPropertyChanged convention that means all properties changed, and bound views
-        /// re-read the whole object.
+        /// No caller passes a name, so the compiler supplies the calling property's name as
+        /// PropertyName.
         /// </summary>
-        private void NotifyPropertyChanged(String info = null)
+        private void NotifyPropertyChanged([CallerMemberName] String info = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(info));
         }
@@ -345,7 +345,7 @@ namespace SiMon_Classes
         #region "INotifyPropertyChanged"
         [field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public event PropertyChangedEventHandler PropertyChanged;
-        private void NotifyPropertyChanged(String info = null)
+        private void NotifyPropertyChanged([CallerMemberName] String info = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(info));
         }
@@ -446,7 +446,7 @@ namespace SiMon_Classes
         #region "INotifyPropertyChanged"
         [field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public event PropertyChangedEventHandler PropertyChanged;
-        private void NotifyPropertyChanged(String info = null)
+        private void NotifyPropertyChanged([CallerMemberName] String info = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(info));
         }
@@ -548,7 +548,7 @@ namespace SiMon_Classes
         #region "INotifyPropertyChanged"
         [field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public event PropertyChangedEventHandler PropertyChanged;
-        private void NotifyPropertyChanged(String info = null)
+        private void NotifyPropertyChanged([CallerMemberName] String info = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(info));
         }

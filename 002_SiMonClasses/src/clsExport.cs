@@ -59,11 +59,11 @@ namespace SiMon_Classes
         }
 
         /// <summary>
-        /// info carries no CallerMemberName attribute, so the setters, which pass no argument, send
-        /// a null PropertyName; WPF reads that as every property of the object having changed. The
+        /// info carries the CallerMemberName attribute, so the setters, which pass no argument, send
+        /// their own property name as PropertyName. The
         /// local copy keeps a concurrent unsubscribe from causing a call on null.
         /// </summary>
-        private void NotifyPropertyChanged(string info = null)
+        private void NotifyPropertyChanged([CallerMemberName] string info = null)
         {
             PropertyChangedEventHandler propertyChangedEvent = PropertyChangedEvent;
             if (propertyChangedEvent != null)

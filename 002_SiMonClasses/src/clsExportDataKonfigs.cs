@@ -1,8 +1,7 @@
 /*
  * Holds one data point entry of an export: an ID, the point's sName and refExport, each raising
  * PropertyChanged when set. Subscribers are added and removed under a lock on the instance. The
- * setters pass no property name, so listeners get a null name, which WPF treats as every property
- * having changed.
+ * setters pass no property name, so the compiler supplies each setter's own property name.
  */
 using System;
 using System.ComponentModel;
@@ -32,7 +31,7 @@ namespace SiMon_Classes
             }
         }
 
-        private void NotifyPropertyChanged(string info = null)
+        private void NotifyPropertyChanged([CallerMemberName] string info = null)
         {
             PropertyChangedEventHandler propertyChangedEvent = PropertyChangedEvent;
             if (propertyChangedEvent != null)

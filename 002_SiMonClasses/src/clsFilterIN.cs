@@ -1,6 +1,6 @@
 /*
  * Describes one input filter: an ID and the three strings sourceSimon, sourceSName and zielSName.
- * Each setter raises PropertyChanged with a null name through a helper whose subscribers are added
+ * Each setter raises PropertyChanged with its own name through a helper whose subscribers are added
  * and removed under a lock on the instance. Unlike the other types here, its identifier is the
  * numeric ID rather than a name, and it is saved to the FilterIN file.
  */
@@ -35,7 +35,7 @@ namespace SiMon_Classes
             }
         }
 
-        private void NotifyPropertyChanged(string info = null)
+        private void NotifyPropertyChanged([CallerMemberName] string info = null)
         {
             PropertyChangedEventHandler propertyChangedEvent = PropertyChangedEvent;
             if (propertyChangedEvent != null)

@@ -2,7 +2,7 @@
  * Holds one calculation formula: ID, sName, bez, the formula text, IstAktiv and istOnline, plus
  * Fehler, FehlerFarbe, TempErg, CalcAssembly, UsedDKColl and HasUnsavedChanges, which are marked
  * XmlIgnore and so not written by XmlSerializer. All setters except istOnline's raise
- * PropertyChanged through one private helper that sends a null property name. The identifier is
+ * PropertyChanged through one private helper that sends the name of the calling property. The identifier is
  * sName, ShallowEquals hands the comparison to ShallowCompareHelper, and GetDevOpsSaveType ties
  * the type to the Formulas file.
  */
@@ -51,10 +51,10 @@ namespace SiMon_Classes
         }
 
         /// <summary>
-        /// Setters pass no argument, so listeners always receive a null PropertyName, which WPF
-        /// treats as every property having changed.
+        /// Setters pass no argument, so the compiler supplies the calling property's name as
+        /// PropertyName.
         /// </summary>
-        private void NotifyPropertyChanged(string info = null)
+        private void NotifyPropertyChanged([CallerMemberName] string info = null)
         {
             PropertyChangedEventHandler propertyChangedEvent = PropertyChangedEvent;
             if (propertyChangedEvent != null)

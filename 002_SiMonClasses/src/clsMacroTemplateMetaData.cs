@@ -106,6 +106,7 @@ public class clsMacroTemplateMetaData : clsMetaDataBase, IEquatable<clsMacroTemp
 
     public bool Equals(clsMacroTemplateMetaData? other)
     {
+        if (other is null) return false;
         if (!(string.Equals(SName, other.SName)
             && string.Equals(Header, other.Header)
             && string.Equals(Description, other.Description)

@@ -530,7 +530,7 @@ namespace TorleLor.Client.Library.Controls
         /// Without pan bounds, the shared sorted list itself is returned. Otherwise the list is cut
         /// so it ends at the resolution where the map fills the current viewport. For [1, 2, 4, 8,
         /// 16] and a limit of 10, the loop counts four entries and returns [1, 2, 4, 8, 10]. An
-        /// exact match returns only the entries below it.
+        /// exact match returns the entries up to and including it.
         /// </summary>
         private List<double> GetAvailableResolutions()
         {
@@ -545,7 +545,7 @@ namespace TorleLor.Client.Library.Controls
             int optIndex = 0;
             if (_MapResolutions.Contains(limiterMinResolution))
             {
-                return _MapResolutions.GetRange(0, _MapResolutions.IndexOf(limiterMinResolution));
+                return _MapResolutions.GetRange(0, _MapResolutions.IndexOf(limiterMinResolution) + 1);
             }
             else
             {

@@ -28,12 +28,12 @@ namespace TorleLor.Shared.Web.Utility
 
             var skip = this.CurrentPage * this.PageSize;
             //return most recent when results is exceeded
-            if (skip + this.PageSize > totalAmount)
+            if (skip >= totalAmount && totalAmount > 0)
             {
-                // A page past the end is moved back so it ends on the last row. With 45 rows, size
-                // 20 and page 5, skip becomes 25 and CurrentPage becomes 1.
-                skip = totalAmount - this.PageSize;
-                this.CurrentPage = (totalAmount / this.PageSize - 1);
+                // A page past the end is moved back to the last page. With 45 rows, size 20 and
+                // page 5, CurrentPage becomes 2 and skip 40.
+                this.CurrentPage = (totalAmount - 1) / this.PageSize;
+                skip = this.CurrentPage * this.PageSize;
             }
 
             var pagedItems = await queryable.Skip(skip).Take(this.PageSize).ToListAsync();

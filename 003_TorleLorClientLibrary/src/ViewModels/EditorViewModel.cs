@@ -1516,10 +1516,11 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
             return;
         }
 
+        ProgressNotificationController? savingMessageController = null;
         try
         {
             // show a busy indicator, ShowIndeterminedProgressAsync does this automatically
-            var savingMessageController = await ShowIndeterminedProgressAsync(Resources.Resources.Saving_InProgress_Header, Resources.Resources.SimulationDefinition_Toast_Saving_Start);
+            savingMessageController = await ShowIndeterminedProgressAsync(Resources.Resources.Saving_InProgress_Header, Resources.Resources.SimulationDefinition_Toast_Saving_Start);
             var informationItem = new CurrentDefinitionInformation(id, name, description);
             var definitionSaved = await SaveCurrentDefinition(informationItem, savingMessageController);
             // When the definition was not saved, configuration and history are not updated, but
@@ -1543,6 +1544,7 @@ public partial class EditorViewModel : SimulationClientBaseViewModel, IMacroEdit
         }
         catch (Exception ex)
         {
+            savingMessageController?.HideNotification();
             await ShowErrorAsync("Error when saving simulation: " + name + "\n\n" + ex.Message);
             _Logger.LogError(ex,"Error when saving simulation: " + name);
         }

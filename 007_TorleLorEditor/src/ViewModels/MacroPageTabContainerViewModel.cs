@@ -150,6 +150,8 @@ namespace TorleLor.Editor.ViewModels
         /// </summary>
         partial void OnCurrentWorkspaceChanged(IEditorWorkspace? value)
         {
+            // Busy state belongs to the workspace that was shown, so it ends when another one is shown.
+            ShowBusy(false, "");
             WorkspaceChanged?.Invoke(this, value);
         }
 

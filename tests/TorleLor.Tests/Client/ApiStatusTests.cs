@@ -3,6 +3,8 @@ using SiMon_Common.Services.Notifications;
 using TorleLor.Api;
 using TorleLor.Client.Library.ViewModels;
 using TorleLor.Shared.Enums;
+using TorleLor.Contracts.Clients.Api;
+using TorleLor.Shared.DTO;
 
 namespace TorleLor.Tests.Client;
 
@@ -84,5 +86,20 @@ public class ApiStatusTests
         await status.BackupCommand.ExecuteAsync(null);
 
         Assert.Contains("Backup failed", h.Messages);
+    }
+
+    [Fact]
+    public async Task Connect_AfterRequestsWereSent_UsesTheNewAddress_AndKeepsTheEditorPages()
+    {
+        await using var h = await ClientHarness.StartAsync();
+        var api = h.Get<ISimulationApiService>();
+        Assert.Equal(ApiStatus.Online, await api.CheckStatus(forceHeartbeat: true));
+        var userId = Guid.NewGuid();
+        var page = (await api.EditorPages.AddNewPageForUser(userId, new EditorPageForCreationDTO("Page 1", ""))).AsT0.Value;
+
+        api.UpdateHttpClientAddress("http://127.0.0.1", h.ApiPort);
+
+        Assert.Equal(ApiStatus.Online, await api.CheckStatus(forceHeartbeat: true));
+        Assert.True((await api.EditorPages.GetSingleEditorPageForUser(userId, page.ID)).IsT0);
     }
 }

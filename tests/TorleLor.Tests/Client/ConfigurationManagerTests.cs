@@ -151,4 +151,28 @@ public class ConfigurationManagerTests
         Assert.Equal(spring.SimulationConfigID, userState.ConfigurationId);
         Assert.Equal(["Spring", "Summer", "Winter"], Identifiers(manager));
     }
+
+    [Fact]
+    public async Task DeleteAllConfigurations_FromTheEditorOfAnotherDefinition_RemovesOnlyThatDefinitionsConfigurations()
+    {
+        await using var h = await ClientHarness.StartAsync();
+        var main = await h.AtOverviewAsync();
+        var seeded = await h.SeedDefinitionsAsync("District heating", "Solar quarter");
+        h.SeedConfiguration(seeded[0].SimulationId, "Summer", "Heat pump");
+        h.SeedConfiguration(seeded[1].SimulationId, "Other", "Battery");
+        h.Get<IUserStateService>().SelectActiveSimulation(seeded[0]);
+        await h.Get<RemoteDefinitionsViewModel>().LoadEntryCommand.ExecuteAsync(seeded[1]);
+        var editor = Assert.IsType<EditorViewModel>(main.ActiveViewModel);
+        await ClientHarness.WaitUntil(() => editor.CurrentDefinitionID == seeded[1].SimulationId);
+
+        await editor.OpenConfigurationManagerCommand.ExecuteAsync(null);
+        var manager = Assert.IsType<ConfigurationManagerViewModel>(main.ActiveViewModel);
+        await ClientHarness.WaitUntil(() => manager.SimulationConfigurations.Count == 1);
+        h.Dialogs.Script(YesNoCancelDialogResult.Yes);
+        await manager.DeleteAllConfigurationsCommand.ExecuteAsync(null);
+
+        Assert.Empty(h.StoredConfigs(seeded[1].SimulationId));
+        Assert.Equal(["Summer"], h.StoredConfigs(seeded[0].SimulationId).Select(x => x.Identifier));
+        Assert.Empty(manager.SimulationConfigurations);
+    }
 }

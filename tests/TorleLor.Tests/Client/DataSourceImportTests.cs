@@ -9,6 +9,8 @@ using TorleLor.Client.Library.ViewModels;
 using TorleLor.Client.Library.ViewModels.Dialogs;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared.DTO;
+using System.Data;
+using TorleLor.Client.Library.Utility;
 
 namespace TorleLor.Tests.Client;
 
@@ -245,5 +247,72 @@ public class DataSourceImportTests
         await ClientHarness.WaitUntil(() => sources.DataSources.Any(x => x.DisplayName == "Meter"));
         var items = Items(h, "Meter");
         Assert.Equal(Enumerable.Range(0, 24).Select(x => (From.AddHours(x), x * 1.5)), items.Select(x => (x.Date, x.Value)));
+    }
+
+    [Fact]
+    public void ExcelImport_TwoColumnsWithTheSameHeading_AreStillRead()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.xlsx");
+        try
+        {
+            using (var workbook = new XLWorkbook())
+            {
+                var sheet = workbook.AddWorksheet("Meter");
+                sheet.Cell(1, 1).Value = "Time";
+                sheet.Cell(1, 2).Value = "Power";
+                sheet.Cell(1, 3).Value = "Power";
+                sheet.Cell(2, 1).Value = From;
+                sheet.Cell(2, 2).Value = 1.5;
+                sheet.Cell(2, 3).Value = 2.5;
+                workbook.SaveAs(path);
+            }
+
+            var table = ExcelImportProvider.ReadExcelFile(path, null);
+
+            Assert.Equal(3, table.Columns.Count);
+            Assert.Equal(["Time", "Power"], table.Columns.Cast<DataColumn>().Take(2).Select(x => x.ColumnName));
+            Assert.Equal(1.5.ToString(), Assert.Single(table.Rows.Cast<DataRow>())[1]);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public async Task CsvImport_AnotherFileAfterAnImport_DropsTheEarlierResult()
+    {
+        await using var h = await ClientHarness.StartAsync(ModalDialogs.Add);
+        var (sources, dialogs) = await OpenDataSources(h);
+        var roofPath = Path.Combine(h.TempFolder, "roof.csv");
+        var cellarPath = Path.Combine(h.TempFolder, "cellar.csv");
+        File.WriteAllLines(roofPath, ["Timestamp;Value", .. Enumerable.Range(0, 3).Select(x => $"{From.AddHours(x):yyyy-MM-dd HH:mm};{x}")]);
+        File.WriteAllLines(cellarPath, ["Timestamp;Value", .. Enumerable.Range(0, 5).Select(x => $"{From.AddHours(x):yyyy-MM-dd HH:mm};{10 + x}")]);
+
+        using var ui = new UiThread();
+        await ui.Run(async () =>
+        {
+            await sources.OpenDataImportDialogCommand.ExecuteAsync(null);
+            var selection = Assert.IsType<DataSourceTypeSelectionViewModel>(dialogs.CurrentDialog);
+            selection.SelectDataSourceCommand.Execute(selection.DataSourceTypes[0]);
+            var csv = await dialogs.WaitForDialog<CsvImportViewModel>();
+
+            h.Dialogs.Script((object)new[] { roofPath });
+            await csv.OpenFileSelectionDialogCommand.ExecuteAsync(null);
+            await ClientHarness.WaitUntil(() => csv.PreviewHasBeenCreated && csv.AvailableColumnsForValues.Count > 0);
+            csv.SelectedTimestampColumn = csv.AvailableColumnsForTimestamp.Single(x => x.ColumnIndex == 0);
+            csv.SelectedValueColumn = csv.AvailableColumnsForValues.Single(x => x.ColumnIndex == 1);
+            await csv.ConfirmDataSourceCreationCommand.ExecuteAsync(null);
+            Assert.Equal(3, csv.ImportedValues.Count);
+
+            // Another file: the roof import must not be what Accept hands on.
+            h.Dialogs.Script((object)new[] { cellarPath });
+            await csv.OpenFileSelectionDialogCommand.ExecuteAsync(null);
+            await ClientHarness.WaitUntil(() => csv.PreviewHasBeenCreated && csv.PreviewDataView!.Count == 5);
+            Assert.False(csv.ShowResult);
+            Assert.Empty(csv.ImportedValues);
+            csv.AcceptImportCommand.Execute(null);
+            Assert.Same(csv, dialogs.CurrentDialog);
+        });
     }
 }

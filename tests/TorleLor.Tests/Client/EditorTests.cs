@@ -220,4 +220,26 @@ public class EditorTests
         Assert.Same(editor.AvailablePages[0].LoadedCache, opening.EditorItemCache);
         Assert.Equal(EditorCacheAnalysisViews.Issues, opening.StartSection);
     }
+
+    // Switching the settings flyout away from edited page properties asks first; "Yes" saves the edit.
+    [Fact]
+    public void SettingsFlyout_SwitchingAwayFromEditedPageProperties_AsksAndSaves()
+    {
+        var messenger = new StrongReferenceMessenger();
+        var (dialogs, dialogFake) = TorleLor.Tests.Editor.Pages.Fake<IMacroEditorDialogService>.Create();
+        dialogFake.Returns[nameof(IMacroEditorDialogService.AskUserHowToProceedWithUnsavedEditorPageInformation)] = Task.FromResult(YesNoCancelDialogResult.Yes);
+        var properties = new TorleLor.Editor.ViewModels.Flyouts.PagePropertiesFlyoutViewModel(dialogs, messenger);
+        var executionOrder = new TorleLor.Editor.ViewModels.Flyouts.ExecutionOrderFlyoutViewModel(messenger);
+        var manager = new EditorSettingsFlyoutViewModelManagerService(properties, executionOrder, null!, new TorleLor.Editor.ViewModels.Flyouts.EmptyFlyoutViewModel(), null!);
+        var flyout = new TorleLor.Editor.ViewModels.Flyouts.SettingsFlyoutViewModel(manager, messenger);
+        var page = EditorPage.Create("Roof");
+
+        messenger.Send(new OpenEditorSettingsFlyoutMessage(TorleLor.Editor.Enums.Flyout.EditorSettingsFlyoutMenuType.PageProperties, page));
+        properties.PageHeader = "Roof terrace";
+        messenger.Send(new OpenEditorSettingsFlyoutMessage(TorleLor.Editor.Enums.Flyout.EditorSettingsFlyoutMenuType.ExecutionOrder, page));
+
+        Assert.Equal("Roof terrace", page.PageHeader);
+        Assert.Same(executionOrder, flyout.CurrentFlyout);
+        Assert.True(flyout.IsFlyoutOpen);
+    }
 }

@@ -179,4 +179,17 @@ public class ModelCatalogueTests
         Assert.Empty(StoredTemplates(h));
         Assert.Equal(["Heat pump"], templates.ConfigurationTemplates.Select(x => x.DisplayName));
     }
+
+    [Fact]
+    public async Task Rename_ToATakenName_ThenCancel_StoresNothing()
+    {
+        await using var h = await ClientHarness.StartAsync();
+        var templates = await OpenHeatPumpTemplatesAsync(h);
+
+        h.Dialogs.Script("heat pump", YesNoCancelDialogResult.Cancel);
+        await templates.RenameCurrentModelTemplateCommand.ExecuteAsync(null);
+
+        Assert.Equal(["Warm water"], StoredTemplates(h).Select(x => x.ModelDisplayName));
+        Assert.Equal("Warm water", templates.SelectedModelTemplate!.DisplayName);
+    }
 }

@@ -10,6 +10,7 @@ using TorleLor.Client.Library.ViewModels;
 using TorleLor.Contracts.Clients.Api;
 using TorleLor.Shared.DTO;
 using TorleLor.Shared.Enums;
+using SiMon_Common.Models;
 
 namespace TorleLor.Tests.Client;
 
@@ -328,5 +329,20 @@ public class RunsAndResultsTests
         {
             BatterySimulation.LeaveStatusScreen(h);
         }
+    }
+
+    [Fact]
+    public void StatusEntry_StartedRunWithoutCurrentTime_HasNoProgressYet()
+    {
+        var from = BatterySimulation.From;
+        var entry = new SimulationStatusEntry
+        {
+            Status = SimulationStatus.Started,
+            SimulationTimeframe = new TimeFrame(from, from.AddDays(1)),
+        };
+        Assert.Equal(0, entry.CurrentSimulationProgress);
+
+        entry.CurrentSimulationTime = from.AddHours(6);
+        Assert.Equal(0.25, entry.CurrentSimulationProgress, 6);
     }
 }

@@ -135,4 +135,26 @@ public class NotificationManagerTests
         controller.HideNotification();
         Assert.Empty(_Manager.Notifications);
     }
+
+    [Fact]
+    public async Task Details_CustomActionRequestedTwice_RunsOnceWithoutThrowing()
+    {
+        var runs = 0;
+        var details = new CustomActionNotificationDetails(new Task(() => Interlocked.Increment(ref runs)));
+
+        await NotificationDetailHandler.HandleCustomAction(details);
+        await NotificationDetailHandler.HandleCustomAction(details);
+
+        Assert.Equal(1, runs);
+    }
+
+    [Fact]
+    public void ActivityLog_KeepsTheEntriesItWasGiven()
+    {
+        var log = new TracingActivityLogService();
+
+        log.AddToActivityLog("Import finished");
+
+        Assert.Equal("Import finished", Assert.Single(log.ActivityLogItems).StringValue);
+    }
 }

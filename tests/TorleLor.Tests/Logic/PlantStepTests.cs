@@ -43,6 +43,19 @@ public class BatteryTests
         Assert.Equal(0, level, 9);
     }
 
+    [Fact]
+    public void Charge_ReportsRateExcessAndFullCapSurplusPerHour()
+    {
+        // 600/h = 10/min against a limit of 1/min: 9 over, returned per hour as 540.
+        double level = 0;
+        Assert.Equal(540, AttemptCharge(600, 60, ref level), 9);
+        Assert.Equal(1, level, 9);
+        // 30/h = 0.5/min, but only 0.2 fits below capacity 60: 0.3 * 60 = 18.
+        level = 59.8;
+        Assert.Equal(18, AttemptCharge(30, 60, ref level), 9);
+        Assert.Equal(60, level, 9);
+    }
+
 }
 
 public class CHPTests
@@ -247,6 +260,13 @@ public class HeatPumpTests
     public void CopTable_LooksUpAndInterpolates(double tvl, double tsole, double expected)
     {
         Assert.Equal(expected, Grid(0).getCOP(tvl, tsole), 9);
+    }
+
+    [Fact]
+    public void CopTable_InterpolatesFractionalEntriesUnrounded()
+    {
+        // Corners 3.4 / 2.4 / 4.4 / 3.4: the cell centre is 3.4, not the rounded 3.
+        Assert.Equal(3.4, Grid(0.4).getCOP(40, 5), 9);
     }
 
 }

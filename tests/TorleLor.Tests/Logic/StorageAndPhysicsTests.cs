@@ -42,6 +42,16 @@ public class LayeredStorageTests
         Assert.Equal(45, new SimulationSSP(0, 20).DoStorage(45, 100, 0, 5));
     }
 
+    [Fact]
+    public void DoStorage_ColdInflowBecomesTheBottomLayer()
+    {
+        // One 9 L layer of 10 °C water into a 60 °C tank of 10 layers stays in the tank as its coldest layer.
+        var tank = new SimulationSSP(90, 60);
+        Assert.Equal(60, tank.DoStorage(10, 0, 100, 9));
+        Assert.Equal(10, tank.get_TbyLayer(1));
+        Assert.Equal(60, tank.get_TbyLayer(2));
+    }
+
 }
 
 public class HeatExchangerTests

@@ -6,6 +6,7 @@ using TorleLor.Shared.Enums;
 using TorleLor.Shared.Resources.TestData;
 using TorleLor.Shared.Results;
 using TorleLor.Shared.Utility;
+using SiMon_Common.DataStructures;
 
 namespace TorleLor.Tests.Shared;
 
@@ -89,5 +90,27 @@ public class WireTypesTests
             };
             Assert.Equal(expected, i.CurrentSimulationTime);
         });
+    }
+
+    [Fact]
+    public void AllDataTypesConfiguration_MonitorContainersCarryTheirOwnModelId()
+    {
+        Assert.All(AllDataTypesSimulationConfiguration.Configuration.Configurations,
+            c => Assert.Equal(c.ModelID, c.MonitorProperties.ModelID));
+    }
+
+    [Fact]
+    public void SerializableType_WithAnUnresolvableArgument_GivesNoType_InsteadOfThrowing()
+    {
+        var type = new SerializableType
+        {
+            HasGenericType = true,
+            BaseType = "System.Collections.Generic.Dictionary",
+            GenericTypes = ["System.String", "Vendor.Unknown.Unit"]
+        };
+
+        Assert.Null(type.Type);
+        Assert.Equal(string.Empty, type.ToReadableString());
+        Assert.Equal(typeof(Dictionary<string, double>), new SerializableType(typeof(Dictionary<string, double>)).Type);
     }
 }

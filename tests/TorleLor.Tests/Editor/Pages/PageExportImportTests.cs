@@ -149,4 +149,26 @@ public class PageExportImportTests : IDisposable
         Assert.Null(export);
         Assert.Contains(_Source.Log.Calls, x => x.StartsWith(zipWithoutData ? "LogWarning: Failed to load item cache" : "LogError"));
     }
+
+    private sealed class ActivityLog(TorleLor.Editor.Interfaces.Services.IEditorActivityLogService service)
+        : TorleLor.Editor.ViewModels.EditorActivityLogViewModel(null!, service)
+    {
+        public string Csv() => CreateActivityLogStringBuilder().ToString();
+    }
+
+    // A message holding a comma and quotes stays one Text column in the exported activity CSV.
+    [Fact]
+    public void ActivityLogCsv_MessageWithCommaAndQuotes_StaysInTheTextColumn()
+    {
+        var (service, fake) = Fake<TorleLor.Editor.Interfaces.Services.IEditorActivityLogService>.Create();
+        fake.Returns["get_Activities"] = new System.Collections.ObjectModel.ObservableCollection<SiMon_Classes.clsDateString>
+            { new("Added \"Roof, south\" to active pages", new DateTime(2024, 1, 31, 14, 25, 0)) };
+
+        var lines = new ActivityLog(service).Csv().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+
+        Assert.Equal("Date,Text", lines[0]);
+        Assert.Equal(2, lines.Length);
+        Assert.StartsWith("2024-01-31 ", lines[1]);
+        Assert.EndsWith(",\"Added \"\"Roof, south\"\" to active pages\"", lines[1]);
+    }
 }

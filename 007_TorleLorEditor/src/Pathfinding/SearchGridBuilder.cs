@@ -241,16 +241,15 @@ public abstract class SearchGridBuilder
     }
 
     /// <summary>
-    /// Returns false when x or y is past the upper bound. Negative coordinates are not checked and
-    /// throw.
+    /// Returns false when x or y is outside the grid.
     /// </summary>
     internal static bool BlockGridCoordinate(int[,] grid, int x, int y, int blockedValue = 0)
     {
         var (rows, columns) = (grid.GetLength(0), grid.GetLength(1));
-        if (x >= rows)
+        if (x < 0 || x >= rows)
             return false;
 
-        if (y >= columns)
+        if (y < 0 || y >= columns)
             return false;
         
         grid[x, y] = blockedValue;

@@ -79,18 +79,11 @@ namespace Logic.VB.HeatPump
             return (COP1 + COP2 + COP3 + COP4) / 4.0;
         }
 
-        private double Interpolate(double x, Point P1, Point P2)
-        {
-            double s = P2.X - P1.X;
-            // Equal X means a zero-width segment, so the first value is returned instead of
-            // dividing by zero.
-            if (s == 0.0) return P1.Y;
-            return P1.Y + ((P2.Y - P1.Y) * (x - P1.X) / s);
-        }
-
         private double Interpolate(double x, double x1, double y1, double x2, double y2)
         {
             double s = x2 - x1;
+            // Equal X means a zero-width segment, so the first value is returned instead of
+            // dividing by zero.
             if (s == 0.0) return y1;
             return y1 + ((y2 - y1) * (x - x1) / s);
         }

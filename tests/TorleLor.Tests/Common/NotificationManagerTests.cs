@@ -63,6 +63,15 @@ public class NotificationManagerTests
         Assert.Equal(["flag off", "no delay"], _Manager.Notifications.Select(x => x.Message));
     }
 
+    [Fact]
+    public async Task NotificationsShownAndHiddenFromManyThreads_AllLeave()
+    {
+        await Task.WhenAll(Enumerable.Range(0, 2000).Select(_ => Task.Run(() =>
+            _Manager.ShowSuccess("saved", "", new TextNotificationArgs { HideAfterMilliseconds = 1 }))));
+
+        await WaitUntil(() => _Manager.Notifications.Count == 0);
+    }
+
     [Theory]
     [InlineData(NotificationManagerInsertDirection.TopToBottom, "second")]
     [InlineData(NotificationManagerInsertDirection.BottomToTop, "first")]

@@ -268,7 +268,7 @@ namespace SiMon_Classes
             int sign = Math.Sign(value);
             // The sign is written apart from the number, e.g. -3 days becomes "- 3 Days" while 3
             // becomes "+ 3 Days".
-            string plusSignString = sign > 0 ? "+" : sign < 0 ? "-" : "";
+            string signString = sign > 0 ? "+" : sign < 0 ? "-" : "";
             double valueAbsolute = Math.Abs(value);
 
             if (valueAbsolute == 0d)
@@ -283,11 +283,11 @@ namespace SiMon_Classes
                 var offsetUnitDescriptionSingularValue = offsetUnitDescription.Substring(startIndex: 0,
                     length: offsetUnitDescription.Length - 1);
 
-                return $"{plusSignString} {valueAbsolute} {offsetUnitDescriptionSingularValue}";
+                return $"{signString} {valueAbsolute} {offsetUnitDescriptionSingularValue}";
             }
             else
             {
-                return $"{plusSignString} {valueAbsolute} {offsetUnitDescription}";
+                return $"{signString} {valueAbsolute} {offsetUnitDescription}";
             }
         }
 

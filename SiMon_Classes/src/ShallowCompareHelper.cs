@@ -19,7 +19,7 @@ namespace SiMon_Classes
 		{
 			Type type = typeof(T);
 			PropertyInfo[] properties = type.GetProperties();
-			List<PropertyInfo> propertiesWithoutShallowEquals = new List<PropertyInfo>();
+			List<PropertyInfo> unequalProperties = new List<PropertyInfo>();
 
 			foreach (PropertyInfo propertyInfo in properties)
 			{
@@ -35,13 +35,13 @@ namespace SiMon_Classes
 
 				if (!AreEqual(value1, value2, shallowAttribute))
 				{
-					propertiesWithoutShallowEquals.Add(propertyInfo);
+					unequalProperties.Add(propertyInfo);
 				}
 			}
 
-			if (propertiesWithoutShallowEquals.Count > 0)
+			if (unequalProperties.Count > 0)
 			{
-				return new UnequalPropertyValueInfo(type, propertiesWithoutShallowEquals);
+				return new UnequalPropertyValueInfo(type, unequalProperties);
 			}
 
 			return new True();
@@ -49,14 +49,7 @@ namespace SiMon_Classes
 
 		private static ShallowEqualPropertyAttribute GetShallowAttribute(PropertyInfo propertyInfo)
 		{
-			var attrib = propertyInfo.GetCustomAttribute<ShallowEqualPropertyAttribute>();
-
-			if (attrib is null)
-			{
-				return null;
-			}
-
-			return attrib as ShallowEqualPropertyAttribute;
+			return propertyInfo.GetCustomAttribute<ShallowEqualPropertyAttribute>();
 		}
 
 		public static bool AreEqual(object item1, object item2, ShallowEqualPropertyAttribute attribute)

@@ -50,10 +50,10 @@ namespace SiMon_Classes
         {
             // Only the first VersionOperator attribute of the constant is used; constants without
             // one give an empty array and are skipped in the table.
-            VersionOperatorAttribute[] fi = EnumConstant.GetType().GetField(EnumConstant.ToString()).GetCustomAttributes(typeof(VersionOperatorAttribute), false).OfType<VersionOperatorAttribute>().ToArray();
+            VersionOperatorAttribute[] attributes = EnumConstant.GetType().GetField(EnumConstant.ToString()).GetCustomAttributes(typeof(VersionOperatorAttribute), false).OfType<VersionOperatorAttribute>().ToArray();
             var operators = new string[] {};
 
-            return fi.Length > 0 ? fi[0].Operators : operators;
+            return attributes.Length > 0 ? attributes[0].Operators : operators;
         }
 
         public static VersionCompareOperator? GetVersionCompareOperator(string operatorValue)

@@ -121,10 +121,10 @@ public class clsMacroMetaData : clsMetaDataBase, IEquatable<clsMacroMetaData>, I
             return false;
         }
 
-        foreach (var ao in Replaces)
+        foreach (var replacement in Replaces)
         {
-            var key = ao.Key;
-            var value = ao.Value;
+            var key = replacement.Key;
+            var value = replacement.Value;
 
             if (other.Replaces.TryGetValue(key, out var otherValue))
             {

@@ -316,7 +316,7 @@ namespace SiMon_Classes
                     string dName = entries[1];
                     string lName = entries[2];
                     //Entries[3] is the password which is ignored at this point.
-                    bool pType = string.Equals(entries[4], "1");
+                    bool isOnline = string.Equals(entries[4], "1");
                     string host = entries[5];
 
                     clsUserProfile profile = new clsUserProfile()
@@ -324,7 +324,7 @@ namespace SiMon_Classes
                         DisplayName = dName,
                         HostIdentifier = host,
                         ProfileGroup = pGroup,
-                        ProfileType = pType ? UserProfileType.Online : UserProfileType.Lokal,
+                        ProfileType = isOnline ? UserProfileType.Online : UserProfileType.Lokal,
                         LoginName = lName
                     };
 
@@ -369,7 +369,7 @@ namespace SiMon_Classes
                     string dName = entries[1];
                     string lName = entries[2];
                     string pw = entries[3];
-                    bool pType = string.Equals(entries[4], "1");
+                    bool isOnline = string.Equals(entries[4], "1");
                     string host = entries[5];
 
                     clsUserProfile profile = new clsUserProfile()
@@ -377,7 +377,7 @@ namespace SiMon_Classes
                         DisplayName = dName,
                         HostIdentifier = host,
                         ProfileGroup = pGroup,
-                        ProfileType = pType ? UserProfileType.Online : UserProfileType.Lokal,
+                        ProfileType = isOnline ? UserProfileType.Online : UserProfileType.Lokal,
                         LoginName = lName
                     };
 

@@ -129,7 +129,7 @@ namespace SiMon_Classes
 				return true;
 			}
 
-			if (dkID == -1337 || dkID == -999)
+			if (dkID == SystemDKID || dkID == -999)
 			{
 				return true;
 			}

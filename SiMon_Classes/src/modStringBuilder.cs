@@ -19,8 +19,8 @@ internal static class modStringBuilder
             var property = itemType.GetProperty(paramName);
             if (property is not null)
             {
-                object vR0 = property.GetValue(item);
-                string paramValue = vR0 is not null ? vR0.ToString() : "";
+                object rawValue = property.GetValue(item);
+                string paramValue = rawValue is not null ? rawValue.ToString() : "";
                 var formattedParamValue = string.IsNullOrWhiteSpace(paramValue) ? "<no value>" : paramValue;
                 resultBuilder.AppendFormat(paramValueFormat, paramName, formattedParamValue).AppendLine();
             }

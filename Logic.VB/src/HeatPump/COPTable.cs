@@ -134,12 +134,12 @@ namespace Logic.VB.HeatPump
                             // Distance is measured from the query rounded to integers, so for a
                             // fractional query, ties and the nearest point can differ from the
                             // unrounded position.
-                            double thisminLO = euclid(new Point((int)Math.Round(TVL), (int)Math.Round(TSole)), new Point(item.Key, item1.Key));
+                            double thisminLU = euclid(new Point((int)Math.Round(TVL), (int)Math.Round(TSole)), new Point(item.Key, item1.Key));
                             // Strict less-than keeps the first point found among equal distances,
                             // so the dictionary's enumeration order settles ties.
-                            if (thisminLO < minLU)
+                            if (thisminLU < minLU)
                             {
-                                minLU = thisminLO;
+                                minLU = thisminLU;
                                 LU.X = item.Key;
                                 LU.Y = item1.Key;
                             }
@@ -172,10 +172,10 @@ namespace Logic.VB.HeatPump
                         }
                         if (item1.Key >= TSole)
                         {
-                            double thisminLO = euclid(new Point((int)Math.Round(TVL), (int)Math.Round(TSole)), new Point(item.Key, item1.Key));
-                            if (thisminLO < minRO)
+                            double thisminRO = euclid(new Point((int)Math.Round(TVL), (int)Math.Round(TSole)), new Point(item.Key, item1.Key));
+                            if (thisminRO < minRO)
                             {
-                                minRO = thisminLO;
+                                minRO = thisminRO;
                                 RO.X = item.Key;
                                 RO.Y = item1.Key;
                             }

@@ -48,13 +48,13 @@ public class SimulationSSP
 		// 26 layers. The list gets one more entry than that, because lookups only ever use indices
 		// 1..count.
 		long? roundedVolume = ((!newVolume.HasValue) ? ((long?)null) : new long?(checked((long)Math.Round(newVolume.GetValueOrDefault()))));
-		long? layersByVolume = ((!roundedVolume.HasValue) ? ((long?)null) : new long?(roundedVolume.GetValueOrDefault() / 10));
+		long? layersByVolume = ((!roundedVolume.HasValue) ? ((long?)null) : new long?(roundedVolume.GetValueOrDefault() / _MinLProSchicht));
 		long? layerCount = ((!layersByVolume.HasValue) ? ((long?)null) : new long?(checked(layersByVolume.GetValueOrDefault() + 1)));
 		// A huge volume throws OverflowException here, before the cap of 1000 is applied.
 		_ASchichten = checked((int)layerCount.Value);
-		if (_ASchichten > 1000)
+		if (_ASchichten > _MaxCountSchichten)
 		{
-			_ASchichten = 1000;
+			_ASchichten = _MaxCountSchichten;
 		}
 		StorageVolume = newVolume.Value;
 		int lastLayer = _ASchichten;
@@ -77,12 +77,12 @@ public class SimulationSSP
 			newVolume = 1000.0;
 		}
 		long? roundedVolume = ((!newVolume.HasValue) ? ((long?)null) : new long?(checked((long)Math.Round(newVolume.GetValueOrDefault()))));
-		long? layersByVolume = ((!roundedVolume.HasValue) ? ((long?)null) : new long?(roundedVolume.GetValueOrDefault() / 10));
+		long? layersByVolume = ((!roundedVolume.HasValue) ? ((long?)null) : new long?(roundedVolume.GetValueOrDefault() / _MinLProSchicht));
 		long? layerCount = ((!layersByVolume.HasValue) ? ((long?)null) : new long?(checked(layersByVolume.GetValueOrDefault() + 1)));
 		_ASchichten = checked((int)layerCount.Value);
-		if (_ASchichten > 1000)
+		if (_ASchichten > _MaxCountSchichten)
 		{
-			_ASchichten = 1000;
+			_ASchichten = _MaxCountSchichten;
 		}
 		if (!Tinit.HasValue)
 		{

@@ -753,7 +753,7 @@ namespace Logic.VB.PhotovoltaicModule
                     month += 12;
                 }
                 double A = Math.Floor((double)year / 100);
-                double B = 2 - A + Math.Floor((double)A / 4);
+                double B = 2 - A + Math.Floor(A / 4);
                 double C = Math.Floor(365.25 * (year + 4716)) + Math.Floor(30.6001 * (month + 1)) + day + B - 1524.5;
                 double D = (hour) / 24.0 + (minute) / 60.0 / 24.0 + (second) / 60.0 / 60.0 / 24.0;
                 // timezone is in hours; subtracting it turns a local time into UT. The DateTime
@@ -797,8 +797,8 @@ namespace Logic.VB.PhotovoltaicModule
                 // The check runs against the time of day given by time on that date, so a switch
                 // to or from daylight saving earlier that same day is seen.
                 double mins = timezone.IsDaylightSavingTime(day.AddDays(time)) ? 60.0 : 0; //Adjust DST (dependend of date in year)
-                double minutes = mins / 60.0 / 24.0;
-                result = (JD) + (time) + minutes;
+                double dstDayFraction = mins / 60.0 / 24.0;
+                result = (JD) + (time) + dstDayFraction;
             }
             catch (Exception ex)
             {

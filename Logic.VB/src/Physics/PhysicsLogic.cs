@@ -92,31 +92,29 @@ namespace Logic.VB.Physics
         /// <param name="T_Kalt_Aus">Ausgangstemperatur Kalt</param>
         public static void WaermetauscherGleichstrom(double T_Warm_Ein, double T_Kalt_Ein, double m_warm, double m_kalt, double c_warm, double c_kalt, double A_ges, double k, ref double T_Warm_Aus, ref double T_Kalt_Aus)
         {
-            // This name holds the cold-side product m_kalt·c_kalt, while vol_kalt_h_spezWk_dichte
-            // below holds the warm-side product. The formulas depend on this assignment.
-            double vol_warm_h_spezWk_dichte = m_kalt * c_kalt;
+            double mc_kalt = m_kalt * c_kalt;
             // If either side's product is 0, the method returns with T_Warm_Aus and T_Kalt_Aus
             // unchanged, so callers keep whatever values they passed in.
-            if (vol_warm_h_spezWk_dichte == 0) return;
+            if (mc_kalt == 0) return;
 
-            double vol_kalt_h_spezWk_dichte = m_warm * c_warm;
-            if (vol_kalt_h_spezWk_dichte == 0) return;
+            double mc_warm = m_warm * c_warm;
+            if (mc_warm == 0) return;
 
 
             double Tdiff12 = T_Warm_Ein - T_Kalt_Ein;
 
 
-            // Parallel flow: the exponent is -(1 + R)·k·A / C_warm, where R = C_warm / C_kalt.
+            // Parallel flow: the exponent is -(1 + R)·k·A / mc_warm, where R = mc_warm / mc_kalt.
             // With k·A = 0 it is 1, and both outlets equal their inlets.
-            double exp = Math.Exp(-(1 + vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte) * k * A_ges / vol_kalt_h_spezWk_dichte);
+            double exp = Math.Exp(-(1 + mc_warm / mc_kalt) * k * A_ges / mc_warm);
             // The fraction of the inlet difference the warm side loses. It never exceeds 1 / (1 +
             // R), so both outlets approach a common temperature but never cross.
-            double exp2 = (1 - exp) / (1 + vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte);
+            double exp2 = (1 - exp) / (1 + mc_warm / mc_kalt);
 
             T_Warm_Aus = T_Warm_Ein - exp2 * Tdiff12;
             // Energy balance: the cold side gains R times the warm side's drop. For example, R = 1
             // and a warm drop of 10 K gives a cold rise of 10 K.
-            T_Kalt_Aus = T_Kalt_Ein + vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte * (T_Warm_Ein - T_Warm_Aus);
+            T_Kalt_Aus = T_Kalt_Ein + mc_warm / mc_kalt * (T_Warm_Ein - T_Warm_Aus);
         }
 
         /// <summary>
@@ -138,10 +136,10 @@ namespace Logic.VB.Physics
         {
             // Volume times density is passed on as the mass. The mass overload then applies c_warm
             // and c_kalt.
-            double vol_kalt_h_spezWk_dichte = vol_kalt * dichte_kalt;
-            double vol_warm_h_spezWk_dichte = vol_warm * dichte_warm;
+            double m_kalt = vol_kalt * dichte_kalt;
+            double m_warm = vol_warm * dichte_warm;
 
-            WaermetauscherGleichstrom(T_Warm_Ein, T_Kalt_Ein, vol_warm_h_spezWk_dichte, vol_kalt_h_spezWk_dichte, c_warm, c_kalt, A_ges, k, ref T_Warm_Aus, ref T_Kalt_Aus);
+            WaermetauscherGleichstrom(T_Warm_Ein, T_Kalt_Ein, m_warm, m_kalt, c_warm, c_kalt, A_ges, k, ref T_Warm_Aus, ref T_Kalt_Aus);
         }
 
 
@@ -160,26 +158,26 @@ namespace Logic.VB.Physics
         /// <param name="T_Kalt_Aus">Gerechnete Ausgangstemperatur Kalt</param>
         public static void WaermetauscherGegenstrom(double T_Warm_Ein, double T_Kalt_Ein, double m_warm, double m_kalt, double c_warm, double c_kalt, double A_ges, double k, ref double T_Warm_Aus, ref double T_Kalt_Aus)
         {
-            double vol_warm_h_spezWk_dichte = m_kalt * c_kalt;
-            if (vol_warm_h_spezWk_dichte == 0) return;
+            double mc_kalt = m_kalt * c_kalt;
+            if (mc_kalt == 0) return;
 
-            double vol_kalt_h_spezWk_dichte = m_warm * c_warm;
-            if (vol_kalt_h_spezWk_dichte == 0) return;
+            double mc_warm = m_warm * c_warm;
+            if (mc_warm == 0) return;
 
             double Tdiff12 = T_Warm_Ein - T_Kalt_Ein;
 
-            // Counter flow: the exponent is -(1 - R)·k·A / C_warm. When R is exactly 1, exp is 1
-            // and the next line uses the limit (k·A / C_warm) / (1 + k·A / C_warm) instead of 0/0.
-            double exp = Math.Exp(-(1 - vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte) * k * A_ges / vol_kalt_h_spezWk_dichte);
+            // Counter flow: the exponent is -(1 - R)·k·A / mc_warm. When R is exactly 1, exp is 1
+            // and the next line uses the limit (k·A / mc_warm) / (1 + k·A / mc_warm) instead of 0/0.
+            double exp = Math.Exp(-(1 - mc_warm / mc_kalt) * k * A_ges / mc_warm);
             // For R < 1 and a large k·A, exp tends to 0 and exp2 tends to 1, so the warm outlet
             // approaches the cold inlet.
-            double exp2 = vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte == 1
-                ? k * A_ges / vol_kalt_h_spezWk_dichte / (1 + k * A_ges / vol_kalt_h_spezWk_dichte)
-                : (1 - exp) / (1 - vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte * exp);
+            double exp2 = mc_warm / mc_kalt == 1
+                ? k * A_ges / mc_warm / (1 + k * A_ges / mc_warm)
+                : (1 - exp) / (1 - mc_warm / mc_kalt * exp);
 
             T_Warm_Aus = T_Warm_Ein - exp2 * Tdiff12;
             // The same energy balance as in parallel flow: the cold rise is R times the warm drop.
-            T_Kalt_Aus = T_Kalt_Ein + vol_kalt_h_spezWk_dichte / vol_warm_h_spezWk_dichte * (T_Warm_Ein - T_Warm_Aus);
+            T_Kalt_Aus = T_Kalt_Ein + mc_warm / mc_kalt * (T_Warm_Ein - T_Warm_Aus);
         }
 
 
@@ -202,10 +200,10 @@ namespace Logic.VB.Physics
         {
             // The masses are formed from volume and density, in the same argument order as the
             // mass overload expects.
-            double vol_warm_h_spezWk_dichte = vol_warm * dichte_warm;
-            double vol_kalt_h_spezWk_dichte = vol_kalt * dichte_kalt;
+            double m_warm = vol_warm * dichte_warm;
+            double m_kalt = vol_kalt * dichte_kalt;
 
-            WaermetauscherGegenstrom(T_Warm_Ein, T_Kalt_Ein, vol_warm_h_spezWk_dichte, vol_kalt_h_spezWk_dichte, c_warm, c_kalt, A_ges, k, ref T_Warm_Aus, ref T_Kalt_Aus);
+            WaermetauscherGegenstrom(T_Warm_Ein, T_Kalt_Ein, m_warm, m_kalt, c_warm, c_kalt, A_ges, k, ref T_Warm_Aus, ref T_Kalt_Aus);
         }
     }
 }

@@ -45,20 +45,20 @@ public class ProfileStringService : IProfileStringService
 		var port = 80;
 		var groups = match.Groups;
 
-		if (groups.TryGetValue("loginname", out var loginnameGroup) && loginnameGroup?.Value is { } v1)
+		if (groups.TryGetValue("loginname", out var loginnameGroup) && loginnameGroup?.Value is { } loginnameValue)
 		{
-			loginname = v1;
+			loginname = loginnameValue;
 		}
 
-		if (groups.TryGetValue("hostname", out var hostnameGroup) && hostnameGroup?.Value is { } v2)
+		if (groups.TryGetValue("hostname", out var hostnameGroup) && hostnameGroup?.Value is { } hostnameValue)
 		{
-			hostname = v2;
+			hostname = hostnameValue;
 		}
 
-		if (groups.TryGetValue("profiletype", out var profiletypeGroup) && profiletypeGroup?.Value is { } v3)
+		if (groups.TryGetValue("profiletype", out var profiletypeGroup) && profiletypeGroup?.Value is { } profiletypeValue)
 		{
 			// A captured type can only be "0" or "1", so anything other than "1" means Monitoring.
-			profiletype = v3 switch
+			profiletype = profiletypeValue switch
 			{
 				"1" => UserProfileType.Administration,
 				_ => UserProfileType.Monitoring,
@@ -67,9 +67,9 @@ public class ProfileStringService : IProfileStringService
 
 
 		// A digit run too long for int makes TryParse fail, and port stays 80.
-		if (groups.TryGetValue("port", out var portGroup) && portGroup?.Value is { } v4 && int.TryParse(v4, out var variable))
+		if (groups.TryGetValue("port", out var portGroup) && portGroup?.Value is { } portValue && int.TryParse(portValue, out var parsedPort))
 		{
-			port = variable;
+			port = parsedPort;
 		}
 
 

@@ -22,10 +22,10 @@ public class SqlServerInitScriptBuilder
 	private string _AdminUsername = "";
 	private string _AdminPassword = "";
 
-	private const string _MasterTable = "master";
-	private const string _ConfigTable = "simonc";
-	private const string _HistoryTable = "simonh";
-	private const string _DataTable = "simond";
+	private const string _MasterDatabase = "master";
+	private const string _ConfigDatabase = "simonc";
+	private const string _HistoryDatabase = "simonh";
+	private const string _DataDatabase = "simond";
 
 	public SqlServerInitScriptBuilder()
 	{
@@ -62,21 +62,21 @@ public class SqlServerInitScriptBuilder
 			return new ErrorData("Set admin password").AsError();
 
 
-		builder.UseDB(_MasterTable);
+		builder.UseDB(_MasterDatabase);
 		builder.CreateSystemUser(adminUser, adminPassword);
 
 		// CreateDatabase ends with USE of the new database, which is why master is selected again
 		// before each next database is created.
-		builder.CreateDatabase(_ConfigTable);
+		builder.CreateDatabase(_ConfigDatabase);
 
-		builder.UseDB(_MasterTable);
-		builder.CreateDatabase(_HistoryTable);
+		builder.UseDB(_MasterDatabase);
+		builder.CreateDatabase(_HistoryDatabase);
 
-		builder.UseDB(_MasterTable);
-		builder.CreateDatabase(_DataTable);
+		builder.UseDB(_MasterDatabase);
+		builder.CreateDatabase(_DataDatabase);
 
 		// Leaves the session in master once the script has finished.
-		builder.UseDB(_MasterTable);
+		builder.UseDB(_MasterDatabase);
 
 		return builder.ToString().AsSuccess();
 	}

@@ -507,14 +507,14 @@ public abstract class SearchGridBuilder
         
         if (dataKonfigInput is not null)
         {
-            var result = GetExclusionForIOs(dataKonfigInput, item, itemSpace);
-            exclusions.Add(result);
+            var inputExclusion = GetExclusionForIOs(dataKonfigInput, item, itemSpace);
+            exclusions.Add(inputExclusion);
         }
 
         if (dataKonfigOutput is not null)
         {
-            var result2 = GetExclusionForIOs(dataKonfigOutput, item, itemSpace);
-            exclusions.Add(result2);
+            var outputExclusion = GetExclusionForIOs(dataKonfigOutput, item, itemSpace);
+            exclusions.Add(outputExclusion);
         }
 
         return exclusions;

@@ -40,8 +40,8 @@ public class DockerMsSqlServerDatabaseContainerBuilder : DockerDatabaseContainer
     {
         // Both variable names are set to the same value so either one the image reads gets the
         // password.
-        this.SetEnvironmentVariable("SA_PASSWORD", password);
-        this.SetEnvironmentVariable("MSSQL_SA_PASSWORD", password);
+        this.SetEnvironmentVariable(DockerConstants.SQLServer.ENV_SA_Password, password);
+        this.SetEnvironmentVariable(DockerConstants.SQLServer.ENV_SA_Password_Alternative, password);
         return this;
     }
 
@@ -49,25 +49,25 @@ public class DockerMsSqlServerDatabaseContainerBuilder : DockerDatabaseContainer
     {
         // 1433 is the container-side SQL Server port; only the host side changes, and this
         // replaces the default binding.
-        this.SetPortBinding(1433, databasePort, "localhost");
+        this.SetPortBinding(DockerConstants.SQLServer.Port, databasePort, "localhost");
         return this;
     }
 
     public DockerMsSqlServerDatabaseContainerBuilder SetDefaultDatabasePort()
     {
-        this.SetPortBinding(1433, 1433, "localhost");
+        this.SetPortBinding(DockerConstants.SQLServer.Port, DockerConstants.SQLServer.Port, "localhost");
         return this;
     }
 
     public DockerMsSqlServerDatabaseContainerBuilder SetDataVolume(string hostPath)
     {
-        this.SetVolume("/var/opt/mssql/data", hostPath, false);
+        this.SetVolume(DockerConstants.SQLServer.DataVolumePath, hostPath, false);
         return this;
     }
 
     public DockerMsSqlServerDatabaseContainerBuilder SetScriptVolume(string hostPath, bool removeWhenContainerIsRemoved = false)
     {
-        this.SetVolume("/var/sqlscripts", hostPath, removeWhenContainerIsRemoved);
+        this.SetVolume(DockerConstants.SQLServer.ScriptsVolumePath, hostPath, removeWhenContainerIsRemoved);
         return this;
     }
 }

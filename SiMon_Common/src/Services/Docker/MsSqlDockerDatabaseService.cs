@@ -261,7 +261,7 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
         containerInformation.ContainerName = data.ContainerName;
         // 1433 is the SQL Server port inside the container. The host port is stored only when that
         // container port was mapped.
-        if (data.PortBindings.TryGetValue(1433, out var port))
+        if (data.PortBindings.TryGetValue(DockerConstants.SQLServer.Port, out var port))
         {
             containerInformation.ContainerPort = port.HostPort;
         }
@@ -269,7 +269,7 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
         containerInformation.Password = _CurrentPassword;
 
         var saPassword = string.Empty;
-        if (data.EnvironmentVariables.TryGetValue("SA_PASSWORD", out var envData))
+        if (data.EnvironmentVariables.TryGetValue(DockerConstants.SQLServer.ENV_SA_Password, out var envData))
         {
             if (!string.IsNullOrWhiteSpace(envData.Data))
             {
@@ -360,7 +360,7 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
         commandBuilder.AppendSwitch("-No");
         // This path is inside the container. The host script directory must be mounted there for
         // this to work.
-        commandBuilder.AppendProperty("-i", $"/var/sqlscripts/init-db.sql");
+        commandBuilder.AppendProperty("-i", $"{DockerConstants.SQLServer.ScriptsVolumePath}/{DockerConstants.SQLServer.InitDBScriptName}");
 
         var runScriptCommand = commandBuilder.GetCommand();
         System.Diagnostics.Trace.TraceInformation("Running init script in container " + activeContainerID);
@@ -433,7 +433,7 @@ public class MsSqlDockerDatabaseService : IMsSqlDockerDatabaseService
             return new ErrorData("Script directory 'scriptPath' does not exist").AsError();
 
         // - Create init-db-script
-        var scriptPath = System.IO.Path.Combine(scriptDirectory, "init-db.sql");
+        var scriptPath = System.IO.Path.Combine(scriptDirectory, DockerConstants.SQLServer.InitDBScriptName);
         SqlServerInitScriptBuilder initScriptBuilder = new SqlServerInitScriptBuilder();
         var initScriptResult = initScriptBuilder
             .SetAdminUser(loginname)

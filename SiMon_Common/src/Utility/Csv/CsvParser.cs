@@ -178,8 +178,8 @@ public static class CsvParser
         // lines, so they match the file lines one to one.
         foreach (var (fileLine, lineIndex) in fileLines.Select((x, i) => (x, i)))
         {
-            var result2 = ParseDateTimeDoubleLine(fileLine, separator, datetimeIndex, valueIndex, formatProvider);
-            if (result2.TryPickT0(out var value, out var lineWithIssue))
+            var lineResult = ParseDateTimeDoubleLine(fileLine, separator, datetimeIndex, valueIndex, formatProvider);
+            if (lineResult.TryPickT0(out var value, out var lineWithIssue))
             {
                 var timestamp = value.Timestamp;
                 if (timestamp < earliestDate) earliestDate = timestamp;

@@ -266,7 +266,7 @@ namespace TorleLor.Client.Library
         /// </summary>
         public Bootstrapper AddEditorServicesIfMissing()
         {
-            // 2) Only add if not already registered
+            // Only add if not already registered
             if (!ServiceCollection.Any(x => x.ServiceType == typeof(ICacheService)))
                 AddWithEmptyImplementation<ICacheService, EmptyCacheService>(ServiceLifetime.Singleton);
 
@@ -310,7 +310,7 @@ namespace TorleLor.Client.Library
         public Bootstrapper AddModalDialogControllerViewModelIfMissing<T>()
             where T : class, IModalDialogControllerViewModel
         {
-            // 2) Only add if not already registered
+            // Only add if not already registered
             if (ServiceCollection.Any(x => x.ServiceType == typeof(IModalDialogControllerViewModel)))
                 return this;
 
@@ -321,7 +321,7 @@ namespace TorleLor.Client.Library
         public Bootstrapper AddPageServiceIfMissing<T>()
             where T : class, IPageService
         {
-            // 2) Only add if not already registered
+            // Only add if not already registered
             if (ServiceCollection.Any(x => x.ServiceType == typeof(IPageService)))
                 return this;
 
@@ -332,7 +332,7 @@ namespace TorleLor.Client.Library
         public Bootstrapper AddItemFinderServiceIfMissing<T>()
             where T : class, IEditorItemFinderService
         {
-            // 2) Only add if not already registered
+            // Only add if not already registered
             if (ServiceCollection.Any(x => x.ServiceType == typeof(IEditorItemFinderService)))
                 return this;
 

@@ -5,13 +5,12 @@
 using Microsoft.AspNetCore.WebUtilities;
 using TorleLor.Client.Library.Services.Api;
 using System.Net.Http.Json;
-using Any = System.Object;
 
 namespace TorleLor.Client.Library.Extensions
 {
     public static class RouteResultExtensions
     {
-        public static RouteResult AddJsonContent(this RouteResult result, Any content)
+        public static RouteResult AddJsonContent(this RouteResult result, object content)
         {
             var jsonContent = JsonContent.Create(content);
             return AddJsonContent(result, jsonContent);

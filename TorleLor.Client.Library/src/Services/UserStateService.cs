@@ -69,7 +69,7 @@ public class UserStateService : IUserStateService
         ConfigurationStorage = _ModelConfigurationStorageService.GetConfigurationManagerWithoutCaching(simulation, configurationDto);
         IsConfigurationSelected = true;
         RaiseStatusChanged();
-        RaiseSimulationChanged(SelectedSimulation, configurationDto);
+        RaiseConfigurationChanged(SelectedSimulation, configurationDto);
     }
     
     /// <summary>
@@ -97,7 +97,7 @@ public class UserStateService : IUserStateService
         ConfigurationStorage = null;
         IsConfigurationSelected = false;
         RaiseStatusChanged();
-        RaiseSimulationChanged(SelectedSimulation, null);
+        RaiseConfigurationChanged(SelectedSimulation, null);
     }
     
     /// <summary>
@@ -174,7 +174,7 @@ public class UserStateService : IUserStateService
         ActiveSimulationChanged?.Invoke(this, new SimulationSelectionEventArgs(simulation));
     }
     
-    private void RaiseSimulationChanged(SimulationInfo? simulation, SimulationConfigurationDto? configuration)
+    private void RaiseConfigurationChanged(SimulationInfo? simulation, SimulationConfigurationDto? configuration)
     {
         ActiveConfigurationChanged?.Invoke(this, new SimulationSelectionEventArgs(simulation, configuration));
     }

@@ -37,8 +37,7 @@ public class AuthApiService: ApiMessageService, IAuthApiService {
             var response = await Client.SendAsync(message);
 
             if (!response.IsSuccessStatusCode) {
-                var error = await HandleFailedRequest(response);
-                return error;
+                return await HandleFailedRequest(response);
             }
 
             // An empty success body yields NoContent with an empty message, which keeps it apart

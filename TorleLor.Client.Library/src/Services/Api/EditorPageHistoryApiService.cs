@@ -35,8 +35,7 @@ namespace TorleLor.Client.Library.Services.Api
                 var response = await SendMessage(message);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var error = await HandleFailedRequest(response);
-                    return error;
+                    return await HandleFailedRequest(response);
                 }
 
                 if (response.HasNoContent())
@@ -76,8 +75,7 @@ namespace TorleLor.Client.Library.Services.Api
                 var response = await SendMessage(message);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var error = await HandleFailedRequest(response);
-                    return error;
+                    return await HandleFailedRequest(response);
                 }
 
                 if (response.HasNoContent())
@@ -117,8 +115,7 @@ namespace TorleLor.Client.Library.Services.Api
                 var response = await SendMessage(message);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var error = await HandleFailedRequest(response);
-                    return error;
+                    return await HandleFailedRequest(response);
                 }
                 
                 if(response.HasNoContent())

@@ -82,8 +82,7 @@ namespace TorleLor.Client.Library.Services.Api
                 
                 if (!response.IsSuccessStatusCode)
                 {
-                    var statusCodeResult = await HandleFailedRequest(response);
-                    return statusCodeResult;
+                    return await HandleFailedRequest(response);
                 }
 
                 var collection = await response.Content.ReadFromJsonAsync<System.Collections.Generic.List<DataReaderDTO>>();
@@ -118,8 +117,7 @@ namespace TorleLor.Client.Library.Services.Api
 
                 if (!response.IsSuccessStatusCode)
                 {
-                    var statusCodeResult = await HandleFailedRequest(response);
-                    return statusCodeResult;
+                    return await HandleFailedRequest(response);
                 }
 
                 var imageBytes = await response.Content.ReadAsByteArrayAsync();

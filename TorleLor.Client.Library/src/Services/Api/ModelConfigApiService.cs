@@ -29,8 +29,7 @@ namespace TorleLor.Client.Library.Services.Api
                 var response = await SendMessage(message);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var Error = await HandleFailedRequest(response); ;
-                    return Error;
+                    return await HandleFailedRequest(response);
                 }
 
                 // An empty body is checked before parsing, because reading JSON from an empty
@@ -63,8 +62,7 @@ namespace TorleLor.Client.Library.Services.Api
                 var response = await SendMessage(message);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var Error = await HandleFailedRequest(response); ;
-                    return Error;
+                    return await HandleFailedRequest(response);
                 }
 
                 if (response.HasNoContent()) return new NoContent("Found no elements");

@@ -74,8 +74,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
             var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
-                var error = await HandleFailedRequest(response);
-                return error;
+                return await HandleFailedRequest(response);
             }
 
             if (response.HasNoContent())
@@ -110,8 +109,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
             var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
-                var error = await HandleFailedRequest(response);
-                return error;
+                return await HandleFailedRequest(response);
             }
             if (response.HasNoContent())
                 return new NoContent($"Found no simulation definition for id '{id.ToString()}'");
@@ -143,8 +141,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
             var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
-                var error = await HandleFailedRequest(response);
-                return error;
+                return await HandleFailedRequest(response);
             }
             if (response.HasNoContent())
                 return new NoContent("Create returned no content");
@@ -174,8 +171,7 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
             var response = await SendMessage(message, authenticate: true);
             if (!response.IsSuccessStatusCode)
             {
-                var error = await HandleFailedRequest(response);
-                return error;
+                return await HandleFailedRequest(response);
             }
             if (response.HasNoContent())
                 return RequestResult(response);

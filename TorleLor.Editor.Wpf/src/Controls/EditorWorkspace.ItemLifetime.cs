@@ -404,12 +404,12 @@ public partial class EditorWorkspace : EditorItemBase, IEditorWorkspace
     private static CircleCollider GetEraserCircle(System.Windows.Shapes.Ellipse eraser)
     {
         var margin = eraser.Margin;
-        var top = margin.Left;
-        var left = margin.Top;
+        var left = margin.Left;
+        var top = margin.Top;
         var width = eraser.Width;
         var radius = width / 2;
-        var xpos = top + radius;
-        var ypos = left + radius;
+        var xpos = left + radius;
+        var ypos = top + radius;
         
         return new CircleCollider(xpos, ypos, radius);
     }

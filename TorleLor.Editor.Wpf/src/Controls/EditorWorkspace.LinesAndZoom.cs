@@ -676,35 +676,33 @@ namespace TorleLor.Editor.Controls
 			foreach (var macroItem in macros)
 			{
 				var macroData = macroItem.Value;
-				// minX and maxX are filled from the data Y values and minY and maxY from the X
-				// values; the center calculation below swaps them back.
-				if (!minX.HasValue || minX.Value > macroData.Y)
-					minX = macroData.Y;
+				if (!minY.HasValue || minY.Value > macroData.Y)
+					minY = macroData.Y;
 
-				if (!maxX.HasValue || maxX.Value < macroData.Y)
-					maxX = macroData.Y;
+				if (!maxY.HasValue || maxY.Value < macroData.Y)
+					maxY = macroData.Y;
 
-				if (!minY.HasValue || minY.Value > macroData.X)
-					minY = macroData.X;
+				if (!minX.HasValue || minX.Value > macroData.X)
+					minX = macroData.X;
 
-				if (!maxY.HasValue || maxY.Value < macroData.X)
-					maxY = macroData.X;
+				if (!maxX.HasValue || maxX.Value < macroData.X)
+					maxX = macroData.X;
 			}
 
 			foreach (var dkItem in dks)
 			{
 				var dkData = dkItem.Value;
-				if (!minX.HasValue || minX.Value > dkData.Y)
-					minX = dkData.Y;
+				if (!minY.HasValue || minY.Value > dkData.Y)
+					minY = dkData.Y;
 
-				if (!maxX.HasValue || maxX.Value < dkData.Y)
-					maxX = dkData.Y;
+				if (!maxY.HasValue || maxY.Value < dkData.Y)
+					maxY = dkData.Y;
 
-				if (!minY.HasValue || minY.Value > dkData.X)
-					minY = dkData.X;
+				if (!minX.HasValue || minX.Value > dkData.X)
+					minX = dkData.X;
 
-				if (!maxY.HasValue || maxY.Value < dkData.X)
-					maxY = dkData.X;
+				if (!maxX.HasValue || maxX.Value < dkData.X)
+					maxX = dkData.X;
 			}
 
 			// Ermittle Standardwerte
@@ -715,8 +713,8 @@ namespace TorleLor.Editor.Controls
 			maxY ??= 300d;
 
 			// Berechne Zentrum
-			var x = minY.Value + (maxY.Value - minY.Value) / 2;
-			var y = minX.Value + (maxX.Value - minX.Value) / 2;
+			var x = minX.Value + (maxX.Value - minX.Value) / 2;
+			var y = minY.Value + (maxY.Value - minY.Value) / 2;
 			var point = new Point(x, y);
 
 			// The view always ends at a scale of 0.8, whatever zoom was active before.

@@ -91,9 +91,9 @@ namespace TorleLor.Editor.Controls
             if (messenger == null)
                 return;
 
-            var hasTowEditorBars = CurrentEditorModeExtensions.HasSecondEditorBar(value);
+            var hasTwoEditorBars = CurrentEditorModeExtensions.HasSecondEditorBar(value);
 
-            messenger.Send(new ChangeFlyoutMarginMessage(this, hasTowEditorBars));
+            messenger.Send(new ChangeFlyoutMarginMessage(this, hasTwoEditorBars));
         }
 
         /// <summary>

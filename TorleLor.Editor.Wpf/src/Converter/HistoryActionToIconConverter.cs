@@ -13,29 +13,27 @@ namespace TorleLor.Editor.Converter
             // Anything that is not a HistoryEditorAction, including null, shows no icon.
             if (value is not HistoryEditorAction historyAction) return PackIconForkAwesomeKind.None;
 
-            // The action is matched by its integer value, so renumbering HistoryEditorAction
-            // silently changes which icon appears.
-            return (int)historyAction switch
+            return historyAction switch
             {
-                1 => PackIconForkAwesomeKind.None,
-                2 => (PackIconForkAwesomeKind)272,
-                3 => (PackIconForkAwesomeKind)209,
-                4 => (PackIconForkAwesomeKind)521,
-                5 => (PackIconForkAwesomeKind)194,
-                17 => (PackIconForkAwesomeKind)510,
-                18 => (PackIconForkAwesomeKind)510,
-                9 => (PackIconForkAwesomeKind)272,
-                10 => (PackIconForkAwesomeKind)209,
-                11 => (PackIconForkAwesomeKind)521,
-                12 => (PackIconForkAwesomeKind)194,
-                13 => (PackIconForkAwesomeKind)715,
-                15 => (PackIconForkAwesomeKind)715,
-                16 => (PackIconForkAwesomeKind)440,
-                6 => (PackIconForkAwesomeKind)279,
-                7 => (PackIconForkAwesomeKind)279,
-                8 => (PackIconForkAwesomeKind)279,
-                14 => (PackIconForkAwesomeKind)243,
-                19 => (PackIconForkAwesomeKind)269,
+                HistoryEditorAction.Unknown => PackIconForkAwesomeKind.None,
+                HistoryEditorAction.AddedFunction => (PackIconForkAwesomeKind)272,
+                HistoryEditorAction.AddedVariable => (PackIconForkAwesomeKind)209,
+                HistoryEditorAction.AddedAnnotation => (PackIconForkAwesomeKind)521,
+                HistoryEditorAction.AddedConnection => (PackIconForkAwesomeKind)194,
+                HistoryEditorAction.CopyAndPaste => (PackIconForkAwesomeKind)510,
+                HistoryEditorAction.CutAndPaste => (PackIconForkAwesomeKind)510,
+                HistoryEditorAction.RemovedFunction => (PackIconForkAwesomeKind)272,
+                HistoryEditorAction.RemovedVariable => (PackIconForkAwesomeKind)209,
+                HistoryEditorAction.RemovedAnnotation => (PackIconForkAwesomeKind)521,
+                HistoryEditorAction.RemovedConnection => (PackIconForkAwesomeKind)194,
+                HistoryEditorAction.RemovedMultipleItemsInSelection => (PackIconForkAwesomeKind)715,
+                HistoryEditorAction.RemovedMultipleItemsByClearingAll => (PackIconForkAwesomeKind)715,
+                HistoryEditorAction.MovedItemsByDragging => (PackIconForkAwesomeKind)440,
+                HistoryEditorAction.AddedMultipleItems => (PackIconForkAwesomeKind)279,
+                HistoryEditorAction.AddedMultipleItemsDuringInitialisation => (PackIconForkAwesomeKind)279,
+                HistoryEditorAction.AddedMultipleConnectionsDuringInitialisation => (PackIconForkAwesomeKind)279,
+                HistoryEditorAction.RemovedMultipleItemsByErasing => (PackIconForkAwesomeKind)243,
+                HistoryEditorAction.Save => (PackIconForkAwesomeKind)269,
                 _ => PackIconForkAwesomeKind.None,
             };
         }

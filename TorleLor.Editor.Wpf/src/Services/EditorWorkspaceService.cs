@@ -303,8 +303,8 @@ public class EditorWorkspaceService : ObservableRecipient,
   public List<DataKonfigTriggerMacro> GetTriggerMacros(EditorItemCache itemCache)
   {
     var serviceManager = new EditorItemCacheManagerWpf(itemCache);
-    var resultEvalutor = new EditorResultEvaluator(_PrinomexCache, serviceManager);
-    return resultEvalutor.CreateCustomTriggerMacroData();
+    var resultEvaluator = new EditorResultEvaluator(_PrinomexCache, serviceManager);
+    return resultEvaluator.CreateCustomTriggerMacroData();
   }
 
   /// <summary>

@@ -101,9 +101,9 @@ public class EditorWorkspaceHistory(IEditorWorkspace workspace) : IEditorWorkspa
         // The item is popped before its redo runs, as in UndoAsync, so a failed redo drops it from
         // the history.
         var latestItem = RedoHistory.Pop();
-        var undone = await latestItem.RedoAsync(Workspace);
+        var redone = await latestItem.RedoAsync(Workspace);
         
-        if (!undone)
+        if (!redone)
         {
             System.Diagnostics.Trace.TraceWarning("Failed to redo the latest action");
             throw new InvalidOperationException("Redo failed");

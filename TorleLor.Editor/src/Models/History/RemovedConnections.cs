@@ -65,8 +65,8 @@ public class RemovedConnections : EditorActionHistoryItem
         foreach(var connection in Connections)
         {
             var properties = connection.ExtendedConnectionData;
-            var removed = await UndoSingleAsync(workspace, connection, properties, args);
-            if(!removed)
+            var restored = await UndoSingleAsync(workspace, connection, properties, args);
+            if(!restored)
                 restoredAll = false;
         }
 

@@ -83,13 +83,13 @@ namespace TorleLor.Client.Library.Controls
         /// Latitude callbacks each clear their own and skip the redraw, since the click has already
         /// moved the map and placed the marker.
         /// </summary>
-        private bool _ChangedFromRightClick1 = false;
-        private bool _ChangedFromRightClick2 = false;
+        private bool _LatitudeChangedFromRightClick = false;
+        private bool _LongitudeChangedFromRightClick = false;
         /// <summary>
         /// Resolution the current zoom action is expected to end on; Navigator_ViewportChanged
         /// turns it into the slider percentage.
         /// </summary>
-        private double _AllegetNewRes = 0;
+        private double _ExpectedNewResolution = 0;
         /// <summary>
         /// One-shot gate: zoom actions set it, and only the first viewport change afterwards is
         /// handled and clears it, so plain panning never moves the slider.
@@ -179,9 +179,9 @@ namespace TorleLor.Client.Library.Controls
             if (e.NewValue is not double value) return;
             if (d is not MapsControl control) return;
 
-            if (control._ChangedFromRightClick2)
+            if (control._LongitudeChangedFromRightClick)
             {
-                control._ChangedFromRightClick2 = false;
+                control._LongitudeChangedFromRightClick = false;
                 return;
             }
 
@@ -212,9 +212,9 @@ namespace TorleLor.Client.Library.Controls
             if (e.NewValue is not double value) return;
             if (d is not MapsControl control) return;
 
-            if (control._ChangedFromRightClick1)
+            if (control._LatitudeChangedFromRightClick)
             {
-                control._ChangedFromRightClick1 = false;
+                control._LatitudeChangedFromRightClick = false;
                 return;
             }
 
@@ -403,8 +403,8 @@ namespace TorleLor.Client.Library.Controls
         {
             // Set before the property writes below, whose callbacks would otherwise recenter and
             // rebuild the map a second time.
-            _ChangedFromRightClick1 = true;
-            _ChangedFromRightClick2 = true;
+            _LatitudeChangedFromRightClick = true;
+            _LongitudeChangedFromRightClick = true;
 
             Map? map = _MapControl.Map;
 
@@ -433,8 +433,8 @@ namespace TorleLor.Client.Library.Controls
             // return early.
             Longitude = lonLat.X;
             Latitude = lonLat.Y;
-            _ChangedFromRightClick1 = false;
-            _ChangedFromRightClick2 = false;
+            _LatitudeChangedFromRightClick = false;
+            _LongitudeChangedFromRightClick = false;
             _StartingPos = worldPosition;
 
             if (_LonLatTextBlock is not null)
@@ -597,7 +597,7 @@ namespace TorleLor.Client.Library.Controls
             }
             else
             {
-                int pos = GetPercentageFromResolution(_AllegetNewRes);
+                int pos = GetPercentageFromResolution(_ExpectedNewResolution);
                 ChangeSliderPositionManually(pos);
             }
         }
@@ -643,7 +643,7 @@ namespace TorleLor.Client.Library.Controls
                     optRes = resolution;
 
             _AllowViewportChange = true;
-            _AllegetNewRes = optRes;
+            _ExpectedNewResolution = optRes;
             navigator.CenterOnAndZoomTo(worldPosition, optRes, 200);
         }
 
@@ -732,14 +732,14 @@ namespace TorleLor.Client.Library.Controls
                 int idx = resolutions.IndexOf(curRes);
                 if (idx > 0) idx--;
                 if (idx >= resolutions.Count) idx = resolutions.Count - 1;
-                _AllegetNewRes = resolutions[idx];
+                _ExpectedNewResolution = resolutions[idx];
             }
             else
             {
                 int idx = System.Math.Abs(resolutions.BinarySearch(curRes)) - 1;
                 if (idx > 0) idx--;
                 if (idx >= resolutions.Count) idx = resolutions.Count - 1;
-                _AllegetNewRes = resolutions[idx];
+                _ExpectedNewResolution = resolutions[idx];
             }
         }
 
@@ -756,13 +756,13 @@ namespace TorleLor.Client.Library.Controls
             {
                 int idx = resolutions.IndexOf(curRes) + 1;
                 if (idx >= resolutions.Count) idx = resolutions.Count - 1;
-                _AllegetNewRes = resolutions[idx];
+                _ExpectedNewResolution = resolutions[idx];
             }
             else
             {
                 int optIndex = System.Math.Abs(resolutions.BinarySearch(curRes)) - 1;
                 if (optIndex >= resolutions.Count) optIndex = resolutions.Count - 1;
-                _AllegetNewRes = resolutions[optIndex];
+                _ExpectedNewResolution = resolutions[optIndex];
             }
         }
 
@@ -773,7 +773,7 @@ namespace TorleLor.Client.Library.Controls
         private void ZoomTo(double resolution)
         {
             _AllowViewportChange = true;
-            _AllegetNewRes = resolution;
+            _ExpectedNewResolution = resolution;
             _MapControl.Map.Navigator.ZoomTo(resolution, 100);
         }
 
@@ -819,7 +819,7 @@ namespace TorleLor.Client.Library.Controls
                 resolution = res;
                 break;
             }
-            _AllegetNewRes = resolution;
+            _ExpectedNewResolution = resolution;
 
             foreach (ILayer layer in map.Layers.FindLayer("Marker"))
                 map.Layers.Remove(layer);
@@ -828,7 +828,7 @@ namespace TorleLor.Client.Library.Controls
             {
                 map.Layers.Add(CreateLayer(_StartingPos), 0);
                 // Only the first viewport change after this point is handled, and it updates the
-                // slider from _AllegetNewRes.
+                // slider from _ExpectedNewResolution.
                 _AllowViewportChange = true;
                 map.Navigator.ZoomTo(resolution, -1);
                 map.Navigator.CenterOn(_StartingPos, -1);
@@ -856,10 +856,10 @@ namespace TorleLor.Client.Library.Controls
         /// </summary>
         private void RefillResolutionsList()
         {
-            List<double> t = _MapControl.Map.Navigator.Resolutions.ToList();
-            t.Sort();
+            List<double> sortedResolutions = _MapControl.Map.Navigator.Resolutions.ToList();
+            sortedResolutions.Sort();
             _MapResolutions.Clear();
-            _MapResolutions.AddRange(t);
+            _MapResolutions.AddRange(sortedResolutions);
         }
 
         #endregion === Methods ===

@@ -19,7 +19,7 @@ public class PaginatedResult<T>
     {
     }
 
-    public PaginatedResult(int pageNumber, int pageSize = 20)
+    public PaginatedResult(int pageNumber, int pageSize = _DefaultPageSize)
     {
         this.PageSize = pageSize;
         this.CurrentPage = pageNumber;

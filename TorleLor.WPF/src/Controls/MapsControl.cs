@@ -4,7 +4,7 @@
  * step. OnApplyTemplate wires the named template parts and calls InitMap. The map's
  * ViewportInitialized event then triggers RedrawFromScratch, which loads the sorted resolution
  * list, places the marker at the starting position and zooms to a default level. Every zoom path
- * records the resolution it expects in _AllegetNewRes and sets _AllowViewportChange, so the next
+ * records the resolution it expects in _ExpectedNewResolution and sets _AllowViewportChange, so the next
  * viewport change moves the slider to the matching percentage. Paired flags stop the feedback
  * loops between the slider and the viewport, and between right-click and the Longitude/Latitude
  * property callbacks.
@@ -83,7 +83,7 @@ namespace TorleLor.WPF.Controls
         public static readonly DependencyProperty LongitudeProperty = DependencyProperty.Register(
             "Longitude", typeof(double), typeof(MapsControl), new PropertyMetadata(11.074308336245046, LongitudePropertyChanged));
         /// <summary>
-        /// Runs only when the value actually changes. A right-click sets _ChangedFromRightClick2
+        /// Runs only when the value actually changes. A right-click sets _LongitudeChangedFromRightClick
         /// before assigning Longitude, so that assignment is consumed here without a redraw. Any
         /// other change rebuilds the starting position from both current coordinates and redraws,
         /// which also resets the zoom to the default level.
@@ -92,9 +92,9 @@ namespace TorleLor.WPF.Controls
         {
             if (e.NewValue is not double value) return;
             if (d as MapsControl is not MapsControl mpc) return;
-            if (mpc._ChangedFromRightClick2)
+            if (mpc._LongitudeChangedFromRightClick)
             {
-                mpc._ChangedFromRightClick2 = false;
+                mpc._LongitudeChangedFromRightClick = false;
                 return;
             }
             // Longitude and latitude are projected to spherical-mercator world units, the
@@ -112,7 +112,7 @@ namespace TorleLor.WPF.Controls
         public static readonly DependencyProperty LatitudeProperty = DependencyProperty.Register(
             "Latitude", typeof(double), typeof(MapsControl), new PropertyMetadata(48.876632931537124, LatitudePropertyChanged));
         /// <summary>
-        /// Mirror of LongitudePropertyChanged, using _ChangedFromRightClick1, which the right-click
+        /// Mirror of LongitudePropertyChanged, using _LatitudeChangedFromRightClick, which the right-click
         /// handler sets for its Latitude assignment. Setting both coordinates from outside redraws
         /// twice, once per property.
         /// </summary>
@@ -120,9 +120,9 @@ namespace TorleLor.WPF.Controls
         {
             if (e.NewValue is not double value) return;
             if (d as MapsControl is not MapsControl mpc) return;
-            if (mpc._ChangedFromRightClick1)
+            if (mpc._LatitudeChangedFromRightClick)
             {
-                mpc._ChangedFromRightClick1 = false;
+                mpc._LatitudeChangedFromRightClick = false;
                 return;
             }
             MPoint newStartPos = SphericalMercator.FromLonLat(new MPoint(mpc.Longitude, mpc.Latitude));
@@ -188,15 +188,15 @@ namespace TorleLor.WPF.Controls
         /// Set together by a right-click; each is consumed by one coordinate callback (1 by
         /// Latitude, 2 by Longitude) so the click's own assignments don't trigger a redraw.
         /// </summary>
-        bool _ChangedFromRightClick1 = false;
-        bool _ChangedFromRightClick2 = false;
+        bool _LatitudeChangedFromRightClick = false;
+        bool _LongitudeChangedFromRightClick = false;
 
         /// <summary>
-        /// _AllegetNewRes holds the resolution a pending zoom is expected to reach;
+        /// _ExpectedNewResolution holds the resolution a pending zoom is expected to reach;
         /// _AllowViewportChange lets Navigator_ViewportChanged react to exactly one viewport change
         /// after a zoom action.
         /// </summary>
-        double _AllegetNewRes = 0;
+        double _ExpectedNewResolution = 0;
         bool _AllowViewportChange = false;
 
         /// <summary>
@@ -351,8 +351,8 @@ namespace TorleLor.WPF.Controls
             // Both flags must be set before Longitude and Latitude are assigned below. Their
             // property callbacks then skip the redraw that would otherwise re-center the map and
             // reset the zoom.
-            _ChangedFromRightClick1 = true;
-            _ChangedFromRightClick2 = true;
+            _LatitudeChangedFromRightClick = true;
+            _LongitudeChangedFromRightClick = true;
             Map map = _MapControl.Map;
 
             System.Windows.Point mouseScreenPosition = e.GetPosition(_MapControl);
@@ -513,7 +513,7 @@ namespace TorleLor.WPF.Controls
         /// Handles only the first viewport change after a zoom action, then clears the gate. For a
         /// slider-driven zoom it only re-arms _ChangeSliderpositionManually, since the slider is
         /// already in place. For every other zoom it moves the slider to the percentage of
-        /// _AllegetNewRes.
+        /// _ExpectedNewResolution.
         /// </summary>
         private void Navigator_ViewportChanged(object sender, ViewportChangedEventArgs e)
         {
@@ -525,7 +525,7 @@ namespace TorleLor.WPF.Controls
                 _ChangeSliderpositionManually = true;
                 return;
             }
-            var percentage = GetPercentageFromResolution(_AllegetNewRes);
+            var percentage = GetPercentageFromResolution(_ExpectedNewResolution);
             ChangeSliderPositionManually(percentage);
         }
         /// <summary>
@@ -561,16 +561,16 @@ namespace TorleLor.WPF.Controls
 
             // Picks the largest resolution below the current one, the next more detailed step:
             // with [1, 2, 4, 8] and current 4 it picks 2. At the smallest resolution nothing
-            // qualifies and double5Back stays 0.
+            // qualifies and nextFinerResolution stays 0.
             double currentResolution = navigator.Viewport.Resolution;
-            double double5Back = 0;
+            double nextFinerResolution = 0;
             foreach (double d in navigator.Resolutions)
-                if (d < currentResolution && d > double5Back) double5Back = d;
+                if (d < currentResolution && d > nextFinerResolution) nextFinerResolution = d;
 
             // Recording the target lets Navigator_ViewportChanged move the slider to match.
             _AllowViewportChange = true;
-            _AllegetNewRes = double5Back;
-            navigator.CenterOnAndZoomTo(worldCoordinates, double5Back, 200);
+            _ExpectedNewResolution = nextFinerResolution;
+            navigator.CenterOnAndZoomTo(worldCoordinates, nextFinerResolution, 200);
         }
 
 
@@ -645,7 +645,7 @@ namespace TorleLor.WPF.Controls
                 int ind = resolutionsList.IndexOf(currentResolution);
                 if (ind > 0) ind--;
                 if (ind >= resolutionsList.Count) ind = resolutionsList.Count - 1;
-                _AllegetNewRes = resolutionsList[ind];
+                _ExpectedNewResolution = resolutionsList[ind];
                 return;
             }
             else
@@ -653,7 +653,7 @@ namespace TorleLor.WPF.Controls
                 int ind = Math.Abs(resolutionsList.BinarySearch(currentResolution)) - 1;
                 if (ind > 0) ind--;
                 if (ind >= resolutionsList.Count) ind = resolutionsList.Count - 1;
-                _AllegetNewRes = resolutionsList[ind];
+                _ExpectedNewResolution = resolutionsList[ind];
             }
         }
         /// <summary>
@@ -670,13 +670,13 @@ namespace TorleLor.WPF.Controls
             {
                 int ind = resolutionsList.IndexOf(currentResolution) + 1;
                 if (ind >= resolutionsList.Count) ind = resolutionsList.Count - 1;
-                _AllegetNewRes = resolutionsList[ind];
+                _ExpectedNewResolution = resolutionsList[ind];
             }
             else
             {
                 int ind = Math.Abs(resolutionsList.BinarySearch(currentResolution)) - 1;
                 if (ind >= resolutionsList.Count) ind = resolutionsList.Count - 1;
-                _AllegetNewRes = resolutionsList[ind];
+                _ExpectedNewResolution = resolutionsList[ind];
             }
         }
         
@@ -688,7 +688,7 @@ namespace TorleLor.WPF.Controls
         private void ZoomTo(double resolution)
         {
             _AllowViewportChange = true;
-            _AllegetNewRes = resolution;
+            _ExpectedNewResolution = resolution;
             _MapControl.Map.Navigator.ZoomTo(resolution, 100);
         }
         /// <summary>
@@ -732,7 +732,7 @@ namespace TorleLor.WPF.Controls
             }
             // Set as the target so the viewport change below places the slider at that
             // resolution's percentage.
-            _AllegetNewRes = normalResolution;
+            _ExpectedNewResolution = normalResolution;
             
 
 

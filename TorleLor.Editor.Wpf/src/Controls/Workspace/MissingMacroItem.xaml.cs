@@ -346,12 +346,12 @@ namespace TorleLor.Editor.Controls.Workspace
             IONameGrid.ColumnDefinitions.Add(new ColumnDefinition());
 
             var requiredIORows = GetRequiredIORows();
-            // Despite its name, inputRows holds the number of outputs. It drives the output loop
-            // and the offset that pushes output names to the bottom rows.
-            var inputRows = _CurrentOutputs.Count;
+            // The output count drives the output loop and the offset that pushes output names to
+            // the bottom rows.
+            var outputRows = _CurrentOutputs.Count;
             // For example, 4 visible inputs and 2 outputs give 4 rows and a correction of 2, so
             // the output names go in rows 2 and 3.
-            var inputCorrection = requiredIORows - inputRows;
+            var outputCorrection = requiredIORows - outputRows;
 
             var inputContainer = new Grid()
             {
@@ -397,7 +397,7 @@ namespace TorleLor.Editor.Controls.Workspace
             }
 
             // Every output gets a row, including hidden ones, whose names are collapsed.
-            for (int counter = 0; counter < inputRows; counter++)
+            for (int counter = 0; counter < outputRows; counter++)
             {
                 var output = _CurrentOutputs[counter];
 
@@ -411,7 +411,7 @@ namespace TorleLor.Editor.Controls.Workspace
                     ClipToBounds = true
                 };
                 Grid.SetColumn(textBlock, 1);
-                Grid.SetRow(textBlock, inputCorrection + counter);
+                Grid.SetRow(textBlock, outputCorrection + counter);
                 outputContainer.Children.Add(textBlock);
             }
 

@@ -5,7 +5,7 @@ namespace TorleLor.Shared.Web.Utility
 {
     public class ExtendedPaginatedResult<T> : PaginatedResult<T>
     {
-        public ExtendedPaginatedResult(int pageNumber, int pageSize = 20) : base(pageNumber, pageSize)
+        public ExtendedPaginatedResult(int pageNumber, int pageSize = _DefaultPageSize) : base(pageNumber, pageSize)
         {
         }
 

@@ -120,14 +120,14 @@ public class ConsumptionPlanControl : UserControl
     #region Properties
     public IConsumptionPlan ConsumptionPlan
     {
-        get => (IConsumptionPlan)GetValue(MyPropertyProperty);
-        set => SetValue(MyPropertyProperty, value);
+        get => (IConsumptionPlan)GetValue(ConsumptionPlanProperty);
+        set => SetValue(ConsumptionPlanProperty, value);
     }
 
     /// <summary>
     /// Rebuilds only for a non-null plan; setting null leaves the previous content in place.
     /// </summary>
-    static void MyPropertyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    static void ConsumptionPlanPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is ConsumptionPlanControl control 
             && e.NewValue is IConsumptionPlan plan)
@@ -136,8 +136,8 @@ public class ConsumptionPlanControl : UserControl
         }
     }
 
-    public static readonly DependencyProperty MyPropertyProperty =
-        DependencyProperty.Register(nameof(ConsumptionPlan), typeof(IConsumptionPlan), typeof(ConsumptionPlanControl), new PropertyMetadata(null, MyPropertyPropertyChanged));
+    public static readonly DependencyProperty ConsumptionPlanProperty =
+        DependencyProperty.Register(nameof(ConsumptionPlan), typeof(IConsumptionPlan), typeof(ConsumptionPlanControl), new PropertyMetadata(null, ConsumptionPlanPropertyChanged));
     #endregion
 
     #region Private methods

@@ -32,8 +32,8 @@ namespace TorleLor.WPF.ViewModels
             ResultsView = System.Windows.Data.CollectionViewSource.GetDefaultView(LatestResults);
             ResultsView.SortDescriptions.Add(new System.ComponentModel.SortDescription("Finished", System.ComponentModel.ListSortDirection.Descending));
 
-            var groupByModelName = new PropertyGroupDescription("GroupId");
-            ResultsView.GroupDescriptions.Add(groupByModelName);
+            var groupByGroupId = new PropertyGroupDescription("GroupId");
+            ResultsView.GroupDescriptions.Add(groupByGroupId);
         }
 
         /// <summary>

@@ -34,8 +34,8 @@ namespace TorleLor.WPF.ViewModels
             StatusView = System.Windows.Data.CollectionViewSource.GetDefaultView(CurrentRunners);
             StatusView.SortDescriptions.Add(new System.ComponentModel.SortDescription("SimulationEndTime", System.ComponentModel.ListSortDirection.Descending));
 
-            var groupByModelName = new PropertyGroupDescription("GroupId");
-            StatusView.GroupDescriptions.Add(groupByModelName);
+            var groupByGroupId = new PropertyGroupDescription("GroupId");
+            StatusView.GroupDescriptions.Add(groupByGroupId);
         }
 
         /// <summary>

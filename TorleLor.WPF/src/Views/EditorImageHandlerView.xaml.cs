@@ -31,13 +31,13 @@ namespace TorleLor.WPF.Views
             if (sender is not SKElement element)
                 return;
 
-            if (element.DataContext is not ImageThumbnail itn)
+            if (element.DataContext is not ImageThumbnail thumbnail)
                 return;
 
-            if (itn.ThumbnailBitmap == null)
+            if (thumbnail.ThumbnailBitmap == null)
                 return;
 
-            SKBitmap src = itn.ThumbnailBitmap;
+            SKBitmap src = thumbnail.ThumbnailBitmap;
 
             SKCanvas canvas = e.Surface.Canvas;
             // Clears to transparent so a previously painted frame does not show around the bitmap.

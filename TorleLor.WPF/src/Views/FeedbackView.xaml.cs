@@ -77,12 +77,12 @@ namespace TorleLor.WPF.Views
             if (_TimeoutTimer == null)
                 return;
 
-            DateTime t1 = DateTime.Now;
-            DateTime t2 = vm.FeedbackUnavailableUntilDate;
-            TimeSpan ts = t2 - t1;
+            DateTime now = DateTime.Now;
+            DateTime unavailableUntil = vm.FeedbackUnavailableUntilDate;
+            TimeSpan remaining = unavailableUntil - now;
 
             // Zero or negative time left means the wait is over.
-            if (ts.TotalSeconds <= 0)
+            if (remaining.TotalSeconds <= 0)
             {
                 _TimeoutTimer.Stop();
                 vm.IsFeedbackAllowed = true;
@@ -94,7 +94,7 @@ namespace TorleLor.WPF.Views
             else
             {
                 // Shows only the minutes and seconds parts, so 1 h 2 min 5 s displays as 02:05.
-                TimerText.Text = $"Time remaining: {ts.Minutes:D2}:{ts.Seconds:D2}";
+                TimerText.Text = $"Time remaining: {remaining.Minutes:D2}:{remaining.Seconds:D2}";
             }
         }
 

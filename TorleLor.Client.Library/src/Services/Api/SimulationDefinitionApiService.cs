@@ -80,13 +80,13 @@ public class SimulationDefinitionApiService : ApiMessageService, ISimulationDefi
             if (response.HasNoContent())
                 return new NoContent("Found no remote simulation definitions");
 
-            var destinations = await response.Content
+            var definitions = await response.Content
                                                 .ReadFromJsonAsync<List<SimulationDefinitionDTO>>(SerializerOptions);
-            if (destinations is null || destinations.Count == 0)
+            if (definitions is null || definitions.Count == 0)
                 return new NoContent("No remote simulation definitions");
 
 
-            return destinations.AsSuccess(); ;
+            return definitions.AsSuccess(); ;
         }
         catch (Exception ex)
         {

@@ -87,11 +87,10 @@ namespace TorleLor.Client.Library.Utility
                 // Start and end are drawn independently, so end can be smaller than start (for
                 // example start 73, end 12).
                 end = GetRandomValueForPropertyType(type) ?? dto.EndValue;
-                var _steps = GetRandomValueForPropertyType(typeof(int));
-                if (_steps is int)
+                var randomSteps = GetRandomValueForPropertyType(typeof(int));
+                if (randomSteps is int randomStepCount)
                 {
-                    int _s = (int)_steps;
-                    steps = _s;
+                    steps = randomStepCount;
                 }
             }
             else

@@ -126,7 +126,7 @@ namespace TorleLor.Client.Library.Controls
         /// </summary>
         private static async void WorkspaceManagerPropertyChanged(DependencyObject? d, DependencyPropertyChangedEventArgs e)
         {
-            if (e.NewValue is not ReadOnlyWorkspaceManager definition || d is not ReadOnlyEditorControl control || control._InitialLoadFinished)
+            if (e.NewValue is not ReadOnlyWorkspaceManager manager || d is not ReadOnlyEditorControl control || control._InitialLoadFinished)
                 return;
 
             await control.LoadEditor();

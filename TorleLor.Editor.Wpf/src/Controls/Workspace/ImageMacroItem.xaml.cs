@@ -996,16 +996,16 @@ public partial class ImageMacroItem : EditorWorkspaceItem, IImageMacroEditorItem
         }
     }
 
-    /// <summary>
-    /// Copies the priority at once and then follows later changes through Data_PropertyChanged;
-    /// setting null leaves the priority unchanged.
-    /// </summary>
     partial void OnDataChanging(MacroItemData? value)
     {
         if (Data is not null)
             Data.PropertyChanged -= Data_PropertyChanged;
     }
 
+    /// <summary>
+    /// Copies the priority at once and then follows later changes through Data_PropertyChanged;
+    /// setting null leaves the priority unchanged.
+    /// </summary>
     partial void OnDataChanged(MacroItemData? value)
     {
         if (value is null) return;

@@ -86,7 +86,6 @@ namespace TorleLor.Editor.Controls.Workspace
         private object? _MacroToolTip;
         private string _DisplayName = "";
         private clsMacro? _MacroInstance;
-        private MacroItemData? _SubscribedData;
 
         /// <summary>
         /// Order matters: InitializeComponent must run before the context menu is touched, and the
@@ -900,15 +899,18 @@ namespace TorleLor.Editor.Controls.Workspace
             }
         }
 
+        partial void OnDataChanging(MacroItemData? value)
+        {
+            if (Data is not null) Data.PropertyChanged -= Data_PropertyChanged;
+        }
+
         /// <summary>
-        /// Called by the generated Data setter; the previous data is detached, a null value sets
-        /// nothing else, otherwise the priority is copied and later changes on the data keep it
-        /// in step.
+        /// Called by the generated Data setter after OnDataChanging has detached the previous data; a
+        /// null value sets nothing else, otherwise the priority is copied and later changes on the
+        /// data keep it in step.
         /// </summary>
         partial void OnDataChanged(MacroItemData? value)
         {
-            if (_SubscribedData is not null) _SubscribedData.PropertyChanged -= Data_PropertyChanged;
-            _SubscribedData = value;
             if (value is null) return;
             ExecutionPriority = value.ExecutionPriority;
             value.PropertyChanged += Data_PropertyChanged;

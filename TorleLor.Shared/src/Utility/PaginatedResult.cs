@@ -50,15 +50,7 @@ public class PaginatedResult<T>
             this.CurrentPage = 0;
         }
 
-        int skip = this.CurrentPage * this.PageSize;
-
-        // A page past the end is moved back to the last page. With 45 items, size 20 and
-        // page 2, skip stays 40 and the page holds the last 5 items.
-        if (skip >= totalAmount && totalAmount > 0)
-        {
-            this.CurrentPage = (totalAmount - 1) / this.PageSize;
-            skip = this.CurrentPage * this.PageSize;
-        }
+        int skip = GetSkipMovedToLastPage(totalAmount);
 
         List<T> pagedItems = collection.Skip(skip).Take(this.PageSize).ToList();
             
@@ -68,5 +60,21 @@ public class PaginatedResult<T>
         await Task.CompletedTask;
             
         return this; 
+    }
+
+    /// <summary>
+    /// Rows to skip for CurrentPage. A page past the end is moved back to the last page: with 45
+    /// items and size 20, page 2 keeps skip 40 and holds the last 5 items, and page 5 becomes page
+    /// 2 with skip 40.
+    /// </summary>
+    protected int GetSkipMovedToLastPage(int totalAmount)
+    {
+        int skip = this.CurrentPage * this.PageSize;
+        if (skip >= totalAmount && totalAmount > 0)
+        {
+            this.CurrentPage = (totalAmount - 1) / this.PageSize;
+            skip = this.CurrentPage * this.PageSize;
+        }
+        return skip;
     }
 }

@@ -26,15 +26,8 @@ namespace TorleLor.Shared.Web.Utility
                 this.CurrentPage = 0;
             }
 
-            var skip = this.CurrentPage * this.PageSize;
             //return most recent when results is exceeded
-            if (skip >= totalAmount && totalAmount > 0)
-            {
-                // A page past the end is moved back to the last page. With 45 rows, size 20 and
-                // page 5, CurrentPage becomes 2 and skip 40.
-                this.CurrentPage = (totalAmount - 1) / this.PageSize;
-                skip = this.CurrentPage * this.PageSize;
-            }
+            var skip = GetSkipMovedToLastPage(totalAmount);
 
             var pagedItems = await queryable.Skip(skip).Take(this.PageSize).ToListAsync();
 

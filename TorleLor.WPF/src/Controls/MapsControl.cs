@@ -185,8 +185,8 @@ namespace TorleLor.WPF.Controls
         CustomViewportLimiterKeepWithinExtent _ViewportLimiter = new ();
 
         /// <summary>
-        /// Set together by a right-click; each is consumed by one coordinate callback (1 by
-        /// Latitude, 2 by Longitude) so the click's own assignments don't trigger a redraw.
+        /// Set together by a right-click; each is consumed by the callback of the coordinate it names
+        /// so the click's own assignments don't trigger a redraw.
         /// </summary>
         bool _LatitudeChangedFromRightClick = false;
         bool _LongitudeChangedFromRightClick = false;

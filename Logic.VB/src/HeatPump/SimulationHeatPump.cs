@@ -166,7 +166,7 @@ namespace Logic.VB.HeatPump
             myCOPTable.SetValue(35, -18, 2.805);
             myCOPTable.SetValue(40, -18, 2.483);
             myCOPTable.SetValue(45, -18, 2.267);
-            myCOPTable.SetValue(50, -18, 1.052);
+            myCOPTable.SetValue(50, -18, 2.052);
             myCOPTable.SetValue(55, -18, 1.907);
             myCOPTable.SetValue(60, -18, 1.762);
 
@@ -483,8 +483,8 @@ namespace Logic.VB.HeatPump
             else
             {
                 // A start from none counts one start and enters the start-up phase. That minute
-                // then falls through below and the state becomes running immediately in the same
-                // call.
+                // already counts down the start-up delay below; with no delay the state becomes
+                // running in the same call.
                 if (CurrentState == HeatPumpStates.none)
                 {
                     // increment start counter
@@ -496,7 +496,7 @@ namespace Logic.VB.HeatPump
                     // set new state to startup process
                     CurrentState = HeatPumpStates.startupProcess;
                 }
-                else if (CurrentState == HeatPumpStates.startupProcess)
+                if (CurrentState == HeatPumpStates.startupProcess)
                 {
                     // Wenn wir uns im Anlaufprozess befinden
                     // und der aktuell verbleibende Anlaufprozesszeitraum > 0 Sekunden ist
@@ -506,7 +506,7 @@ namespace Logic.VB.HeatPump
                         CurrentSessionStartUpRemainingSeconds = CurrentSessionStartUpRemainingSeconds - 60;
                         // While start-up time remains, the minute ends here and the state stays
                         // startupProcess. For example, StartupDelay 120 holds the start-up phase
-                        // for two further minutes, 120 -> 60 -> 0, before running.
+                        // for two minutes, 120 -> 60 -> 0, before running.
                         return;
                     }
                 }
@@ -617,7 +617,7 @@ namespace Logic.VB.HeatPump
             myOutputThermalPower = OutVolumeflowSink * myCspez * deltaT;
 
             // COP of heat pump -> OutPowerElectric (electric power of heatpump) is calculated and clamped
-            myCOP = COP(TTarget, TinSink);
+            myCOP = COP(TTarget, TinSource);
             if (myCOP == 0)
             {
                 HeatPumpSetOuts2Zero();

@@ -779,7 +779,7 @@ public class PhotovoltaicLogic
 																						directionMatches = direction >= 140.0 && direction <= 149.9999;
 																						if (directionMatches)
 																						{
-																							result = 62.0;
+																							result = 52.0;
 																						}
 																						else
 																						{

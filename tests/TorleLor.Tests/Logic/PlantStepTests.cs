@@ -192,6 +192,29 @@ public class HeatPumpTests
     }
 
     [Fact]
+    public void CalcMinute_Type2_TakesTheCopAtTheSourceTemperature()
+    {
+        var hp = Pump(2);
+        hp.QinSink = 8.2 / (Cp.SpezWaermekapazitaet_H2O(30) * 5);   // 8.2 kW thermal for 30 -> 35 °C
+        hp.HeatPumpCalcMinute();
+        Assert.Equal(2, hp.OutPowerElectric, 9);                      // 8.2 / COP 4.1 at a 10 °C source
+        Assert.Equal(8.2, hp.OutPowerThermal, 9);
+    }
+
+    [Fact]
+    public void CalcMinute_StartupDelayHoldsTheStartUpPhase()
+    {
+        var hp = Pump(1);
+        hp.StartupDelay = 120;
+        hp.PTargetPercentage = 50;
+        hp.HeatPumpCalcMinute();
+        hp.HeatPumpCalcMinute();
+        Assert.Equal(HpState.startupProcess, hp.CurrentState);
+        hp.HeatPumpCalcMinute();
+        Assert.Equal(HpState.running, hp.CurrentState);
+    }
+
+    [Fact]
     public void CalcMinute_ShutsDownWhenSinkOutletWouldExceedMax()
     {
         var hp = Pump(1);
@@ -236,6 +259,7 @@ public class HeatPumpTests
 
     [Theory]
     [InlineData(1, 1, 35, 0, 3.63)]   // Ochsner WHS385 entry
+    [InlineData(1, 1, 50, -18, 2.052)]
     [InlineData(2, 1, 35, 10, 5.8)]   // Waterkotte product 1 entry
     public void Cop_ComesFromTheProductTable(int manufacturer, int product, double tvl, double tsole, double expected)
     {

@@ -79,6 +79,7 @@ public class PhotovoltaicLogicTests
     [Theory]
     [InlineData(5, 170, 87)]     // flat panel: direction ignored
     [InlineData(35, 5, 100)]     // 30-40° facing south
+    [InlineData(55, 145, 52)]    // falls between the 56 and 48 of its neighbours
     [InlineData(85, 175, 20)]    // near vertical facing north
     [InlineData(-1, 0, 100)]     // invalid angle: default
     [InlineData(95, 0, 100)]     // above 90°: default

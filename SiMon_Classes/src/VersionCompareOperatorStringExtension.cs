@@ -67,9 +67,8 @@ namespace SiMon_Classes
                 return null;
 
             var outputValue = VersionCompareOperator.Equal;
-            // An unknown operator text is not null here: TryGetValue leaves the default, so the
-            // lookup returns Equal.
-            table.TryGetValue(operatorValue, out outputValue);
+            if (!table.TryGetValue(operatorValue, out outputValue))
+                return null;
             return outputValue;
         }
 

@@ -92,14 +92,19 @@ namespace SiMon_Classes
             }
         }
         /// <summary>
-        /// Set only in the constructor, from the default ProfileType. Later changes to ProfileType
-        /// do not update these flags.
+        /// Set in the constructor from the default ProfileType and again whenever ProfileType changes.
         /// </summary>
         private bool _IsOnlineProfile;
         public bool IsOnlineProfile { get => _IsOnlineProfile; }
 
         private bool _IsLocalProfile;
         public bool IsLocalProfile { get => _IsLocalProfile; }
+
+        partial void OnProfileTypeChanged(UserProfileType value)
+        {
+            _IsOnlineProfile = value == UserProfileType.Online;
+            _IsLocalProfile = value == UserProfileType.Lokal;
+        }
 
         /// <summary>
         /// Creates a new profile fior the app.

@@ -15,5 +15,6 @@ namespace TorleLor.Client.Library.Enums
 
         HideConfirmationWhenDeleting,
         HideShowMoreDetails,
+        HideSaveUnsavedItems,
     }
 }

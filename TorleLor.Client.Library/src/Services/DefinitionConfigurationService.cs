@@ -269,12 +269,9 @@ public class DefinitionConfigurationService : IDefinitionConfigurationService
 
         RequestApiResult result = await ApiService.DefinitionConfigs.UpsertDefinitionConfiguration(config);
 
-        // An error notification is shown only when the error carries no message. An error with a
-        // message returns false silently.
         if(!result.TryPickT0(out var _, out var error))
         {
-            if (string.IsNullOrWhiteSpace(error.Value?.Message))
-                ShowError($"Error when saving configuration '{configIdentifier}'", error);
+            ShowError($"Error when saving configuration '{configIdentifier}'", error);
             return false;
         }
 

@@ -215,7 +215,7 @@ public partial class SettingsService : ObservableObject, ISettingsService
         // from storage and configuration.
         port ??= int.MaxValue;
         await _StorageService.EnsureDbIsInitialised();
-        HideSaveUnsavedItems = await GetHideConfirmationWhenDeletingSetting();
+        HideSaveUnsavedItems = await GetHideSaveUnsavedItemsSetting();
         HideShowMoreDetails = await GetHideShowDetailsSetting();
         HideConfirmationWhenDeleting = await GetHideConfirmationWhenDeletingSetting();
         ShowInfoTiles = await GetShowInfoTileSetting();
@@ -295,6 +295,30 @@ public partial class SettingsService : ObservableObject, ISettingsService
         PropertyChangedEventHandler handler = async (sender, e) =>
         {
             await _LocalStorageService.StoreBoolSetting(string.Format(_DialogConfirmationFormat, "macroeditor_show_more_details_about_macro_occurences"), setting.Value);
+            _Messenger.Send(new SettingChangedMessage(setting));
+        };
+        setting.PropertyChanged += handler;
+        _PropertyChangedHandler.Add(setting, handler);
+
+        return setting;
+    }
+
+    private async Task<BoolAppSetting> GetHideSaveUnsavedItemsSetting()
+    {
+        if (HideSaveUnsavedItems != null!) return HideSaveUnsavedItems;
+
+        var value = await _LocalStorageService.GetStoredBoolSetting(string.Format(_DialogConfirmationFormat, "macroeditor_save_unsaved_page_properties"), true);
+        var setting = new BoolAppSetting
+        {
+            Type = AppSettingType.HideSaveUnsavedItems,
+            Name = "Hide save unsaved confirmation",
+            Description = "Shows or Hides the question whether unsaved page properties in the editor are saved",
+            Value = value
+        };
+
+        PropertyChangedEventHandler handler = async (sender, e) =>
+        {
+            await _LocalStorageService.StoreBoolSetting(string.Format(_DialogConfirmationFormat, "macroeditor_save_unsaved_page_properties"), setting.Value);
             _Messenger.Send(new SettingChangedMessage(setting));
         };
         setting.PropertyChanged += handler;

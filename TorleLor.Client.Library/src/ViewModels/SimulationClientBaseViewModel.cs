@@ -148,18 +148,18 @@ public partial class SimulationClientBaseViewModel : BaseCommunicationViewModel,
     }
 
     /// <summary>
-    /// No disables automatic calls, Yes re-enables them, and Cancel leaves the api state unchanged.
+    /// Yes disables automatic calls, No re-enables them, and Cancel leaves the api state unchanged.
     /// </summary>
     protected async Task ApiNotOnlineHandler()
     {
         var yesNoResult = await ShowYesNoCancelAsync( "It looks like you are offline or the simulation web service is not reachable. Please check your connection and/or connection details and try again. Do you want to disable automatic attempts to call the api?" );
 
-        if ( yesNoResult == QuestionNotificationResult.Negative )
+        if ( yesNoResult == QuestionNotificationResult.Positive )
         {
             ApiService.DisableApi();
         }
 
-        else if ( yesNoResult == QuestionNotificationResult.Positive )
+        else if ( yesNoResult == QuestionNotificationResult.Negative )
         {
             await ApiService.EnableApi( false, true );
         }
@@ -173,12 +173,12 @@ public partial class SimulationClientBaseViewModel : BaseCommunicationViewModel,
 
         var yesNoResult = await ShowYesNoCancelAsync( "Do you want to disable automatic attempts to call the api?" );
 
-        if ( yesNoResult == QuestionNotificationResult.Negative )
+        if ( yesNoResult == QuestionNotificationResult.Positive )
         {
             ApiService.DisableApi();
         }
 
-        else if ( yesNoResult == QuestionNotificationResult.Positive )
+        else if ( yesNoResult == QuestionNotificationResult.Negative )
         {
             await ApiService.EnableApi( false, true );
         }

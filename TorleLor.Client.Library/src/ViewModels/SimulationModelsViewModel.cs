@@ -194,6 +194,11 @@ public partial class SimulationModelsViewModel : SimulationClientBaseViewModel
             await ShowErrorAsync("Failed to fetch configurations");
             return;
         }
+
+        foreach (var (modelId, templates) in _ResourceCacheService.SimulationModelTemplates)
+        {
+            ModelConfigTemplates[modelId] = new ObservableCollection<ModelConfiguration>(templates.Select(x => _ModelConfigurationBuilder.CreateModelConfiguration(x)).Where(x => x is not null));
+        }
     }
 
     #endregion

@@ -149,7 +149,7 @@ namespace TorleLor.Client.Library.ViewModels
         [RelayCommand]
         private async Task SaveSelectedConfiguration()
         {
-            if (SelectedDefinition is null || SelectedDefinition.SimulationId == Guid.Empty)
+            if (SelectedDefinition is null || SelectedDefinition.SimulationId == Guid.Empty || SelectedConfiguration is null)
                 return;
 
             SimulationInfo? selectedSimulationType = SelectedDefinition;
@@ -159,9 +159,7 @@ namespace TorleLor.Client.Library.ViewModels
 
             List<ModelConfigurationDto> configurations = BuildCurrentConfiguration();
 
-            // SelectedConfiguration is assumed non-null here; when nothing is selected, the
-            // Identifier read below throws.
-            SimulationConfigurationDto selectedConfig = SelectedConfiguration!;
+            SimulationConfigurationDto selectedConfig = SelectedConfiguration;
 
             string configIdentifier;
 

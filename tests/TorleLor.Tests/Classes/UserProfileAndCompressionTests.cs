@@ -21,6 +21,15 @@ public class UserProfileTests
     }
 
     [Fact]
+    public void ProfileKindFlags_FollowTheProfileType()
+    {
+        var profile = clsUserProfile.CreateUser("admin", "plant-server", isRemote: true);
+        Assert.Equal((true, false), (profile.IsOnlineProfile, profile.IsLocalProfile));
+        profile.ProfileType = UserProfileType.Lokal;
+        Assert.Equal((false, true), (profile.IsOnlineProfile, profile.IsLocalProfile));
+    }
+
+    [Fact]
     public void SimpleHash_WithoutHostOrLogin_IsNull()
     {
         Assert.Null(new clsUserProfile { LoginName = "admin" }.GetSimpleHash());
@@ -83,5 +92,15 @@ public class WebsocketCompressionTests
     public void Decompress_EmptyOrBroken_GivesEmptyString(string? input)
     {
         Assert.Equal("", modWebsocket.DecompressString(input));
+    }
+}
+
+public class VersionCompareOperatorTests
+{
+    [Fact]
+    public void OperatorText_IsLookedUp_AndUnknownTextGivesNone()
+    {
+        Assert.Equal(VersionCompareOperator.NotEqual, VersionCompareOperatorStringExtension.GetVersionCompareOperator("!="));
+        Assert.Null(VersionCompareOperatorStringExtension.GetVersionCompareOperator("=>"));
     }
 }

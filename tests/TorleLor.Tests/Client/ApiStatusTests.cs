@@ -38,8 +38,8 @@ public class ApiStatusTests
     }
 
     [Theory]
-    [InlineData(QuestionNotificationResult.Negative, true, ApiStatus.Disabled)]
-    [InlineData(QuestionNotificationResult.Positive, false, ApiStatus.Offline)]
+    [InlineData(QuestionNotificationResult.Positive, true, ApiStatus.Disabled)]
+    [InlineData(QuestionNotificationResult.Negative, false, ApiStatus.Offline)]
     public async Task Status_UnreachableApi_AsksWhetherToStopAutomaticCalls(QuestionNotificationResult answer, bool disabled, ApiStatus expected)
     {
         await using var h = await ClientHarness.StartAsync();

@@ -98,6 +98,7 @@ public class ModelCatalogueTests
         lock (store.Sync) store.ModelConfigs[ranged.ModelConfigID] = ranged;
 
         var models = await OpenModelsAsync(h, main);
+        await ClientHarness.WaitUntil(() => models.ModelConfigTemplates.TryGetValue(full.ModelID, out var fetched) && fetched.Any(x => x.DisplayName == "Warm water"));
         models.SelectModelCommand.Execute(models.Models.Single(x => x.Name == "Heat pump"));
         await models.OpenConfigurationForSelectedModelCommand.ExecuteAsync(null);
 

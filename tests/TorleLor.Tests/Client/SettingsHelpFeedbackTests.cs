@@ -3,6 +3,7 @@ using SiMon_Common.Services.Notifications;
 using TorleLor.Api;
 using TorleLor.Client.Library.Interfaces.Services;
 using TorleLor.Client.Library.Models;
+using TorleLor.Client.Library.Services;
 using TorleLor.Client.Library.ViewModels;
 using TorleLor.Contracts.Clients.Api;
 
@@ -23,6 +24,9 @@ public class SettingsHelpFeedbackTests
 
         settings.OnNavigation(null);
         await ClientHarness.WaitUntil(() => settings.AppSettingGroups.Count == 2);
+        // the save-unsaved confirmation is a setting of its own, not a second deletion confirmation
+        var service = (SettingsService)h.Get<ISettingsService>();
+        Assert.Equal(TorleLor.Client.Library.Enums.AppSettingType.HideSaveUnsavedItems, service.HideSaveUnsavedItems!.Type);
 
         Assert.Equal(["General settings", "Server settings"], settings.AppSettingGroups.Select(x => x.GroupName));
         var server = settings.AppSettingGroups[1];

@@ -83,6 +83,19 @@ public class SimulationConfigurationTests
     }
 
     [Fact]
+    public async Task Save_RefusedByTheApi_IsReported()
+    {
+        await using var h = await ClientHarness.StartAsync();
+        var (screen, _) = await OpenActiveConfigurationAsync(h);
+        await h.StopApiAsync();
+
+        await screen.SaveCurrentConfigurationCommand.ExecuteAsync(null);
+
+        Assert.Contains("Error when saving configuration 'Summer'", h.Messages);
+        Assert.DoesNotContain("Finished saving configuration", h.Messages);
+    }
+
+    [Fact]
     public async Task SaveAsNewConfiguration_StoresTheEditsUnderTheNewName_CancelStoresNothing()
     {
         await using var h = await ClientHarness.StartAsync();

@@ -77,7 +77,7 @@ public class StartUpAndNavigationTests
     }
 
     [Fact]
-    public async Task Overview_UnreachableApi_AskedNoStopsCalls_RetryLoadsTilesOnceBack()
+    public async Task Overview_UnreachableApi_AnsweredYesStopsCalls_RetryLoadsTilesOnceBack()
     {
         await using var h = await ClientHarness.StartAsync();
         var port = h.ApiPort;
@@ -85,7 +85,7 @@ public class StartUpAndNavigationTests
 
         var main = h.Get<MainViewModel>();
         var start = (StartUpViewModel)main.ActiveViewModel;
-        await h.AnswerQuestion(QuestionNotificationResult.Negative);
+        await h.AnswerQuestion(QuestionNotificationResult.Positive);
         await ClientHarness.WaitUntil(() => start.WasUpdatedBefore);
         Assert.True(h.Get<ISimulationApiService>().IsDisabled);
         Assert.Empty(start.LandingPageTiles);

@@ -17,5 +17,5 @@ public interface IDockerDatabaseContainerBuilder<TConcrete> where TConcrete : Do
     public TConcrete SetPortBinding(int containerPort, int hostPort, string hostIP = "localhost");
     public TConcrete SetVolume(string containerPath, string hostPath, bool removeWhenContainerIsRemoved = false);
     public TConcrete AttachOutputs(bool attach = true);
-    public TConcrete RemoveContainerAtShutdown(bool remove = false);
+    public TConcrete RemoveContainerAtShutdown(bool remove = true);
 }

@@ -100,10 +100,7 @@ public abstract class DockerDatabaseContainerBuilder<TConcrete> : IDockerDatabas
         return (TConcrete)this;
     }
 
-    /// <summary>
-    /// The default argument is false, so a bare call turns removal off rather than on.
-    /// </summary>
-    public TConcrete RemoveContainerAtShutdown(bool remove = false)
+    public TConcrete RemoveContainerAtShutdown(bool remove = true)
     {
         _RemoveContainerAtShutdown = remove;
         return (TConcrete)this;

@@ -227,7 +227,7 @@ namespace TorleLor.Editor.Services
         {
             var header = item.PageHeader;
             if (string.IsNullOrWhiteSpace(header)) return "";
-            else if (!header.Contains(' ')) return header;
+            else if (!header.Contains(' ')) return string.Join("_", header.Split(System.IO.Path.GetInvalidFileNameChars()));
             else
             {
                 var words = header.Split(' ', StringSplitOptions.TrimEntries);

@@ -45,8 +45,7 @@ namespace TorleLor.Editor.Models.History
             var result = new HistoryActivityData();
 
             var dataItem = Item.GetDataItem();
-            // The connection is logged as Deleted because undoing this entry removes it.
-            dataItem.Type = Shared.Models.ConnectionChangeType.Removed;
+            dataItem.Type = Shared.Models.ConnectionChangeType.Added;
             result.Connections.Add(dataItem);
 
             return result;

@@ -68,8 +68,7 @@ namespace TorleLor.Editor.Models.History
             foreach (var item in AddedEditorConnections)
             {
                 var dataConnection = item.GetDataItem();
-                // Logged as Deleted, since undo removes these connections.
-                dataConnection.Type = ConnectionChangeType.Removed;
+                dataConnection.Type = ConnectionChangeType.Added;
                 result.Connections.Add(dataConnection);
             }
 

@@ -132,11 +132,13 @@ public partial class ModelConfigurationViewModel : BaseViewModel, IDialogViewMod
         CurrentItemData = itemData;
         ItemCacheManager = message.CacheManager;
 
-        // Setting DisplayName and ExecutionPriority here raises their change handlers, which add
-        // both names to the unsaved set.
+        // Setting DisplayName and ExecutionPriority here raises their change handlers; the values
+        // shown are the item's own, so the unsaved set is emptied again afterwards.
         ModelId = item.ModelId;
         DisplayName = item.DisplayName;
         ExecutionPriority = item.ExecutionPriority;
+        _UnsavedProperties.Clear();
+        HasUnsavedChanges = false;
         MacroTemplateSName = itemData.MacroTemplateSName;
         MacroSName = itemData.MacroSName;
         HasIssues = item.HasIssues;
@@ -341,12 +343,12 @@ public partial class ModelConfigurationViewModel : BaseViewModel, IDialogViewMod
             return;
 
         Shared.DTO.ModelConfigurationDto? storableConfig = modelInfo.Configuration;
-        // A model without a storable configuration offers no templates, yet
-        // HasStorableConfigurations is set to true.
+        // A model without a storable configuration offers no templates.
         if (storableConfig == null)
         {
             HasConfigurations = false;
-            HasStorableConfigurations = true;
+            HasStorableConfigurations = false;
+            AvailableConfigurations.Clear();
             return;
         }
 

@@ -32,6 +32,12 @@ public class PageExportImportTests : IDisposable
     }
 
     [Fact]
+    public void FileNameSuggestion_HeaderWithoutSpaces_ReplacesInvalidCharactersToo()
+    {
+        Assert.Equal("Plant_room", Exporter().GeneratePageHeaderFileNameSuggestion(EditorPage.Create("Plant/room", "")));
+    }
+
+    [Fact]
     public async Task Export_ThenImport_RoundTripsPageAndRequirements()
     {
         var fixture = new PageFixture();

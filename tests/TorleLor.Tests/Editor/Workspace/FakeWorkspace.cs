@@ -67,8 +67,8 @@ internal sealed class FakeMacro : IMacroEditorItem, IIOElementContainer
     public string GeneratedSName => throw new NotImplementedException();
     public clsMacroVorlage? UsedMacroTemplate => throw new NotImplementedException();
     public clsMacro? MacroInstance => throw new NotImplementedException();
-    public bool HasIssues => throw new NotImplementedException();
-    public string IssueText => throw new NotImplementedException();
+    public bool HasIssues => false;
+    public string IssueText => "";
     public double ItemHeight => throw new NotImplementedException();
     public double ItemWidth => throw new NotImplementedException();
     public void SetMacroItemReference(clsCacheBase cache) => throw new NotImplementedException();

@@ -96,8 +96,9 @@ public class WorkspaceHistoryTests
         Assert.Equal(b.In.ID, _Ws.EditorCache.ConnectionData[connection.ID].InputID);
         _History.TrackAddedConnection(connection);
 
-        await _History.UndoAsync();
+        var undone = await _History.UndoAsync();
 
+        Assert.Equal(TorleLor.Shared.Models.ConnectionChangeType.Added, Assert.Single(undone.GetActionData().Connections).Type);
         Assert.Empty(_Ws.EditorCache.ConnectionData);
         Assert.Empty(_Ws.EditorCache.ExtendedConnectionData);
     }

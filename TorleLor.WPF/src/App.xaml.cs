@@ -27,7 +27,7 @@ namespace TorleLor.WPF
     {
 
         #region Data
-        private string _GatewayUrl = "http://203.0.113.10";
+        private string _GatewayUrl = "https://203.0.113.10";
         private readonly int _GatewayPort = 60160;
         private readonly string _StaticApiUrl = "http://localhost";
         private readonly int _StaticApiPort = 60161;
@@ -72,7 +72,7 @@ namespace TorleLor.WPF
         private async void Datacontext_OnLogin(object sender, InitialLoginEventArgs e)
         {
             var gatewayIp = e.Ip ?? _GatewayUrl;
-            if (!gatewayIp.StartsWith("http")) gatewayIp = $"http://{gatewayIp}";
+            if (!gatewayIp.StartsWith("http")) gatewayIp = $"https://{gatewayIp}";
 
             using var gatewayClient = new HttpClient
             {

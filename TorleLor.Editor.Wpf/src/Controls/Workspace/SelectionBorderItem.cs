@@ -1,10 +1,10 @@
 /*
- * Turns a right-click on the selection frame's thumb into one of four context-menu commands and
- * re-raises each one as an event carrying a mode value; the actual straightening or removal is
- * left to subscribers. The constructor fills the menu-item-to-handler map first and then builds
- * the menu from it, so the map must exist before CreateContextMenu runs. OnApplyTemplate hooks the
- * template's thumb to the base drag and double-click handlers and to the right-click handler that
- * opens the menu.
+ * Turns a right-click on the selection frame's thumb into one of five context-menu commands and
+ * re-raises each one as an event, the line and removal commands with a mode value; the actual
+ * straightening, removal or inspection is left to subscribers. The constructor fills the
+ * menu-item-to-handler map first and then builds the menu from it, so the map must exist before
+ * CreateContextMenu runs. OnApplyTemplate hooks the template's thumb to the base drag and
+ * double-click handlers and to the right-click handler that opens the menu.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -49,6 +49,7 @@ public class SelectionBorderItem : EditorWorkspaceItem, IInspectDKChanges
             { new MenuItem { Header = "Transform lines to smart lines" }, TransformToSmartLinesMenuItem_Click },
             { new MenuItem { Header = "Remove lines" }, RemoveConnectionsMenuItem_Click },
             { new MenuItem { Header = "Remove all" }, RemoveAllMenuItem_Click},
+            { new MenuItem { Header = "Inspect value changes in selection" }, InspectDatakonfigChangesInSelection_Click },
         };
 
         // Must follow the map initialiser because CreateContextMenu reads it; the same menu

@@ -66,8 +66,7 @@ namespace SiMon_Classes
             if(table == null)
                 return null;
 
-            var outputValue = VersionCompareOperator.Equal;
-            if (!table.TryGetValue(operatorValue, out outputValue))
+            if (!table.TryGetValue(operatorValue, out var outputValue))
                 return null;
             return outputValue;
         }

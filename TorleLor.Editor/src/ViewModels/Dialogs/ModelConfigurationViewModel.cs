@@ -325,8 +325,10 @@ public partial class ModelConfigurationViewModel : BaseViewModel, IDialogViewMod
 
     private void SetModelConfiguration()
     {
-        // Without a definition configuration store the dialog simply shows no stored
-        // configuration.
+        // A previously shown model's configuration never remains. Without a definition
+        // configuration store the dialog simply shows no stored configuration.
+        CurrentConfiguration = null;
+        HasConfigurations = false;
         if (_ServiceManager.UserStateService.ConfigurationStorage is not IDefinitionConfigurationManager storage)
             return;
 

@@ -307,7 +307,7 @@ public partial class SettingsService : ObservableObject, ISettingsService
     {
         if (HideSaveUnsavedItems != null!) return HideSaveUnsavedItems;
 
-        var value = await _LocalStorageService.GetStoredBoolSetting(string.Format(_DialogConfirmationFormat, "macroeditor_save_unsaved_page_properties"), true);
+        var value = await _LocalStorageService.GetStoredBoolSetting(string.Format(_DialogConfirmationFormat, TorleLor.Editor.EditorDefaults.MacroEditorSaveUnsavedPagePropertiesDialogID), true);
         var setting = new BoolAppSetting
         {
             Type = AppSettingType.HideSaveUnsavedItems,
@@ -318,7 +318,7 @@ public partial class SettingsService : ObservableObject, ISettingsService
 
         PropertyChangedEventHandler handler = async (sender, e) =>
         {
-            await _LocalStorageService.StoreBoolSetting(string.Format(_DialogConfirmationFormat, "macroeditor_save_unsaved_page_properties"), setting.Value);
+            await _LocalStorageService.StoreBoolSetting(string.Format(_DialogConfirmationFormat, TorleLor.Editor.EditorDefaults.MacroEditorSaveUnsavedPagePropertiesDialogID), setting.Value);
             _Messenger.Send(new SettingChangedMessage(setting));
         };
         setting.PropertyChanged += handler;
